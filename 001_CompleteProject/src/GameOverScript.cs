@@ -2,12 +2,9 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.SceneManagement;
 using Facebook.Unity;
-using VersionOneDevart;
-using AssemblyCSharp;
 using System.Collections.Generic;
 using Prime31;
 using UnityEngine.UI;
-using SimpleSpriteAnimation;
 
 public class GameOverScript : MonoBehaviour 
 {

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Fires bullets. pInstance is set in Awake and stays null without a ShootController in the
+/// scene; callers check for that.
+/// </summary>
+public class ShootController : MonoBehaviour {
+
+	private static ShootController mInstance = null;
+	public static ShootController pInstance
+	{
+		get { return mInstance; }
+	}
+
+	void Awake()
+	{
+		mInstance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (mInstance == this)
+			mInstance = null;
+	}
+
+	/// <summary>
+	/// A bullet from position along direction; it never hits the shooter.
+	/// </summary>
+	public void Shoot(Vector3 position, Vector3 direction, GameObject shooter)
+	{
+	}
+}

@@ -1,0 +1,213 @@
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): plain, prints what it does.
+// Ads load while the device is online and fail to load while offline; results arrive on a later frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest
+	{
+		internal readonly List<string> testDevices = new List<string>();
+		internal readonly List<string> keywords = new List<string>();
+
+		public class Builder
+		{
+			readonly AdRequest request = new AdRequest();
+
+			public Builder AddTestDevice(string deviceId)
+			{
+				request.testDevices.Add(deviceId);
+				return this;
+			}
+
+			public Builder AddKeyword(string keyword)
+			{
+				request.keywords.Add(keyword);
+				return this;
+			}
+
+			public AdRequest Build()
+			{
+				return request;
+			}
+		}
+	}
+
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+		public string Message { get; set; }
+	}
+
+	public class Reward : EventArgs
+	{
+	}
+
+	public interface IInAppPurchaseResult
+	{
+		void FinishPurchase();
+	}
+
+	public interface IInAppPurchaseHandler
+	{
+		void OnInAppPurchaseFinished(IInAppPurchaseResult result);
+		bool IsValidPurchase(string sku);
+		string AndroidPublicKey { get; }
+	}
+
+	static class AdNetwork
+	{
+		// Time a load takes to answer.
+		public const float LoadSeconds = 0.5f;
+
+		public static bool Online
+		{
+			get { return Application.internetReachability != NetworkReachability.NotReachable; }
+		}
+	}
+
+	public class InterstitialAd
+	{
+		readonly string adUnitId;
+		bool loaded;
+		bool destroyed;
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdClosed;
+
+		public InterstitialAd(string adUnitId)
+		{
+			this.adUnitId = adUnitId;
+		}
+
+		public void LoadAd(AdRequest request)
+		{
+			bool online = AdNetwork.Online;
+			Host.Post(() => {
+				if (destroyed)
+					return;
+				if (online)
+				{
+					loaded = true;
+					Console.WriteLine("[Ads] interstitial loaded (" + adUnitId + ")");
+					if (OnAdLoaded != null)
+						OnAdLoaded(this, EventArgs.Empty);
+				}
+				else
+				{
+					Console.WriteLine("[Ads] interstitial failed to load: offline");
+					if (OnAdFailedToLoad != null)
+						OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+				}
+			}, AdNetwork.LoadSeconds);
+		}
+
+		public bool IsLoaded()
+		{
+			return loaded && !destroyed;
+		}
+
+		public void Show()
+		{
+			if (!IsLoaded())
+			{
+				Console.WriteLine("[Ads] interstitial not shown: not loaded");
+				return;
+			}
+			loaded = false;
+			Console.WriteLine("[Ads] interstitial shown");
+			Host.Post(() => {
+				if (OnAdOpening != null)
+					OnAdOpening(this, EventArgs.Empty);
+				Console.WriteLine("[Ads] interstitial closed");
+				if (OnAdClosed != null)
+					OnAdClosed(this, EventArgs.Empty);
+			});
+		}
+
+		public void Destroy()
+		{
+			destroyed = true;
+			loaded = false;
+		}
+	}
+
+	public class RewardBasedVideoAd
+	{
+		static RewardBasedVideoAd instance;
+		bool loaded;
+
+		public static RewardBasedVideoAd Instance
+		{
+			get
+			{
+				if (instance == null)
+					instance = new RewardBasedVideoAd();
+				return instance;
+			}
+		}
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdStarted;
+		public event EventHandler<Reward> OnAdRewarded;
+		public event EventHandler<EventArgs> OnAdClosed;
+		// Never raised: nothing here leaves the application.
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		RewardBasedVideoAd()
+		{
+		}
+
+		public void LoadAd(AdRequest request, string adUnitId)
+		{
+			bool online = AdNetwork.Online;
+			Host.Post(() => {
+				if (online)
+				{
+					loaded = true;
+					Console.WriteLine("[Ads] rewarded video loaded (" + adUnitId + ")");
+					if (OnAdLoaded != null)
+						OnAdLoaded(this, EventArgs.Empty);
+				}
+				else
+				{
+					Console.WriteLine("[Ads] rewarded video failed to load: offline");
+					if (OnAdFailedToLoad != null)
+						OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+				}
+			}, AdNetwork.LoadSeconds);
+		}
+
+		public bool IsLoaded()
+		{
+			return loaded;
+		}
+
+		public void Show()
+		{
+			if (!loaded)
+			{
+				Console.WriteLine("[Ads] rewarded video not shown: not loaded");
+				return;
+			}
+			loaded = false;
+			Console.WriteLine("[Ads] rewarded video shown");
+			Host.Post(() => {
+				if (OnAdOpening != null)
+					OnAdOpening(this, EventArgs.Empty);
+				if (OnAdStarted != null)
+					OnAdStarted(this, EventArgs.Empty);
+				Console.WriteLine("[Ads] rewarded video watched: reward given");
+				if (OnAdRewarded != null)
+					OnAdRewarded(this, new Reward());
+				Console.WriteLine("[Ads] rewarded video closed");
+				if (OnAdClosed != null)
+					OnAdClosed(this, EventArgs.Empty);
+			});
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the start does, on empty saved data, and plays commands through it.
+/// </summary>
+public static class Play
+{
+	public static void Start(params string[] options)
+	{
+		Host.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Application.dataPath = Path.Combine(Application.persistentDataPath, "data");
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Application.OpenedUrls.Clear();
+		EtceteraAndroid.Toasts.Clear();
+		UnityEngine.Random.InitState(1);
+		Scene.Register(options);
+		Host.LoadScene(0);
+		Host.Run(0.1f);
+	}
+
+	/// <summary>Runs the commands and returns the view after the last.</summary>
+	public static string Do(params string[] commands)
+	{
+		foreach (string c in commands) Commands.Execute(c);
+		return Commands.View();
+	}
+
+	/// <summary>Leaves the first run behind: the name prompt cancelled.</summary>
+	public static void PastNamePrompt() { Do("click Cancel"); }
+}
