@@ -30,7 +30,11 @@ public static partial class Scene
 	{
 		Options = options;
 		Host.RegisterScene(Name, BuildScene);
-		RegisterAssets();
+		LevelAssets();
+		RaceAssets();
+		RaceExtrasAssets();
+		OnlineAssets();
+		LevelGeneratorAssets();
 	}
 
 	static void BuildScene()
@@ -46,7 +50,11 @@ public static partial class Scene
 		LevelGenerator();
 	}
 
-	static partial void RegisterAssets();
+	static partial void LevelAssets();
+	static partial void RaceAssets();
+	static partial void RaceExtrasAssets();
+	static partial void OnlineAssets();
+	static partial void LevelGeneratorAssets();
 	static partial void LevelSelection();
 	static partial void Race();
 	static partial void RaceExtras();
