@@ -53,8 +53,23 @@ public class CarController2D : MonoBehaviour {
 	// The ragdoll shown when the rider comes off.
 	public GameObject CharacterDragable;
 
+	public Color32[] bikeColors;
+	public GameObject bikeBody;
+	// Race and idle sounds; the AI bikes have none.
+	public AudiomanagerScript AudioManagerRef;
+
+	public float acceleration = 12f;
+	public float maxSpeed = 14f;
+	public float braking = 25f;
+	public float rolling = 2f;
+	public float gravity = 25f;
+	public float leanRate = 150f;
+	public float airLeanRate = 300f;
+	public float wheelRadius = 0.5f;
+
 	private global::FrontWheel frontWheelPart;
 	private global::BackWheel backWheelPart;
+	private bool throttleSound;
 
 	/// <summary>
 	/// A missing wheel counts as grounded, so no air time is counted for it.
@@ -84,5 +99,103 @@ public class CarController2D : MonoBehaviour {
 	/// </summary>
 	public void SetBikeColor(int colorNum)
 	{
+		bikeBody.GetComponent<SpriteRenderer>().color = bikeColors[colorNum - 1];
+	}
+
+	/// <summary>
+	/// Throttle pushes the bike along its heading and brake slows it while a wheel is on the
+	/// ground; front and back lean it, around the other wheel on the ground and freely in the air.
+	/// Out of the Running state (or with the rider down) nothing is driven, but the bike still falls
+	/// and rests on the ground.
+	/// </summary>
+	void FixedUpdate()
+	{
+		Rigidbody2D body = GetComponent<Rigidbody2D>();
+		if (frontWheelPart == null) frontWheelPart = GetComponentInChildren<global::FrontWheel>();
+		if (backWheelPart == null) backWheelPart = GetComponentInChildren<global::BackWheel>();
+		if (body.isKinematic || frontWheelPart == null || backWheelPart == null)
+			return;
+		bool drive = playerState == PlayerStates.Running && Enabled;
+		float dt = Time.deltaTime;
+		Transform front = frontWheelPart.transform, back = backWheelPart.transform;
+		float frontGround, backGround;
+		bool frontOn = Ground(front.position, out frontGround), backOn = Ground(back.position, out backGround);
+		Vector2 velocity = body.velocity;
+		IsBreak = drive && playerInput.brake;
+		if (frontOn || backOn)
+		{
+			Vector2 heading = transform.right;
+			float speed = Vector2.Dot(velocity, heading);
+			if (drive && playerInput.throttle)
+				speed += acceleration * dt;
+			else
+				speed = Mathf.MoveTowards(speed, 0, (IsBreak ? braking : rolling) * dt);
+			velocity = heading * Mathf.Clamp(speed, -maxSpeed / 3, maxSpeed);
+			if (drive && playerInput.back && backOn)
+				Turn(back.position, leanRate * dt);
+			else if (drive && playerInput.front && frontOn)
+				Turn(front.position, -leanRate * dt);
+			else if (frontOn && backOn)
+			{
+				// Settles onto the slope under both wheels.
+				float slope = Mathf.Atan2(frontGround - backGround, front.position.x - back.position.x) * Mathf.Rad2Deg;
+				Turn(back.position, Mathf.Clamp(Mathf.DeltaAngle(transform.eulerAngles.z, slope), -leanRate * dt, leanRate * dt));
+			}
+			else if (backOn)
+				Turn(back.position, -leanRate * dt);
+			else
+				Turn(front.position, leanRate * dt);
+			// The wheel that needs it most rests on the ground, and none is inside it.
+			float lift = float.MinValue;
+			if (Ground(front.position, out frontGround)) lift = frontGround + wheelRadius - 0.02f - front.position.y;
+			if (Ground(back.position, out backGround)) lift = Mathf.Max(lift, backGround + wheelRadius - 0.02f - back.position.y);
+			if (lift > float.MinValue)
+				transform.position += new Vector3(0, lift, 0);
+		}
+		else
+		{
+			velocity.y -= gravity * dt;
+			if (drive && playerInput.back)
+				transform.Rotate(0, 0, airLeanRate * dt);
+			else if (drive && playerInput.front)
+				transform.Rotate(0, 0, -airLeanRate * dt);
+		}
+		body.velocity = velocity;
+		PlaySound(drive && playerInput.throttle);
+	}
+
+	/// <summary>
+	/// The top of the ground under a wheel, when the wheel is on it or within a little above it.
+	/// </summary>
+	bool Ground(Vector3 wheel, out float top)
+	{
+		top = 0;
+		foreach (RaycastHit2D hit in Physics2D.RaycastAll(wheel + new Vector3(0, 3, 0), -Vector2.up, 3 + wheelRadius + 0.2f, 1 << LayerMask.NameToLayer("Ground")))
+		{
+			if (!hit.collider.isTrigger && hit.collider.transform.parent != null && hit.collider.transform.parent.CompareTag("Ground"))
+			{
+				top = hit.point.y;
+				return true;
+			}
+		}
+		return false;
+	}
+
+	void Turn(Vector3 pivot, float angle)
+	{
+		Vector3 offset = transform.position - pivot;
+		transform.position = pivot + Quaternion.Euler(0, 0, angle) * offset;
+		transform.Rotate(0, 0, angle);
+	}
+
+	void PlaySound(bool racing)
+	{
+		if (AudioManagerRef == null || racing == throttleSound)
+			return;
+		throttleSound = racing;
+		if (racing)
+			AudioManagerRef.BikeRaceSound();
+		else
+			AudioManagerRef.BikeIdleSound();
 	}
 }

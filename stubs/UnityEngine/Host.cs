@@ -24,6 +24,7 @@ namespace UnityEngine
 		static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Func<GameObject>> factories = new Dictionary<string, Func<GameObject>>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		class Timed { public MonoBehaviour owner; public string method; public Action action; public Object target; public double due; }
@@ -33,7 +34,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 
 		static int suspended, assetMode, loadRequest = -1;
-		static bool inEndOfFrame;
+		static bool inEndOfFrame, sceneLoaded;
 		internal static int frame, loadedLevel;
 		internal static bool inFixed;
 		internal static double time, unscaledTime, levelStart, fixedAccumulator;
@@ -58,9 +59,14 @@ namespace UnityEngine
 			return RegisterAsset(path, () => { GameObject c = (GameObject)Object.Instantiate(original); c.name = original.name; return c; });
 		}
 
+		/// <summary>A prefab built the first time Resources.Load asks for it.</summary>
+		public static void RegisterAssetLater(string path, Func<GameObject> build) { factories[path] = build; }
+
 		internal static Object LoadAsset(string path)
 		{
 			Object asset;
+			Func<GameObject> build;
+			if (!assets.ContainsKey(path) && factories.TryGetValue(path, out build)) RegisterAsset(path, build);
 			return assets.TryGetValue(path, out asset) && asset ? asset : null;
 		}
 
@@ -68,11 +74,11 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.Where(o => o.transform.parent is null).ToList()) DestroyTree(go);
-			objects.Clear(); kept.Clear(); scenes.Clear(); assets.Clear();
+			objects.Clear(); kept.Clear(); scenes.Clear(); assets.Clear(); factories.Clear();
 			invokes.Clear(); destroys.Clear(); coroutines.Clear();
 			lock (posted) posted.Clear();
 			Errors.Clear();
-			loadRequest = -1; frame = 0; time = unscaledTime = levelStart = fixedAccumulator = 0;
+			loadRequest = -1; sceneLoaded = false; frame = 0; time = unscaledTime = levelStart = fixedAccumulator = 0;
 			Time.timeScale = 1;
 			Input.Clear();
 			Physics2D.Clear();
@@ -91,7 +97,9 @@ namespace UnityEngine
 			finally { suspended--; }
 			foreach (GameObject go in objects.Where(o => !before.Contains(o) && o.transform.parent is null).ToList())
 				if (go.activeInHierarchy) Activate(go);
-			foreach (MonoBehaviour mb in Live()) Call(mb, "OnLevelWasLoaded", index, true);
+			// As in Unity, the first scene of a run gets no OnLevelWasLoaded.
+			if (sceneLoaded) foreach (MonoBehaviour mb in Live()) Call(mb, "OnLevelWasLoaded", index, true);
+			sceneLoaded = true;
 		}
 
 		internal static void Suspend(bool on) { suspended += on ? 1 : -1; }
