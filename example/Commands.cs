@@ -146,6 +146,8 @@ public static class Commands
 		}
 		UILabel label = go.GetComponent<UILabel>();
 		if (label != null && !string.IsNullOrEmpty(label.text.Trim())) items.Add("\"" + label.text + "\"");
+		UnityEngine.UI.Text uiText = go.GetComponent<UnityEngine.UI.Text>();
+		if (uiText != null && !string.IsNullOrEmpty(uiText.text.Trim())) items.Add("\"" + uiText.text + "\"");
 		for (int i = 0; i < go.transform.childCount; i++) Collect(go.transform.GetChild(i).gameObject, items, false);
 	}
 }

@@ -16,6 +16,12 @@ namespace Facebook.Unity
 
 	public interface ILoginResult : IResult
 	{
+		AccessToken AccessToken { get; }
+	}
+
+	public class AccessToken
+	{
+		public string TokenString { get; set; }
 	}
 
 	public interface IShareResult : IResult
@@ -33,6 +39,7 @@ namespace Facebook.Unity
 		public bool Cancelled { get; set; }
 		public string Error { get; set; }
 		public string PostId { get; set; }
+		public AccessToken AccessToken { get; set; }
 	}
 
 	public static class FB
@@ -48,7 +55,7 @@ namespace Facebook.Unity
 				IsLoggedIn = true;
 				Console.WriteLine("[Facebook] logged in");
 				if (callback != null)
-					callback(new Result { RawResult = "{\"logged_in\":true}" });
+					callback(new Result { RawResult = "{\"logged_in\":true}", AccessToken = new AccessToken { TokenString = Guid.NewGuid().ToString("N") } });
 			});
 		}
 

@@ -25,7 +25,7 @@ public static class GameConstants
 	/// </summary>
 	public const int googlePlayReviw					= 200;
 
-	public const string serverAddress					= "http://203.0.113.10:3000/";
+	public static string serverAddress { get { return System.Environment.GetEnvironmentVariable("SCORE_SERVER_ADDRESS") ?? "http://203.0.113.10:3000/"; } }
 
 	/// <summary>
 	/// market scheme links open the Android store app directly.

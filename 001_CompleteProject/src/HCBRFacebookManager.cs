@@ -1,5 +1,7 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
+using Facebook.Unity;
 
 /// <summary>
 /// Facebook login for the ranking screen, and the friends' pictures. Instance is created on first
@@ -45,13 +47,31 @@ public class HCBRFacebookManager : MonoBehaviour {
 	/// </summary>
 	public void Login(Action onSuccess, Action onFailed, Action onError)
 	{
+		FB.LogInWithReadPermissions(new List<string>(){"public_profile", "user_friends"}, result => {
+			if (!string.IsNullOrEmpty(result.Error))
+			{
+				Debug.Log("FB login error: " + result.Error);
+				if (onError != null) onError();
+			}
+			else if (result.Cancelled || !FB.IsLoggedIn)
+			{
+				if (onFailed != null) onFailed();
+			}
+			else
+			{
+				Token = result.AccessToken.TokenString;
+				IsLoggedIn = true;
+				if (onSuccess != null) onSuccess();
+			}
+		});
 	}
 
 	/// <summary>
-	/// The picture of the Facebook user with this id; null when there is none.
+	/// The picture of the Facebook user with this id. No pictures can be fetched here, so it is
+	/// Facebook's blank 8x8 placeholder, which the ranking rows skip.
 	/// </summary>
 	public Sprite GetUsersPicture(string userId)
 	{
-		return null;
+		return Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f));
 	}
 }

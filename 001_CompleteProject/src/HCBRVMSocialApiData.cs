@@ -41,6 +41,7 @@ public class HCBRVMSocialApiData : MonoBehaviour {
 	/// </summary>
 	public void OnFacebookPictureAvailable()
 	{
+		picture = HCBRFacebookManager.Instance.GetUsersPicture(HCBRFacebookManager.Instance.Token);
 	}
 
 	// The player's picture; null until fetched.

@@ -37,7 +37,7 @@ public class LeaderBoard : MonoBehaviour
     public void GetPlayerList(int level)
     {
         Debug.Log(level);
-        WWW www = new WWW("http://203.0.113.10:3000/getTopScores/" + level);
+        WWW www = new WWW(GameConstants.serverAddress + "getTopScores/" + level);
         StartCoroutine(WaitForRequest(www));
     }
     private void ProcessData(string da)
@@ -87,7 +87,7 @@ public class LeaderBoard : MonoBehaviour
 
         Dictionary<string, string> header = new Dictionary<string, string>();
         header.Add("Content-Type", "application/json");
-        WWW www = new WWW("http://203.0.113.10:3000/registerScore", postArray, header);
+        WWW www = new WWW(GameConstants.serverAddress + "registerScore", postArray, header);
         yield return www;
     }
 

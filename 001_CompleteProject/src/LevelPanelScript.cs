@@ -102,7 +102,7 @@ public class LevelPanelScript : MonoBehaviour {
         void CheckInternetAvail(){
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
-            WWW www = new WWW("http://203.0.113.10:3000/getTopScores/1");
+            WWW www = new WWW(GameConstants.serverAddress + "getTopScores/1");
             StartCoroutine(WaitForRequest(www));
         }else{
             NoNetworkPanel();
