@@ -80,12 +80,15 @@ public class EasyHill2DManager
 		return instance;
 	}
 
-	// A copy of the segment (with its "EasyHill2DDeko" child) at the segment's own position.
+	// A copy of the segment (with its "EasyHill2DDeko" child) and its mesh, built at the segment's own position;
+	// the caller moves it to the segment's right.
 	public EasyHill2DNode createSegmentRight(EasyHill2DNode node)
 	{
 		GameObject copy = Object.Instantiate(node.gameObject, node.transform.position, node.transform.rotation) as GameObject;
 		copy.name = node.gameObject.name;
-		return copy.GetComponent<EasyHill2DNode>();
+		EasyHill2DNode segment = copy.GetComponent<EasyHill2DNode>();
+		segment.calculateMesh();
+		return segment;
 	}
 
 	// Drops the nodes' references to their neighbours, so a level holds no links to other objects when saved.

@@ -92,6 +92,7 @@ public class LevelGen : MonoBehaviour
 		
 		// The level is cleaned through the manager before it is saved.
 		EasyHill2DManager.Instance().CleanForSaving();
+		UnityEditor.PrefabUtility.CreatePrefab(fileName, obj);
 		message = "Created GenLevel" + levelToGenerate ;
 		return true;
 	}
