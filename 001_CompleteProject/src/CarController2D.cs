@@ -119,28 +119,28 @@ public class CarController2D : MonoBehaviour {
 		float dt = Time.deltaTime;
 		Transform front = frontWheelPart.transform, back = backWheelPart.transform;
 		float frontGround, backGround;
-		bool frontOn = Ground(front.position, out frontGround), backOn = Ground(back.position, out backGround);
+		bool frontBelow = Ground(front.position, out frontGround), backBelow = Ground(back.position, out backGround);
+		bool frontOn = frontBelow && front.position.y - wheelRadius <= frontGround + 0.2f;
+		bool backOn = backBelow && back.position.y - wheelRadius <= backGround + 0.2f;
 		Vector2 velocity = body.velocity;
 		IsBreak = drive && playerInput.brake;
 		if (frontOn || backOn)
 		{
-			Vector2 heading = transform.right;
-			float speed = Vector2.Dot(velocity, heading);
+			// Along the ground under the wheels, whatever the lean.
+			Vector2 along = frontBelow && backBelow ? new Vector2(front.position.x - back.position.x, frontGround - backGround).normalized : (Vector2)transform.right;
+			float speed = Vector2.Dot(velocity, along);
 			if (drive && playerInput.throttle)
 				speed += acceleration * dt;
 			else
 				speed = Mathf.MoveTowards(speed, 0, (IsBreak ? braking : rolling) * dt);
-			velocity = heading * Mathf.Clamp(speed, -maxSpeed / 3, maxSpeed);
+			velocity = along * Mathf.Clamp(speed, -maxSpeed / 3, maxSpeed);
 			if (drive && playerInput.back && backOn)
 				Turn(back.position, leanRate * dt);
 			else if (drive && playerInput.front && frontOn)
 				Turn(front.position, -leanRate * dt);
 			else if (frontOn && backOn)
-			{
 				// Settles onto the slope under both wheels.
-				float slope = Mathf.Atan2(frontGround - backGround, front.position.x - back.position.x) * Mathf.Rad2Deg;
-				Turn(back.position, Mathf.Clamp(Mathf.DeltaAngle(transform.eulerAngles.z, slope), -leanRate * dt, leanRate * dt));
-			}
+				Turn(back.position, Mathf.Clamp(Mathf.DeltaAngle(transform.eulerAngles.z, Mathf.Atan2(along.y, along.x) * Mathf.Rad2Deg), -leanRate * dt, leanRate * dt));
 			else if (backOn)
 				Turn(back.position, -leanRate * dt);
 			else
@@ -149,7 +149,7 @@ public class CarController2D : MonoBehaviour {
 			float lift = float.MinValue;
 			if (Ground(front.position, out frontGround)) lift = frontGround + wheelRadius - 0.02f - front.position.y;
 			if (Ground(back.position, out backGround)) lift = Mathf.Max(lift, backGround + wheelRadius - 0.02f - back.position.y);
-			if (lift > float.MinValue)
+			if (lift > float.MinValue && lift < 0.2f + wheelRadius)
 				transform.position += new Vector3(0, lift, 0);
 		}
 		else
@@ -165,12 +165,12 @@ public class CarController2D : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The top of the ground under a wheel, when the wheel is on it or within a little above it.
+	/// The top of the ground under a wheel (from a little above it down).
 	/// </summary>
 	bool Ground(Vector3 wheel, out float top)
 	{
 		top = 0;
-		foreach (RaycastHit2D hit in Physics2D.RaycastAll(wheel + new Vector3(0, 3, 0), -Vector2.up, 3 + wheelRadius + 0.2f, 1 << LayerMask.NameToLayer("Ground")))
+		foreach (RaycastHit2D hit in Physics2D.RaycastAll(wheel + new Vector3(0, 3, 0), -Vector2.up, 30, 1 << LayerMask.NameToLayer("Ground")))
 		{
 			if (!hit.collider.isTrigger && hit.collider.transform.parent != null && hit.collider.transform.parent.CompareTag("Ground"))
 			{

@@ -37,6 +37,8 @@ namespace UnityEngine
 		static bool inEndOfFrame, sceneLoaded;
 		internal static int frame, loadedLevel;
 		internal static bool inFixed;
+		/// <summary>Changes whenever objects come, go, turn on or off, or a physics step runs.</summary>
+		internal static int version;
 		internal static double time, unscaledTime, levelStart, fixedAccumulator;
 		internal static float deltaTime;
 
@@ -175,6 +177,7 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go)
 		{
+			version++;
 			if (assetMode > 0) go.isAsset = true;
 			else objects.Add(go);
 		}
@@ -185,6 +188,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
+			version++;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb is null || Quiet(c.gameObject) || !c.gameObject.activeInHierarchy) return;
 			Wake(mb);
@@ -192,6 +196,7 @@ namespace UnityEngine
 
 		internal static void ActiveChanged(GameObject go, bool wasActive)
 		{
+			version++;
 			if (Quiet(go)) return;
 			bool now = go.activeInHierarchy;
 			if (!wasActive && now) Activate(go);
@@ -200,6 +205,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b)
 		{
+			version++;
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb is null || Quiet(b.gameObject) || !b.gameObject.activeInHierarchy) return;
 			if (mb.enabledFlag) Wake(mb);
@@ -253,18 +259,27 @@ namespace UnityEngine
 				if (child.gameObject.activeSelf) Deactivate(child.gameObject);
 		}
 
-		static IEnumerable<MonoBehaviour> Live()
+		static int liveVersion = -1;
+		static List<MonoBehaviour> live = new List<MonoBehaviour>();
+
+		/// <summary>The scripts on active objects that got OnEnable, as of the last change to the scene.</summary>
+		static List<MonoBehaviour> Live()
 		{
-			foreach (GameObject go in objects.ToArray())
+			if (liveVersion == version) return live;
+			List<MonoBehaviour> now = new List<MonoBehaviour>();
+			foreach (GameObject go in objects)
 				if (go.activeInHierarchy)
-					foreach (Component c in go.components.ToArray())
-						if (c is MonoBehaviour mb && mb.enableSent && !mb.destroyed) yield return mb;
+					foreach (Component c in go.components)
+						if (c is MonoBehaviour mb && mb.enableSent && !mb.destroyed) now.Add(mb);
+			live = now;
+			liveVersion = version;
+			return live;
 		}
 
 		static void RunStarts()
 		{
 			foreach (MonoBehaviour mb in Live())
-				if (!mb.started)
+				if (!mb.started && mb.enableSent && !mb.destroyed)
 				{
 					mb.started = true;
 					Call(mb, "Start");
@@ -274,8 +289,8 @@ namespace UnityEngine
 		static void CallAll(string method)
 		{
 			// Scripts enabled during this pass get their call next frame.
-			foreach (MonoBehaviour mb in Live().ToList())
-				if (mb.started && mb.enableSent && mb.gameObject.activeInHierarchy) Call(mb, method);
+			foreach (MonoBehaviour mb in Live())
+				if (mb.started && mb.enableSent && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, method);
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name)
@@ -347,6 +362,7 @@ namespace UnityEngine
 
 		internal static void DestroyNow(Object obj)
 		{
+			version++;
 			if (obj is null || obj.destroyed) return;
 			if (obj is GameObject go) DestroyTree(go);
 			else if (obj is Transform tr) DestroyTree(tr.gameObject);

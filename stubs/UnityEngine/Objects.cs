@@ -10,6 +10,8 @@ namespace UnityEngine
 	public class Object
 	{
 		internal bool destroyed;
+		static int count;
+		internal readonly int id = ++count;
 		string objectName = "";
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }

@@ -82,9 +82,16 @@ namespace UnityEngine
 			get
 			{
 				Vector2[] local = LocalPoints();
-				if (local.Length == 0) return new Bounds(transform.position, Vector3.zero);
-				Vector3[] world = local.Select(p => transform.TransformPoint(p + offset)).ToArray();
-				float minX = world.Min(p => p.x), maxX = world.Max(p => p.x), minY = world.Min(p => p.y), maxY = world.Max(p => p.y);
+				Vector3 position = transform.position, scale = transform.lossyScale;
+				Quaternion rotation = transform.rotation;
+				float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
+				foreach (Vector2 p in local)
+				{
+					Vector3 w = position + rotation * Vector3.Scale(scale, p + offset);
+					minX = Mathf.Min(minX, w.x); maxX = Mathf.Max(maxX, w.x);
+					minY = Mathf.Min(minY, w.y); maxY = Mathf.Max(maxY, w.y);
+				}
+				if (local.Length == 0) return new Bounds(position, Vector3.zero);
 				return new Bounds(new Vector3((minX + maxX) / 2, (minY + maxY) / 2, 0), new Vector3(maxX - minX, maxY - minY, 0));
 			}
 		}
@@ -138,6 +145,35 @@ namespace UnityEngine
 		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
 		static Dictionary<(Collider2D, Collider2D), bool> touching = new Dictionary<(Collider2D, Collider2D), bool>();
 
+		// Colliders and their bounds as of the last physics step or change to the scene's objects;
+		// queries between steps read these.
+		static int cachedVersion = -1, steps, boundsStep = -1;
+		static Collider2D[] cached = new Collider2D[0];
+		static Bounds[] cachedBounds = new Bounds[0];
+		static Rigidbody2D[] cachedBodies = new Rigidbody2D[0];
+
+		static void Refresh()
+		{
+			if (cachedVersion != Host.version)
+			{
+				cached = Colliders().ToArray();
+				cachedBodies = cached.Select(c => c.attachedRigidbody).ToArray();
+				cachedVersion = Host.version;
+				boundsStep = -1;
+			}
+			if (boundsStep == steps) return;
+			cachedBounds = cached.Select(c => c.bounds).ToArray();
+			boundsStep = steps;
+		}
+
+		static IEnumerable<KeyValuePair<Collider2D, Bounds>> Query(int layerMask)
+		{
+			Refresh();
+			for (int i = 0; i < cached.Length; i++)
+				if (!cached[i].destroyed && (layerMask & (1 << cached[i].gameObject.layer)) != 0)
+					yield return new KeyValuePair<Collider2D, Bounds>(cached[i], cachedBounds[i]);
+		}
+
 		static IEnumerable<Collider2D> Colliders()
 		{
 			foreach (GameObject go in Host.SceneObjects().ToArray())
@@ -157,7 +193,7 @@ namespace UnityEngine
 		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
 		{
 			Bounds area = new Bounds((pointA + pointB) / 2, new Vector3(Mathf.Abs(pointA.x - pointB.x), Mathf.Abs(pointA.y - pointB.y), 0));
-			return Colliders().FirstOrDefault(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.Intersects(area));
+			return Query(layerMask).FirstOrDefault(c => c.Value.Intersects(area)).Key;
 		}
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity); }
@@ -171,10 +207,10 @@ namespace UnityEngine
 			Vector2 d = direction.normalized;
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
 			if (d == Vector2.zero) return hits.ToArray();
-			foreach (Collider2D c in Colliders())
+			foreach (KeyValuePair<Collider2D, Bounds> pair in Query(layerMask))
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				Bounds b = c.bounds;
+				Collider2D c = pair.Key;
+				Bounds b = pair.Value;
 				float tMin = 0, tMax = distance;
 				Vector2 normal = -d;
 				if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tMin, ref tMax, ref normal, Vector2.right)) continue;
@@ -211,18 +247,24 @@ namespace UnityEngine
 				}
 			}
 
-			Collider2D[] all = Colliders().ToArray();
-			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
-			Rigidbody2D[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
-			Transform[] roots = all.Select(c => c.transform.root).ToArray();
+			steps++;
+			Refresh();
+			Collider2D[] all = cached;
+			Bounds[] bounds = cachedBounds;
+			Rigidbody2D[] bodies = cachedBodies;
 			Dictionary<(Collider2D, Collider2D), bool> now = new Dictionary<(Collider2D, Collider2D), bool>();
 			for (int i = 0; i < all.Length; i++)
-				for (int j = i + 1; j < all.Length; j++)
+			{
+				if (bodies[i] == null) continue;
+				for (int j = 0; j < all.Length; j++)
 				{
-					if (bodies[i] == null && bodies[j] == null) continue;
-					if (roots[i] == roots[j] || ignored.Contains((all[i], all[j]))) continue;
-					if (bounds[i].Intersects(bounds[j])) now[(all[i], all[j])] = all[i].isTrigger || all[j].isTrigger;
+					// Each pair once: a body with a static collider, or two bodies in order.
+					if (j == i || (bodies[j] != null && j < i) || !bounds[i].Intersects(bounds[j])) continue;
+					Collider2D a = all[i], b = all[j];
+					if (a.transform.root == b.transform.root || ignored.Contains((a, b))) continue;
+					now[a.id < b.id ? (a, b) : (b, a)] = a.isTrigger || b.isTrigger;
 				}
+			}
 			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in now)
 				Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, touching.ContainsKey(pair.Key) ? "Stay" : "Enter");
 			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in touching)
