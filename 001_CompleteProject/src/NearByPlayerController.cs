@@ -1,16 +1,20 @@
 using UnityEngine;
 using System.Collections.Generic;
+using GooglePlayGames;
 using GooglePlayGames.BasicApi.Nearby;
 
 /// <summary>
 /// The online race over nearby connections. Instance is created on first access and kept by
 /// DontDestroyOnLoad, since the connections outlive the scene load that starts the race.
 /// </summary>
-public class NearByPlayerController : MonoBehaviour {
+public class NearByPlayerController : MonoBehaviour, INearbyListener {
 
 	// Largest payloads, in bytes, of a reliable and of an unreliable message.
 	public readonly int _reliableMsgLength = 4096;
 	public readonly int _unReliableMsgLength = 1168;
+
+	// Endpoints in one race, the host included.
+	const int players = 2;
 
 	// Gets the decoded messages of the other players.
 	public MPUpdateListener updateListener;
@@ -61,38 +65,109 @@ public class NearByPlayerController : MonoBehaviour {
 		return allEndPoints;
 	}
 
+	// Advertises a race and waits for players to connect.
+	public void HostGame()
+	{
+		isGameStarted = false;
+		MultiplayerUI.Instance.SetLobbyMessage("Waiting for a nearby player...");
+		PlayGamesPlatform.Instance.Nearby.Advertise(PlayerPrefs.GetString("name", "Player"), players, this);
+	}
+
+	// Connects to a race advertised nearby.
+	public void JoinGame()
+	{
+		isGameStarted = false;
+		MultiplayerUI.Instance.SetLobbyMessage("Looking for a nearby race...");
+		PlayGamesPlatform.Instance.Nearby.Discover(PlayerPrefs.GetString("name", "Player"), this);
+	}
+
+	public void OnConnectionResult(bool success)
+	{
+		if (!success)
+			MultiplayerUI.Instance.SetLobbyMessage("No nearby race found");
+	}
+
 	// Checks whether the race can start and sets isGameStarted.
 	public void CheckGameStart()
 	{
+		List<EndpointDetails> endPoints = PlayGamesPlatform.Instance.Nearby.Endpoints;
+		if (isGameStarted || endPoints.Count < players)
+			return;
+		isGameStarted = true;
+		myEndPointId = PlayGamesPlatform.Instance.Nearby.LocalEndpointId;
+		allEndPoints = endPoints;
+		MultiplayerUI.Instance.MatchReady();
+	}
+
+	public void OnEndpointLost(string endpointId)
+	{
+		if (Listening())
+			updateListener.PlayerLeftRoom(endpointId);
+	}
+
+	public void OnDisconnected()
+	{
+		if (Listening())
+			updateListener.LeftRoomConfirmed();
+	}
+
+	public void OnMessageReceived(string endpointId, byte[] data)
+	{
+		if (Listening())
+			MultiplayerController.DecodeMessage(updateListener, endpointId, data);
+	}
+
+	// A listener destroyed by a scene load hears nothing until the next race sets its own.
+	bool Listening()
+	{
+		return updateListener != null && !(updateListener is Object && (Object)updateListener == null);
 	}
 
 	// The Send* methods go to recipients, or to every connected endpoint when it is null.
 	// Unreliable: sent every frame, a lost one is replaced by the next.
 	public void SendMyUpdate(byte[] message, List<string> recipients)
 	{
+		Send(message, recipients, _unReliableMsgLength);
 	}
 
 	public void SendTargetReached(byte[] message, List<string> recipients)
 	{
+		Send(message, recipients, _reliableMsgLength);
 	}
 
 	public void SendShoot(byte[] message, List<string> recipients)
 	{
+		Send(message, recipients, _reliableMsgLength);
 	}
 
 	public void SendRespawnOpponent(byte[] message, List<string> recipients)
 	{
+		Send(message, recipients, _reliableMsgLength);
 	}
 
 	public void SendFelldownOpponent(byte[] message, List<string> recipients)
 	{
+		Send(message, recipients, _reliableMsgLength);
 	}
 
 	public void SendAttackedByOpponent(byte[] message, List<string> recipients)
 	{
+		Send(message, recipients, _reliableMsgLength);
 	}
 
+	void Send(byte[] message, List<string> recipients, int maxLength)
+	{
+		if (message.Length > maxLength)
+		{
+			Debug.LogError("Nearby message of " + message.Length + " bytes is over " + maxLength);
+			return;
+		}
+		PlayGamesPlatform.Instance.Nearby.Send(recipients, message);
+	}
+
+	// Our leaving is confirmed through LeftRoomConfirmed; when not connected it does nothing.
 	public void LeaveGame()
 	{
+		PlayGamesPlatform.Instance.Nearby.Disconnect();
 	}
 }

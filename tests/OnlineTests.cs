@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Online races (J17 room, J18 nearby): the test plays the other participant through the relay
+/// (stubs/RoomServer), sending packets built as GameManagerScript builds them.
+/// </summary>
+public class OnlineTests : IDisposable
+{
+	static readonly IPEndPoint RelayAt = StartRelay();
+
+	static IPEndPoint StartRelay()
+	{
+		IPEndPoint at = new RoomServer.Relay(new IPEndPoint(IPAddress.Loopback, 0)).Start();
+		Environment.SetEnvironmentVariable("ROOM_SERVER", at.ToString());
+		Environment.SetEnvironmentVariable("PLAY_GAMES_USER", "Me");
+		return at;
+	}
+
+	/// <summary>The other participant: joins the relay room and sends and receives raw packets.</summary>
+	class Rival : IDisposable
+	{
+		readonly TcpClient client = new TcpClient { NoDelay = true };
+		readonly BinaryWriter writer;
+		public readonly ConcurrentQueue<byte[]> Got = new ConcurrentQueue<byte[]>();
+		public readonly ConcurrentQueue<string> Gone = new ConcurrentQueue<string>();
+		public volatile string Id;
+		public int Num;
+
+		public Rival(string room, byte mode)
+		{
+			client.Connect(RelayAt);
+			writer = new BinaryWriter(client.GetStream());
+			writer.Write((byte)'J'); writer.Write(room); writer.Write("Rival"); writer.Write(2); writer.Write(mode);
+			writer.Flush();
+			new Thread(Read) { IsBackground = true }.Start();
+			SpinWait.SpinUntil(() => Id != null, 2000);
+		}
+
+		void Read()
+		{
+			BinaryReader r = new BinaryReader(client.GetStream());
+			try
+			{
+				while (true)
+				{
+					char kind = (char)r.ReadByte();
+					if (kind == 'Y') Id = r.ReadString();
+					else if (kind == 'P') { r.ReadString(); r.ReadString(); }
+					else if (kind == 'M') { r.ReadString(); Got.Enqueue(r.ReadBytes(r.ReadInt32())); }
+					else if (kind == 'L') Gone.Enqueue(r.ReadString());
+				}
+			}
+			catch (IOException) { }
+			catch (ObjectDisposedException) { }
+		}
+
+		public void Send(char type, params object[] fields)
+		{
+			List<byte> p = new List<byte> { 1, (byte)type };
+			foreach (object f in fields) p.AddRange(f is int i ? BitConverter.GetBytes(i) : BitConverter.GetBytes((float)f));
+			writer.Write((byte)'M'); writer.Write(0); writer.Write(p.Count); writer.Write(p.ToArray());
+			writer.Flush();
+		}
+
+		public void Ride(float x) { Send('U', ++Num, x, 1f, 0f, 0f, 0f); }
+
+		public void Dispose() { client.Close(); }
+	}
+
+	public void Dispose()
+	{
+		PlayGamesPlatform.Instance.Rooms.Leave();
+		PlayGamesPlatform.Instance.Nearby.Disconnect();
+	}
+
+	/// <summary>Runs game time; a riding rival sends its update every frame; each frame waits a moment for the relay.</summary>
+	static void Run(float seconds, Rival rival = null, float x = 0)
+	{
+		for (int i = 0; i < Math.Round(seconds / Host.FrameTime); i++)
+		{
+			if (rival != null) rival.Ride(x);
+			Thread.Sleep(1);
+			Host.Frame();
+		}
+	}
+
+	static void Until(Func<bool> done, Rival rival = null, float x = 0)
+	{
+		for (int i = 0; i < 1500 && !done(); i++) Run(Host.FrameTime, rival, x);
+		Assert.True(done(), Commands.View());
+	}
+
+	static Rival StartRace(string button, string room, byte mode)
+	{
+		Play.Start();
+		Play.PastNamePrompt();
+		Rival rival = new Rival(room, mode);
+		Play.Do("click GoogleServices", "click " + button);
+		Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
+		Play.Do("click Close");
+		return rival;
+	}
+
+	static OpponentBikeController Opponent() { return Host.SceneObjects().Select(go => go.GetComponent<OpponentBikeController>()).First(o => o != null); }
+
+	static void Throttle(bool down) { UICamera.Press(Commands.Find("Throttle"), down); }
+
+	[Fact]
+	public void OnlineRaceThroughTheRoom()
+	{
+		using Rival rival = StartRace("OnlineRace", "quick-match", 0);
+		Assert.Contains("\"3\"", Commands.View());
+		Assert.Contains("MultiplayerPosition_HUD: \"1.Rival\" \"2.You\"", Commands.View());
+		Run(3.5f, rival, 0);
+		Assert.True(RetainedUserPicksScript.Instance.isMPGameStarted);
+
+		// The rival's falls and respawns are mirrored; so are ours.
+		rival.Send('D');
+		Until(() => Commands.View().Contains("Rival fell Down") && Commands.View().Contains("fallen"), rival);
+		rival.Send('R');
+		Until(() => Opponent().rider.activeSelf, rival);
+		Scene.Bigfoot.GetComponentInChildren<BodyTrigger_>().PlayerCrashed();
+		Until(() => rival.Got.Any(p => p[1] == 'R'), rival);
+		Assert.Contains(rival.Got, p => p[1] == 'D');
+
+		// We ride past the rival; the opponent bike stands where the rival says.
+		Throttle(true);
+		Until(() => Commands.View().Contains("You Overtakes Rival"), rival, 2);
+		Assert.Equal(2f, Opponent().transform.position.x, 2);
+		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Commands.View());
+		Until(() => Scene.MultiplayerGameOverHUD.activeSelf, rival, 2);
+		Throttle(false);
+		string view = Commands.View();
+		Assert.Contains("\"You Finished 1st!\" \"1. Me\"", view);
+		Assert.Contains("\"2. Waiting for Result\" \"--:--:--\"", view);
+		byte[] finish = rival.Got.Last(p => p[1] == 'F');
+		Assert.Equal(6, finish.Length);
+		Assert.Equal(Scene.GamePlay.currentTime, BitConverter.ToSingle(finish, 2));
+		Assert.All(rival.Got.Where(p => p[1] == 'U'), p => Assert.Equal(26, p.Length));
+
+		// The rival finishes later with a better time: ranked by time, our row in its colour.
+		rival.Send('F', 5f);
+		Until(() => Commands.View().Contains("\"1. Rival\" \"00:05:00\" \"2. Me\""), rival, 2);
+		Assert.Equal(Scene.Manager.labelColors[1], (Color32)Scene.MultiplayerGameOverHUD.transform.FindChild("Row2/Name").GetComponent<UILabel>().color);
+		Run(4.5f);
+		Assert.Single(rival.Gone);
+	}
+
+	[Fact]
+	public void NearbyRaceHostedWhileTheRivalLeavesMidRace()
+	{
+		Play.Start();
+		Play.PastNamePrompt();
+		Play.Do("click GoogleServices", "click JoinNearby");
+		Until(() => Commands.View().Contains("\"No nearby race found\""));
+
+		Play.Do("click HostNearby");
+		Until(() => PlayGamesPlatform.Instance.Nearby.LocalEndpointId != null);
+		Assert.False(NearByPlayerController.Instance.isGameStarted);
+		using Rival rival = new Rival("nearby", 2);
+		Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
+		Assert.True(NearByPlayerController.Instance.isGameStarted);
+		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Play.Do("click Close"));
+		Run(3.5f, rival, 0);
+
+		rival.Dispose();
+		Until(() => Commands.View().Contains("Rival Left"));
+		Assert.False(Opponent().gameObject.activeSelf);
+		Throttle(true);
+		Until(() => Scene.MultiplayerGameOverHUD.activeSelf);
+		Throttle(false);
+		Assert.Contains("\"1. Player\" \"" + Scene.Over.FormatTime(Scene.GamePlay.currentTime) + "\" \"2. Rival\" \"Left\"", Commands.View());
+	}
+
+	class Recorder : MPUpdateListener
+	{
+		public readonly List<string> Calls = new List<string>();
+		void Add(params object[] v) { Calls.Add(string.Join(" ", v)); }
+		public void UpdateReceived(string s, int n, float x, float y, float vx, float vy, float r) { Add("U", s, n, x, y, vx, vy, r); }
+		public void TargetReached(string s, float t) { Add("F", s, t); }
+		public void OpponentShootReceived(string s, float x, float y, float dx, float dy) { Add("S", s, x, y, dx, dy); }
+		public void ReceivedRespawnOpponent(string s) { Add("R", s); }
+		public void ReceivedFelldownOpponent(string s) { Add("D", s); }
+		public void AttackedByOpponentReceived(string s) { Add("A", s); }
+		public void PlayerLeftRoom(string s) { Add("L", s); }
+		public void LeftRoomConfirmed() { Add("Left"); }
+	}
+
+	[Fact]
+	public void EachPacketDecodesToTheValuesSent()
+	{
+		using Rival rival = StartRace("OnlineRace", "quick-match", 0);
+		Recorder recorder = new Recorder();
+		MultiplayerController.Instance.updateListener = recorder;
+		rival.Send('U', 7, 1.5f, -2.25f, 3f, -4f, 30f);
+		rival.Send('F', 12.5f);
+		rival.Send('S', 10f, 1f, 0.5f, -0.5f);
+		rival.Send('R');
+		rival.Send('D');
+		rival.Send('A');
+		Until(() => recorder.Calls.Count == 6);
+		string r = rival.Id;
+		Assert.Equal(new[] { "U " + r + " 7 1.5 -2.25 3 -4 30", "F " + r + " 12.5", "S " + r + " 10 1 0.5 -0.5", "R " + r, "D " + r, "A " + r }, recorder.Calls);
+		rival.Dispose();
+		Until(() => recorder.Calls.Count == 7);
+		MultiplayerController.Instance.LeaveGame();
+		Until(() => recorder.Calls.Count == 8);
+		Assert.Equal(new[] { "L " + r, "Left" }, recorder.Calls.Skip(6));
+	}
+
+	[Fact]
+	public void OlderUpdatesAreIgnoredAndASilentRivalTimesOut()
+	{
+		using Rival rival = StartRace("OnlineRace", "quick-match", 0);
+		rival.Send('U', 5, 10f, 1f, 0f, 0f, 0f);
+		rival.Send('U', 4, 20f, 1f, 0f, 0f, 0f);
+		rival.Send('D');
+		Until(() => !Opponent().rider.activeSelf);
+		Assert.Equal(10f, Opponent().transform.position.x);
+		rival.Send('U', 6, 30f, 1f, 0f, 0f, 0f);
+		Until(() => Opponent().transform.position.x == 30f);
+
+		Run(9.5f);
+		Assert.True(Opponent().gameObject.activeSelf);
+		Run(1.5f);
+		Assert.Contains("\"Rival Left\"", Commands.View());
+		Assert.False(Opponent().gameObject.activeSelf);
+	}
+}
