@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CompleteProject;
+using Facebook.Unity;
+using GoogleMobileAds.Api;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J12–J14, J21, J22, J25: shop, free coins, share, notification, analytics, the ad purchase handler.</summary>
+public class ShopTests
+{
+	// The Facebook login and the rewarded video are process-wide, as on a device: each test starts
+	// logged out, with a fresh video, and past the name prompt.
+	static void Start()
+	{
+		typeof(FB).GetProperty("IsLoggedIn").GetSetMethod(true).Invoke(null, new object[] { false });
+		typeof(RewardBasedVideoAd).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		GoogleAnalyticsV4.Events.Clear();
+		GoogleAnalyticsV4.Screens.Clear();
+		Play.Start();
+		Play.PastNamePrompt();
+	}
+
+	static string Captured(Action run, bool stderr = false)
+	{
+		TextWriter was = stderr ? Console.Error : Console.Out;
+		StringWriter capture = new StringWriter();
+		if (stderr) Console.SetError(capture); else Console.SetOut(capture);
+		try { run(); }
+		finally { if (stderr) Console.SetError(was); else Console.SetOut(was); }
+		return capture.ToString();
+	}
+
+	[Fact]
+	public void PacksAreAnsweredUnpaidAndAPaidPackAddsItsCoins()
+	{
+		Start();
+		Assert.Contains("Shop_HUD: \"Shop\" \"500\" [EarnTab] [Pack1000] [Pack6000] [Pack8000] [Pack10000] [Pack12000] [Back]", Play.Do("click Shop"));
+		string log = Captured(() => Play.Do("click Pack1000", "click Pack6000", "click Pack8000", "click Pack10000", "click Pack12000"), true);
+		Assert.Equal(5, log.Split('\n').Count(l => l.StartsWith("OnPurchaseFailed: FAIL")));
+		Assert.Equal(500, Scene.Score.coinOwned);
+
+		string[] ids = { "tinycoinspack", "smallcoinspack", "normalcoinspack", "largecoinspack", "extralargepack" };
+		int[] coins = { 1000, 6000, 8000, 10000, 12000 };
+		for (int i = 0; i < ids.Length; i++)
+		{
+			int before = Scene.Score.coinOwned;
+			UnityEngine.Purchasing.UnityPurchasing.PayForTest(ids[i]);
+			Assert.Equal(before + coins[i], Scene.Score.coinOwned);
+		}
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void InviteLogsInFirstPaysAndWaitsADay()
+	{
+		Start();
+		Play.Do("click Shop", "click EarnTab", "click Invite");
+		Assert.True(FB.IsLoggedIn);
+		Assert.Contains(("FaceBook ", "Login", "Login Successfully", 5L), GoogleAnalyticsV4.Events);
+		Assert.Contains("\"600\"", Commands.View());
+		Play.Do("click Invite");
+		Assert.Equal("Try Again Tomorrow!", EtceteraAndroid.Toasts.Last());
+		Assert.Equal(600, Scene.Score.coinOwned);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(-22.5, false)]
+	[InlineData(-23.1, true)]
+	[InlineData(double.NaN, true)]
+	public void InviteWindowIs23HoursAndABadDateLetsItGo(double hours, bool invites)
+	{
+		Start();
+		PlayerPrefs.SetString("LaunchDate", double.IsNaN(hours) ? "not a date" : DateTime.Now.AddHours(hours).ToString());
+		Play.Do("click Shop", "click EarnTab", "click Invite");
+		Assert.Equal(invites ? 600 : 500, Scene.Score.coinOwned);
+		Assert.Equal(invites, !EtceteraAndroid.Toasts.Contains("Try Again Tomorrow!"));
+	}
+
+	[Fact]
+	public void LikeAndReviewPayOnceOnlineAndToastOffline()
+	{
+		Start();
+		Play.Do("click Shop", "click EarnTab", "offline", "click Invite", "click Like", "click Review");
+		Assert.Equal(new[] { "Active internet not found!", "Active internet not found!!", "Active internet not found!!" }, EtceteraAndroid.Toasts);
+		Assert.Equal(500, Scene.Score.coinOwned);
+
+		string view = Play.Do("online", "click Like", "click Like");
+		Assert.Contains("[Like] \"LIKED\"", view);
+		Assert.Equal(1500, Scene.Score.coinOwned);
+		Play.Do("click Review", "click Review");
+		Assert.Equal(1700, Scene.Score.coinOwned);
+		Assert.Equal(new[] { "https://www.facebook.com/YOUR_PAGE_ID/", "market://details?id=com.example.hillclimbing" }, Application.OpenedUrls);
+	}
+
+	[Fact]
+	public void BackAndEscapeReturnWhereTheShopWasOpened()
+	{
+		Start();
+		// From the menu: the Earn tab is reset on closing.
+		Assert.StartsWith("Main_Menu", Play.Do("click Shop", "click EarnTab", "click Back"));
+		Assert.Contains("[EarnTab] [Pack1000]", Play.Do("click Shop"));
+		Assert.StartsWith("Main_Menu", Play.Do("key Escape"));
+
+		// Over the level menu: the level menu stays, by Back or Escape.
+		string view = Play.Do("click Play", "click CoinButton", "click Back");
+		Assert.StartsWith("Level_Menu", view);
+		Assert.DoesNotContain("Shop_HUD", view);
+		view = Play.Do("click CoinButton", "key Escape");
+		Assert.StartsWith("Level_Menu", view);
+		Assert.DoesNotContain("Shop_HUD", view);
+
+		// From the level menu's out-of-coins pop-up (ClearLevel): back to the main menu.
+		Scene.Score.coinOwned = 50;
+		Assert.Contains("OutOfCoins_HUD", Play.Do("click Level_02_Btn", "click Pay"));
+		Assert.StartsWith("Main_Menu", Play.Do("click BuyCoins", "click Back"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BackFromTheRaceReturnsToTheBoosterOrGetLifePanel()
+	{
+		Start();
+		Scene.Score.coinOwned = 0;
+		Play.Do("click Play", "click Level_01_Btn", "click Play", "wait 1", "click Turbo", "click Pay", "click BuyCoins");
+		Assert.Equal(GameManagerScript.ShoppingType.GetBoosters, GameManagerScript.pInstance.myShopping);
+		string view = Play.Do("click Back");
+		Assert.DoesNotContain("Shop_HUD", view);
+		Assert.DoesNotContain("Booster_HUD", view);
+		Assert.DoesNotContain("Main_Menu", view);
+		Assert.Equal(1f, Time.timeScale);
+
+		// Shopping for a life: the out-of-coins panel leads to the shop, Back to the get-life panel.
+		GameManagerScript.pInstance.myShopping = GameManagerScript.ShoppingType.GetLife;
+		Scene.RaceOutOfCoinsHUD.SetActive(true);
+		view = Play.Do("click BuyCoins", "click Back");
+		Assert.Contains("GetLife_HUD", view);
+		Assert.DoesNotContain("Shop_HUD", view);
+		Assert.DoesNotContain("Main_Menu", view);
+	}
+
+	[Fact]
+	public void ShopAndServicesWorkOnceEachAfterAReload()
+	{
+		Start();
+		Application.LoadLevel(Application.loadedLevel);
+		Play.Do("wait 1");
+		foreach (Type kept in new[] { typeof(Purchaser), typeof(FaceBookAPI), typeof(Analytics), typeof(AdmobInterstitialManager) })
+			Assert.Single(Host.SceneObjects(), o => o.GetComponent(kept) != null);
+
+		string log = Captured(() => Play.Do("click Shop", "click Pack1000"), true);
+		Assert.Contains("OnPurchaseFailed: FAIL", log);
+		UnityEngine.Purchasing.UnityPurchasing.PayForTest("tinycoinspack");
+		Play.Do("click EarnTab", "click Invite", "click Back", "click FreeCoins", "click Watch");
+		Assert.Equal(500 + 1000 + 100 + 100, Scene.Score.coinOwned);
+		Assert.Equal("Added free coins +100", EtceteraAndroid.Toasts.Single());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void FreeCoinsVideoAddsRewardCoins()
+	{
+		Start();
+		string view = Play.Do("wait 1", "click FreeCoins", "click Watch");
+		Assert.Equal("Added free coins +100", EtceteraAndroid.Toasts.Single());
+		Assert.Equal(600, Scene.Score.coinOwned);
+		Assert.StartsWith("Main_Menu", view);
+		Assert.DoesNotContain("FreeCoins_HUD", view);
+	}
+
+	[Fact]
+	public void RewardedVideoRetriesFiveTimesOfflineThenSaysNoVideo()
+	{
+		Start();
+		// A loaded video still plays offline; the reload after it fails, then is retried five times.
+		string log = Captured(() => Play.Do("wait 1", "offline", "click FreeCoins", "click Watch", "wait 5"), true);
+		Assert.Equal(6, log.Split('\n').Count(l => l.StartsWith("admob Rewarded Reload")));
+		Assert.Equal(6, log.Split('\n').Count(l => l.StartsWith("HandleRewardBasedVideoFailedToLoad")));
+
+		// No more retries once online: nothing is loaded until the player asks again.
+		string view = Play.Do("online", "wait 1", "click FreeCoins", "click Watch");
+		Assert.Equal("No video available now. Please try later !!", EtceteraAndroid.Toasts.Last());
+		Assert.Contains("FreeCoins_HUD", view);
+		Assert.Equal(600, Scene.Score.coinOwned);
+		Play.Do("wait 1", "click Watch");
+		Assert.Equal(700, Scene.Score.coinOwned);
+	}
+
+	static string Race() { return Play.Do("click Play", "click Level_01_Btn", "click Play", "wait 1", "click Close", "press Throttle 15"); }
+
+	[Fact]
+	public void ShareOnTheWinPanelLogsInAndShares()
+	{
+		Start();
+		Assert.Contains("[Share]", Race());
+		Play.Do("click Share");
+		Assert.True(FB.IsLoggedIn);
+		Assert.Equal("Shared Successfully", EtceteraAndroid.Toasts.Last());
+		Play.Do("offline", "click Share");
+		Assert.Equal("Active internet not found!", EtceteraAndroid.Toasts.Last());
+	}
+
+	[Fact]
+	public void AnalyticsLogsLevelEventsAndAScreenPerReload()
+	{
+		Start();
+		Race();
+		Play.Do("click Restart", "wait 1", "click Close", "wait 25", "press Throttle 30");
+		Assert.Equal(new[] { "StartPlay World1", "Level Finished Successfully World1", "Restart ", "Level Failed World1" },
+			GoogleAnalyticsV4.Events.Select(e => e.action));
+		Assert.All(GoogleAnalyticsV4.Events, e => Assert.Equal("Level 1", e.label));
+		Assert.Equal(new[] { Scene.Name }, GoogleAnalyticsV4.Screens);
+		// Kept across the reload, and placed only once.
+		Assert.Single(Host.SceneObjects(), o => o.GetComponent<Analytics>() != null);
+	}
+
+	[Fact]
+	public void StartCancelsAndSchedulesTheNotification()
+	{
+		string output = Captured(() => Start());
+		int cancelled = output.IndexOf("[Notification] #1 cancelled"), scheduled = output.IndexOf("[Notification] #1 scheduled");
+		Assert.True(cancelled >= 0 && scheduled > cancelled);
+		ScheduledNotification n = EtceteraAndroid.Notifications[1];
+		Assert.Equal("Your bike is waiting", n.Title);
+		Assert.InRange((n.Time - DateTime.Now).TotalHours, 23.9, 24.1);
+	}
+
+	class PurchaseResult : IInAppPurchaseResult
+	{
+		public int finished;
+		public void FinishPurchase() { finished++; }
+	}
+
+	[Fact]
+	public void AdPurchaseHandlerTakesTheTestSkuOnlyAndFinishesPurchases()
+	{
+		GoogleMobileAdsHandler handler = new GoogleMobileAdsHandler();
+		Assert.True(handler.IsValidPurchase("android.test.purchased"));
+		Assert.False(handler.IsValidPurchase("tinycoinspack"));
+		Assert.False(handler.IsValidPurchase(null));
+		PurchaseResult result = new PurchaseResult();
+		handler.OnInAppPurchaseFinished(result);
+		Assert.Equal(1, result.finished);
+		Assert.Null(handler.AndroidPublicKey);
+	}
+}
