@@ -16,14 +16,14 @@ using Xunit;
 /// </summary>
 public class OnlineTests : IDisposable
 {
-	static readonly IPEndPoint RelayAt = StartRelay();
+	static readonly IPEndPoint RelayAt;
 
-	static IPEndPoint StartRelay()
+	// Before the first test: the game's stand-ins find the relay through the setting.
+	static OnlineTests()
 	{
-		IPEndPoint at = new RoomServer.Relay(new IPEndPoint(IPAddress.Loopback, 0)).Start();
-		Environment.SetEnvironmentVariable("ROOM_SERVER", at.ToString());
+		RelayAt = new RoomServer.Relay(new IPEndPoint(IPAddress.Loopback, 0)).Start();
+		Environment.SetEnvironmentVariable("ROOM_SERVER", RelayAt.ToString());
 		Environment.SetEnvironmentVariable("PLAY_GAMES_USER", "Me");
-		return at;
 	}
 
 	/// <summary>The other participant: joins the relay room and sends and receives raw packets.</summary>
@@ -157,28 +157,29 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void NearbyRaceHostedWhileTheRivalLeavesMidRace()
+	public void NearbyRaceHostedAndRiddenByTheAIWhileTheRivalLeaves()
 	{
 		Play.Start();
 		Play.PastNamePrompt();
 		Play.Do("click GoogleServices", "click JoinNearby");
 		Until(() => Commands.View().Contains("\"No nearby race found\""));
 
-		Play.Do("click HostNearby");
+		Assert.Contains("\"AI rider: ON\"", Play.Do("click MultiplayerAI", "click HostNearby"));
 		Until(() => PlayGamesPlatform.Instance.Nearby.LocalEndpointId != null);
 		Assert.False(NearByPlayerController.Instance.isGameStarted);
 		using Rival rival = new Rival("nearby", 2);
 		Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
 		Assert.True(NearByPlayerController.Instance.isGameStarted);
 		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Play.Do("click Close"));
-		Run(3.5f, rival, 0);
+		Run(2.9f, rival, 0);
+		Assert.False(Scene.Motor.isUnderAIControl);
+		Run(0.2f, rival, 0);
+		Assert.True(Scene.Motor.isUnderAIControl);
 
 		rival.Dispose();
 		Until(() => Commands.View().Contains("Rival Left"));
 		Assert.False(Opponent().gameObject.activeSelf);
-		Throttle(true);
 		Until(() => Scene.MultiplayerGameOverHUD.activeSelf);
-		Throttle(false);
 		Assert.Contains("\"1. Player\" \"" + Scene.Over.FormatTime(Scene.GamePlay.currentTime) + "\" \"2. Rival\" \"Left\"", Commands.View());
 	}
 
