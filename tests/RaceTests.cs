@@ -1,0 +1,226 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J7–J11 and J23: a race from the level menu to the finish, crashes, pause and the reloads.</summary>
+public class RaceTests
+{
+	/// <summary>From the menu into level N's race, past the booster panel, riders running.</summary>
+	static void ToRace(int level = 1)
+	{
+		Play.Start();
+		Play.PastNamePrompt();
+		PlayerPrefs.SetInt("UnlockedLevel", level);
+		Play.Do("click Play", "click Level_0" + level + "_Btn", "click LevelUnlockedHUD/Play", "wait 1", "click Booster_HUD/Close", "wait 0.6");
+	}
+
+	static string Ride(float seconds) { return Play.Do("press Throttle " + seconds, "wait 1.5"); }
+
+	[Fact]
+	public void PlayLoadsTheTrackAfterTheBoosterPanelAndTheRidersRun()
+	{
+		Play.Start();
+		Play.PastNamePrompt();
+		Assert.Contains("Loading_HUD", Play.Do("click Play", "click Level_01_Btn", "click LevelUnlockedHUD/Play"));
+		Assert.Contains("Booster_HUD", Play.Do("wait 1"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.Contains("Payment_HUD: \"25\"", Play.Do("click Turbo"));
+		Play.Do("click Payment_HUD/Pay");
+		Assert.Equal(475, Scene.Score.coinOwned);
+		Assert.Equal(1, Time.timeScale);
+		Assert.NotNull(GameObject.Find("Level1(Clone)"));
+		GameObject[] riders = GameObject.FindGameObjectsWithTag("AI");
+		Assert.Equal(3, riders.Length);
+		Assert.Equal(3, riders.Select(r => r.transform.FindChild("BikeBody").GetComponent<SpriteRenderer>().color.ToString()).Distinct().Count());
+		Play.Do("wait 0.6");
+		Assert.All(riders, r => Assert.Equal(CarController2D.PlayerStates.Running, r.GetComponent<CarController2D>().playerState));
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+	}
+
+	[Fact]
+	public void BoosterWithoutTheCoinsOpensOutOfCoins()
+	{
+		Play.Start();
+		Play.PastNamePrompt();
+		Play.Do("click Play", "click Level_01_Btn", "click LevelUnlockedHUD/Play", "wait 1");
+		Scene.Score.coinOwned = 10;
+		Assert.Contains("OutOfCoins_HUD", Play.Do("click Missile", "click Payment_HUD/Pay"));
+		Assert.Equal(10, Scene.Score.coinOwned);
+	}
+
+	[Fact]
+	public void ThrottleRidesCollectsCoinsAndLeadsBrakeAndLeanAct()
+	{
+		ToRace();
+		string view = Play.Do("press Throttle 4");
+		Assert.True(Scene.Bigfoot.transform.position.x > 30);
+		Assert.True(Scene.GamePlay.currentTime > 3);
+		Assert.True(Scene.GamePlay.progressSlider.sliderValue > 0.2f);
+		Assert.Contains("PlayerPosition_HUD: \"1st\"", view);
+		Assert.True(Scene.Score.coinOwned > 500);
+		Rigidbody2D body = Scene.Bigfoot.GetComponent<Rigidbody2D>();
+		float speed = body.velocity.magnitude;
+		Play.Do("press Brake 0.3");
+		Assert.True(body.velocity.magnitude < speed - 5);
+		float angle = Scene.Bigfoot.transform.eulerAngles.z;
+		UICamera.Press(Commands.Find("Forward"), true);
+		Host.Run(0.2f);
+		Assert.NotEqual(angle, Scene.Bigfoot.transform.eulerAngles.z);
+	}
+
+	[Fact]
+	public void PauseFreezesTheRaceAndContinueOptionsAndMenuWork()
+	{
+		ToRace();
+		Assert.Contains("PauseHUD", Play.Do("click PauseButton"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(CarController2D.PlayerStates.Pause, Scene.Motor.playerState);
+		Assert.DoesNotContain("PauseHUD", Play.Do("click Continue"));
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+		Assert.Contains("PauseHUD", Play.Do("key Escape"));
+		Assert.DoesNotContain("PauseHUD", Play.Do("key Escape"));
+		Assert.Contains("PauseHUD", Play.Do("background"));
+		Assert.Contains("Options_HUD", Play.Do("click PauseHUD/Options"));
+		Assert.Contains("PauseHUD", Play.Do("click Options_HUD/Back"));
+		Assert.StartsWith("Main_Menu", Play.Do("click PauseHUD/Menu"));
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
+	public void FinishingFirstShowsTheWinPanelAndSavesLapAndStars()
+	{
+		ToRace();
+		string view = Ride(15);
+		Assert.Contains("ScoreScreen: \"You Finished 1st!\" \"Level Cleared\"", view);
+		Assert.Equal(3, Scene.Over.stars.Count(s => s.spriteName == "Game_Over_IMG_star"));
+		float lap = PlayerPrefs.GetFloat("BestLap1");
+		Assert.True(lap > 5 && lap < 60);
+		Assert.Equal(Scene.Over.FormatTime(lap), Scene.Over.bestLapWin.text);
+		Assert.Equal(3, PlayerPrefs.GetFloat("Stars1"));
+	}
+
+	[Fact]
+	public void EveryThirdLevelAsksForAReviewBeforeTheWinPanel()
+	{
+		ToRace(3);
+		Assert.Contains("Rating_HUD", Ride(25));
+		Assert.Contains("ScoreScreen: \"You Finished 1st!\"", Play.Do("click Later"));
+	}
+
+	[Theory]
+	[InlineData(1, "2nd", 2)]
+	[InlineData(2, "3rd", 0)]
+	public void PlaceDecidesWinOrLoseAndStarsAreFourLessThePlace(int aheadOfPlayer, string place, int stars)
+	{
+		ToRace();
+		Scene.AI.noOfPlayersFinished = aheadOfPlayer;
+		string view = Ride(15);
+		Assert.Contains((stars > 0 ? "ScoreScreen" : "GameLose_HUD") + ": \"You Finished " + place + "!\"", view);
+		Assert.Equal(stars, PlayerPrefs.GetFloat("Stars1"));
+	}
+
+	/// <summary>Rides off and leans back until the rider's head hits the ground.</summary>
+	static void Crash()
+	{
+		Play.Do("press Throttle 1.5");
+		UICamera.Press(Commands.Find("Back"), true);
+		Host.Run(1.5f);
+		UICamera.Press(Commands.Find("Back"), false);
+	}
+
+	[Fact]
+	public void CrashShowsTheRagdollCountsDownAndRespawnsLeavingOutThePause()
+	{
+		ToRace();
+		Crash();
+		Assert.Equal(CarController2D.PlayerStates.Die, Scene.Motor.playerState);
+		Assert.True(Scene.Motor.CharacterDragable.activeSelf);
+		Assert.False(Scene.Bigfoot.transform.FindChild("2D ragdoll side view").gameObject.activeSelf);
+		Assert.Equal("3", Scene.Over.countDownDisplay.text);
+		float crashX = ResetBikePosition.playerPosition.x, lap = Scene.GamePlay.currentTime;
+		Play.Do("wait 3.5");
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+		Assert.True(Mathf.Abs(Scene.Bigfoot.transform.position.x - crashX) < 1);
+		// About a second ridden since the respawn; the three seconds down are left out.
+		Assert.True(Scene.GamePlay.currentTime - lap < 2);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LosePanelOffersALifeByTheDistanceLeftAndABribe()
+	{
+		ToRace();
+		Crash();
+		Play.Do("wait 3.5");
+		Scene.AI.noOfPlayersFinished = 3;
+		Assert.Contains("GameLose_HUD: \"You Finished 4th!\" \"Level Failed\"", Ride(15));
+		Assert.NotEqual("", Scene.Over.thisLapLose.text);
+		Assert.Equal("-- : -- : --", Scene.Over.bestLapLose.text);
+		int price = (int)(100 * Scene.ResetBike.GetDistanceToFinish());
+		Assert.True(price > 50);
+		Assert.Contains("GetLife_HUD: \"Get a life\" \"" + price + "\"", Play.Do("click GetLife"));
+		Assert.Contains("GameLose_HUD", Play.Do("click GetLife_HUD/Close"));
+		Assert.Contains("Bribe_HUD: \"LEVEL 1\" \"100 coins\"", Play.Do("click ClearLevel"));
+		Assert.Contains("GameLose_HUD", Play.Do("click Refuse"));
+		int coins = Scene.Score.coinOwned;
+		Play.Do("click GetLife", "click GetLife_HUD/Pay", "wait 1");
+		Assert.Equal(coins - price, Scene.Score.coinOwned);
+		Assert.True(Mathf.Abs(Scene.Bigfoot.transform.position.x - ResetBikePosition.playerPosition.x) < 1);
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+	}
+
+	[Fact]
+	public void BribePaysThePriceAndReturnsToTheCarouselUnlocked()
+	{
+		ToRace();
+		Scene.AI.noOfPlayersFinished = 3;
+		Ride(15);
+		int coins = Scene.Score.coinOwned;
+		string view = Play.Do("click ClearLevel", "click Bribe_HUD/Pay", "wait 0.5");
+		Assert.StartsWith("WorldLevelHUD", view);
+		Assert.Contains("\"Level 2 is Unlocked\"", view);
+		Assert.Equal(coins - 100, Scene.Score.coinOwned);
+		Assert.DoesNotContain("Unlocked", Play.Do("wait 5"));
+	}
+
+	[Fact]
+	public void RestartMenuAndNextReloadTheScene()
+	{
+		ToRace();
+		Ride(15);
+		string view = Play.Do("click ScoreScreen/Restart", "wait 0.2");
+		Assert.Contains("Booster_HUD", view);
+		Assert.DoesNotContain("Main_Menu", view);
+		Play.Do("click Booster_HUD/Close", "wait 0.6");
+		Ride(15);
+		Assert.StartsWith("WorldLevelHUD", Play.Do("click ScoreScreen/Menu", "wait 0.2"));
+
+		ToRace();
+		PlayerPrefs.SetInt("UnlockedLevel", 2);
+		Ride(15);
+		view = Play.Do("click ScoreScreen/Next", "wait 1");
+		Assert.Contains("\"LEVEL:2\"", view);
+		Assert.Equal(2, PlayerPrefs.GetInt("CurrentLvl"));
+		Assert.NotNull(GameObject.Find("Level2(Clone)"));
+	}
+
+	[Fact]
+	public void LevelCompletePanelButtonsDoWhatTheySay()
+	{
+		ToRace();
+		Scene.LevelCompleteHUD.SetActive(true);
+		Play.Do("click LevelComplete_HUD/Times");
+		Assert.Equal("00:00:00", Scene.LevelCompleteHUD.transform.FindChild("BestTime").GetComponent<UILabel>().text);
+		Assert.Contains("WorldComplete_HUD", Play.Do("click WorldComplete"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.StartsWith("WorldLevelHUD", Play.Do("click WorldComplete_HUD/Levels", "wait 0.2"));
+		Time.timeScale = 1;
+
+		Scene.LevelCompleteHUD.SetActive(true);
+		Play.Do("click LevelComplete_HUD/Restart", "wait 1", "click LevelComplete_HUD/Restart", "wait 1.5");
+		Assert.True(Scene.LevelCompleteHUD.activeSelf);
+		Assert.StartsWith("Main_Menu", Play.Do("click LevelComplete_HUD/Menu", "wait 0.2"));
+		Assert.Equal(Scene.Name, Application.loadedLevelName);
+	}
+}
