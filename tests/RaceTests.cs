@@ -88,6 +88,21 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void PauseMutesTheRaceAndSoundOffKeepsItMuted()
+	{
+		ToRace();
+		AudioSource race = Scene.AudioManager.GetComponent<AudioSource>();
+		Assert.False(race.mute);
+		Play.Do("click PauseButton");
+		Assert.True(race.mute);
+		Play.Do("click Continue");
+		Assert.False(race.mute);
+		Play.Do("click PauseButton", "click PauseHUD/Options", "click Sound", "click Options_HUD/Back", "click Continue");
+		Assert.Equal("OFF", PlayerPrefs.GetString("Sound"));
+		Assert.True(race.mute);
+	}
+
+	[Fact]
 	public void FinishingFirstShowsTheWinPanelAndSavesLapAndStars()
 	{
 		ToRace();
