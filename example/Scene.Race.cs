@@ -344,7 +344,8 @@ public static partial class Scene
 		root.tag = "Ground";
 		for (float x = -20; x < length + 80; x += 2)
 		{
-			GameObject piece = Build.Obj("Ground", root, x + 1, Height(x + 1, hills) - 10);
+			// A dip at x 20-26: over it the bike leaves the ground (and a slow one climbs out).
+			GameObject piece = Build.Obj("Ground", root, x + 1, Height(x + 1, hills) - (x >= 20 && x < 26 ? 11 : 10));
 			piece.layer = 8;
 			piece.Add<BoxCollider2D>().size = new Vector2(2, 20);
 		}

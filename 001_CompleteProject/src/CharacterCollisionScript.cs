@@ -22,9 +22,9 @@ public class CharacterCollisionScript : MonoBehaviour
 	/// </summary>
 	void KillPlayer()
 	{
-		GameObject.Find("Bigfoot").GetComponent<PolygonCollider2D>().gameObject.SetActive(false);
 		GameObject.Find("BackWheel").GetComponent<CircleCollider2D>().gameObject.SetActive(false);
 		GameObject.Find("FrontWheel").GetComponent<CircleCollider2D>().gameObject.SetActive(false);
+		GameObject.Find("Bigfoot").GetComponent<PolygonCollider2D>().gameObject.SetActive(false);
 	}
 
 	void OnGUI(){

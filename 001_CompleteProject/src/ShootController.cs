@@ -28,5 +28,9 @@ public class ShootController : MonoBehaviour {
 	/// </summary>
 	public void Shoot(Vector3 position, Vector3 direction, GameObject shooter)
 	{
+		GameObject bullet = Instantiate(Resources.Load("bullet"), position, Quaternion.identity) as GameObject;
+		BulletHandler handler = bullet.GetComponent<BulletHandler>();
+		handler.direction = direction;
+		handler.shootingGameObject = shooter;
 	}
 }
