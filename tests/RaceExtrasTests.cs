@@ -1,0 +1,260 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J8's extras (flips and air, birds, shooting, the bubble booster) and J26, the debug overlay.</summary>
+public class RaceExtrasTests
+{
+	static string Race(params string[] more)
+	{
+		Play.Start();
+		return Play.Do(new[] { "click Cancel", "click Play", "click Level_01_Btn", "click Play", "wait 1", "click Close" }.Concat(more).ToArray());
+	}
+
+	/// <summary>Runs frames until the condition holds (false when the time runs out first).</summary>
+	static bool Until(Func<bool> condition, float seconds)
+	{
+		for (float t = 0; t < seconds; t += Host.FrameTime)
+		{
+			if (condition()) return true;
+			Host.Frame();
+		}
+		return condition();
+	}
+
+	static CarController2D[] AiRiders() { return Host.SceneObjects().Where(g => g.CompareTag("AI") && g.activeInHierarchy).Select(g => g.GetComponent<CarController2D>()).ToArray(); }
+	static FlipDetector Flips { get { return Scene.Bigfoot.GetComponent<FlipDetector>(); } }
+	static GameObject Group() { return Host.SceneObjects().FirstOrDefault(g => g.name.StartsWith("Birds") && g.name.EndsWith("(Clone)")); }
+	static GameObject Bullet() { return Host.SceneObjects().FirstOrDefault(g => g.name == "bullet(Clone)"); }
+
+	static void Airborne(bool inAir)
+	{
+		Scene.Bigfoot.GetComponentInChildren<FrontWheel>().isInAir = inAir;
+		Scene.Bigfoot.GetComponentInChildren<BackWheel>().isInAir = inAir;
+	}
+
+	[Fact]
+	public void FlipAndAirPayInTheBubbleAndTheDipIsAShortHop()
+	{
+		Race("wait 1");
+		int coins = Scene.Score.coinOwned;
+		// The bubble holds the bike up; leaning back turns it past 200°.
+		string view = Play.Do("click BubbleIcon", "press Back 0.8");
+		Assert.Contains("\"Flip Bonus +50\"", view);
+		Assert.Equal(coins + 50, Scene.Score.coinOwned);
+		Assert.DoesNotContain("Flip Bonus", Play.Do("wait 1"));
+		Assert.True(Until(() => Flips.airBonusText.text != "", 2));
+		Assert.Contains("\"Air Bonus +10\"", Commands.View());
+		Assert.Equal(coins + 60, Scene.Score.coinOwned);
+
+		// Over the dip (x 20-26) both wheels leave the ground for a few steps: that pays nothing.
+		Play.Do("wait 3");
+		coins = Scene.Score.coinOwned;
+		int picked = Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked, airs = Flips.air_points, run = 0, longest = 0;
+		UICamera.Press(Commands.Find("Throttle"), true);
+		Until(() =>
+		{
+			run = Flips.onAir && Scene.Bigfoot.transform.position.x > 20 ? run + 1 : 0;
+			longest = Math.Max(longest, run);
+			return Scene.Bigfoot.transform.position.x > 30;
+		}, 6);
+		Assert.True(longest >= 3);
+		Assert.Equal(coins + Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked - picked, Scene.Score.coinOwned);
+		Assert.Equal(airs, Flips.air_points);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void FlipCountsPast200EitherWayAndTheCountRestarts()
+	{
+		Play.Start();
+		FlipDetector flips = Flips;
+		int coins = Scene.Score.coinOwned;
+		// Turning on the ground counts for nothing: the count restarts at takeoff.
+		flips.count.totalRotation = 300;
+		Host.Run(0.1f);
+		Airborne(true);
+		Host.Run(0.1f);
+		Assert.True(flips.onAir);
+		Assert.Equal(0, flips.count.totalRotation);
+		flips.count.totalRotation = 200;
+		Host.Run(0.1f);
+		Assert.Equal(coins, Scene.Score.coinOwned);
+		flips.count.totalRotation = 201;
+		Host.Run(0.1f);
+		Assert.Equal(coins + 50, Scene.Score.coinOwned);
+		Assert.Equal(0, flips.count.totalRotation);
+		flips.count.totalRotation = -201;
+		Host.Run(0.1f);
+		Assert.Equal(coins + 100, Scene.Score.coinOwned);
+	}
+
+	[Fact]
+	public void AirPaysWholeSecondsOnlyPastTheMinimum()
+	{
+		Play.Start();
+		FlipDetector flips = Flips;
+		int coins = Scene.Score.coinOwned;
+		Airborne(true);
+		Host.Run(0.9f);
+		Airborne(false);
+		Host.Run(0.1f);
+		Assert.Equal(coins, Scene.Score.coinOwned);
+		Assert.Equal("", flips.airBonusText.text);
+		Airborne(true);
+		Host.Run(1.9f);
+		Airborne(false);
+		Host.Run(0.1f);
+		Assert.Equal(coins + 10, Scene.Score.coinOwned);
+		Assert.Equal("Air Bonus +10", flips.airBonusText.text);
+		Assert.Equal(1, flips.air_points);
+	}
+
+	[Fact]
+	public void BirdsComeAheadFlyLeftPayTheRiderAndLeave()
+	{
+		Race("wait 1");
+		Assert.True(Until(() => Group() != null, 16));
+		GameObject group = Group();
+		float spawned = Time.timeSinceLevelLoad;
+		Assert.Equal(Scene.Bigfoot.transform.position.x + 20, group.transform.position.x, 1);
+		Transform bird = group.transform.GetChild(0);
+		float x = bird.position.x;
+		int coins = Scene.Score.coinOwned;
+		Host.Run(0.5f);
+		Assert.True(bird.position.x < x - 2);
+		// The lowest bird flies into the standing rider.
+		Assert.True(Until(() => Scene.Score.coinOwned != coins, 5));
+		Assert.Equal(coins + 5, Scene.Score.coinOwned);
+		Assert.Contains("\"Coins +5\"", Commands.View());
+		Assert.True(Until(() => group == null, 7));
+		// The next group came 5-15 s (whole seconds from a truncated time) after the first.
+		Assert.True(Until(() => Group() != null, 8));
+		Assert.InRange(Time.timeSinceLevelLoad - spawned, 4, 15.1f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ShotsKnockAnAiRiderOffButNeverTheShooterAndPayForEachBird()
+	{
+		Race("wait 0.5", "key W");
+		GameObject bullet = Bullet();
+		Assert.NotNull(bullet);
+		Assert.Equal(Scene.Bigfoot, bullet.GetComponent<BulletHandler>().shootingGameObject);
+		// The AI riders start behind and run into it; the shooter is passed over.
+		CarController2D hit = null;
+		Assert.True(Until(() => (hit = AiRiders().FirstOrDefault(c => c.playerState == CarController2D.PlayerStates.Die)) != null, 3));
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+		Assert.True(hit.CharacterDragable.activeSelf);
+		Assert.True(bullet.GetComponent<BulletHandler>().effect.activeSelf);
+		Assert.True(Until(() => hit.playerState == CarController2D.PlayerStates.Running, 2.2f));
+		Assert.False(hit.transform.FindChild("2D ragdoll side view_DragAI").gameObject.activeSelf);
+		Assert.True(bullet == null);
+
+		// With nobody in its way it flies out its lifetime (3 s) and goes.
+		Play.Do("wait 1", "key W");
+		bullet = Bullet();
+		Host.Run(2.6f);
+		Assert.True(bullet != null && !bullet.GetComponent<BulletHandler>().effect.activeSelf);
+		Host.Run(0.4f);
+		Assert.True(bullet == null);
+
+		// A shot through a bird group pays 5 for every bird in it.
+		Assert.True(Until(() => Group() != null, 16));
+		int coins = Scene.Score.coinOwned, birds = Group().GetComponentsInChildren<BirdsAnimationController>().Length;
+		Play.Do("key W");
+		Assert.True(Until(() => Scene.Score.coinOwned != coins, 3));
+		Assert.Equal(coins + 5 * birds, Scene.Score.coinOwned);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BulletSkipsItsShooterHitsTheOthersAndBlastsOnGround()
+	{
+		Race("wait 3");
+		// The AI riders ride together, well ahead.
+		CarController2D[] ai = AiRiders();
+		ShootController.pInstance.Shoot(ai[0].transform.position, Vector3.zero, ai[0].gameObject);
+		Host.Run(0.1f);
+		Assert.Equal(new[] { CarController2D.PlayerStates.Running, CarController2D.PlayerStates.Die, CarController2D.PlayerStates.Die }, ai.Select(c => c.playerState));
+		ShootController.pInstance.Shoot(Scene.Bigfoot.transform.position, Vector3.zero, Scene.Bigfoot);
+		Host.Run(0.1f);
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+		ShootController.pInstance.Shoot(Scene.Bigfoot.transform.position, Vector3.zero, ai[0].gameObject);
+		Host.Run(0.1f);
+		Assert.Equal(CarController2D.PlayerStates.Die, Scene.Motor.playerState);
+
+		ShootController.pInstance.Shoot(new Vector3(5, 1, 0), Vector3.down, Scene.Bigfoot);
+		GameObject bullet = Host.SceneObjects().Last(g => g.name == "bullet(Clone)");
+		Host.Run(0.3f);
+		Assert.True(bullet.GetComponent<BulletHandler>().effect.activeSelf);
+		Assert.Null(bullet.transform.FindChild("CFX_FlameB"));
+	}
+
+	[Fact]
+	public void BubbleShowsFadesAndLiftsTheRiderForThreeSeconds()
+	{
+		Race("wait 1");
+		SpriteRenderer shield = Scene.Bigfoot.transform.FindChild("BubbleShield").GetComponent<SpriteRenderer>();
+		Play.Do("key LeftShift", "key LeftShift");
+		Assert.True(shield.enabled);
+		Assert.Equal(1, Scene.BubbleObj.GetComponent<Bouncing>().Count);
+		Play.Do("wait 36");
+		Assert.False(shield.enabled);
+		Assert.Contains("\"1\"", Commands.View());
+		Play.Do("wait 1");
+		Assert.Equal(0, Scene.BubbleIcon.transform.localPosition.x);
+
+		// The icon's booster lifts the bike one unit and lets it down after 3 s.
+		float y = Scene.Bigfoot.transform.position.y;
+		Play.Do("click BubbleIcon");
+		Assert.Equal(y + 1, Scene.Bigfoot.transform.position.y, 1);
+		Assert.False(Scene.BubbleObj.GetComponent<Rigidbody2D>().isKinematic);
+		Play.Do("wait 3.1");
+		Assert.Equal(y, Scene.Bigfoot.transform.position.y, 1);
+		Assert.True(Scene.BubbleObj.GetComponent<Rigidbody2D>().isKinematic);
+
+		// After a crash it only slides the icon out (no charges are left to show a bubble).
+		Scene.Bigfoot.GetComponentInChildren<BodyTrigger_>().PlayerCrashed();
+		y = Scene.Bigfoot.transform.position.y;
+		Scene.BubbleIcon.transform.localPosition = new Vector3(100, 0, 0);
+		Play.Do("click BubbleIcon", "wait 1");
+		Assert.Equal(y, Scene.Bigfoot.transform.position.y, 1);
+		Assert.True(Scene.BubbleObj.GetComponent<Rigidbody2D>().isKinematic);
+		Assert.Equal(200, Scene.BubbleIcon.transform.localPosition.x);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BubbleHasTwoChargesAndNoneWhileOneIsUp()
+	{
+		Play.Start();
+		Bouncing bouncing = Scene.BubbleObj.GetComponent<Bouncing>();
+		bouncing.ApplyBubbleBooster();
+		bouncing.ApplyBubbleBooster();
+		Assert.Equal(1, bouncing.Count);
+		Bouncing.isEnabled = false;
+		bouncing.ApplyBubbleBooster();
+		Bouncing.isEnabled = false;
+		bouncing.ApplyBubbleBooster();
+		Assert.Equal(0, bouncing.Count);
+		Assert.False(Bouncing.isEnabled);
+	}
+
+	[Fact]
+	public void DebugOverlayKillsTheRiderAndRestartReloads()
+	{
+		Assert.Contains("GUI: [Kill] [Restart]", Race("wait 1"));
+		Play.Do("click Kill");
+		Assert.False(Scene.Bigfoot.activeSelf);
+		Assert.False(Scene.Bigfoot.transform.FindChild("BackWheelPivot/BackWheel").gameObject.activeSelf);
+		Assert.False(Scene.Bigfoot.transform.FindChild("FrontWheelPivot/FrontWheel").gameObject.activeSelf);
+		// The AI riders keep theirs.
+		Assert.All(AiRiders(), ai => Assert.True(ai.GetComponentInChildren<BackWheel>().gameObject.activeSelf && ai.GetComponentInChildren<FrontWheel>().gameObject.activeSelf));
+		string view = Play.Do("click Restart", "wait 1");
+		Assert.Contains("Main_Menu", view);
+		Assert.True(GameObject.Find("Bigfoot").activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+}
