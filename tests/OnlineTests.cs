@@ -124,14 +124,25 @@ public class OnlineTests : IDisposable
 		Run(3.5f, rival, 0);
 		Assert.True(RetainedUserPicksScript.Instance.isMPGameStarted);
 
-		// The rival's falls and respawns are mirrored; so are ours.
+		// The rival's falls and respawns are mirrored.
 		rival.Send('D');
 		Until(() => Commands.View().Contains("Rival fell Down") && Commands.View().Contains("fallen"), rival);
 		rival.Send('R');
 		Until(() => Opponent().rider.activeSelf, rival);
-		Scene.Bigfoot.GetComponentInChildren<BodyTrigger_>().PlayerCrashed();
+
+		// The rival's shot knocks us off: it hears our fall, the hit and, after the 3-2-1, our respawn.
+		rival.Send('S', -3f, 1f, 1f, 0f);
 		Until(() => rival.Got.Any(p => p[1] == 'R'), rival);
-		Assert.Contains(rival.Got, p => p[1] == 'D');
+		Assert.Equal("DAR", string.Concat(rival.Got.Where(p => p[1] != 'U').Select(p => (char)p[1])));
+
+		// Our shot reaches the rival; its hit shows on the opponent bike.
+		Run(0.6f, rival, 0);
+		Play.Do("key W");
+		Until(() => rival.Got.Any(p => p[1] == 'S'), rival);
+		byte[] shot = rival.Got.First(p => p[1] == 'S');
+		Assert.Equal(new[] { 18f, 1f, 0f }, new[] { shot.Length, BitConverter.ToSingle(shot, 10), BitConverter.ToSingle(shot, 14) });
+		rival.Send('A');
+		Until(() => Opponent().blastEffect.activeSelf, rival);
 
 		// We ride past the rival; the opponent bike stands where the rival says.
 		Throttle(true);
