@@ -328,10 +328,15 @@ public static partial class Scene
 		return ragdoll;
 	}
 
-	/// <summary>Ground height of a track: flat at the start, then hills.</summary>
+	/// <summary>
+	/// Ground height of a track: flat at the start, then hills, with a ramp at x 40-48 whose lip
+	/// drops 7 to the ground beyond: a jump where both wheels leave the ground.
+	/// </summary>
 	public static float Height(float x, float hills)
 	{
-		return x < 30 ? 0 : 2.5f * (1 - Mathf.Cos((x - 30) * hills));
+		float ground = x < 30 ? 0 : 2.5f * (1 - Mathf.Cos((x - 30) * hills));
+		if (x >= 40 && x < 48) return ground + (x - 40) * 5 / 8;
+		return x >= 48 && x < 70 ? ground - 2 : ground;
 	}
 
 	/// <summary>
@@ -342,12 +347,12 @@ public static partial class Scene
 	{
 		GameObject root = Build.Obj(name);
 		root.tag = "Ground";
-		for (float x = -20; x < length + 80; x += 2)
+		// Narrower pieces on the ramp, so its steps are small.
+		for (float x = -20, w = 2; x < length + 80; x += w, w = x >= 38 && x < 48 ? 1 : 2)
 		{
-			// A dip at x 20-26: over it the bike leaves the ground (and a slow one climbs out).
-			GameObject piece = Build.Obj("Ground", root, x + 1, Height(x + 1, hills) - (x >= 20 && x < 26 ? 11 : 10));
+			GameObject piece = Build.Obj("Ground", root, x + w / 2, Height(x + w / 2, hills) - 10);
 			piece.layer = 8;
-			piece.Add<BoxCollider2D>().size = new Vector2(2, 20);
+			piece.Add<BoxCollider2D>().size = new Vector2(w, 20);
 		}
 		GameObject coins = Build.Obj("CoinHolder", root);
 		for (float x = 15; x < length - 10; x += 8)

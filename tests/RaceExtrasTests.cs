@@ -35,33 +35,20 @@ public class RaceExtrasTests
 	}
 
 	[Fact]
-	public void FlipAndAirPayInTheBubbleAndTheDipIsAShortHop()
+	public void OffTheRampALeanedFlipAndTheAirPay()
 	{
-		Race("wait 1");
-		int coins = Scene.Score.coinOwned;
-		// The bubble holds the bike up; leaning back turns it past 200°.
-		string view = Play.Do("click BubbleIcon", "press Back 0.8");
-		Assert.Contains("\"Flip Bonus +50\"", view);
-		Assert.Equal(coins + 50, Scene.Score.coinOwned);
-		Assert.DoesNotContain("Flip Bonus", Play.Do("wait 1"));
-		Assert.True(Until(() => Flips.airBonusText.text != "", 2));
-		Assert.Contains("\"Air Bonus +10\"", Commands.View());
-		Assert.Equal(coins + 60, Scene.Score.coinOwned);
-
-		// Over the dip (x 20-26) both wheels leave the ground for a few steps: that pays nothing.
-		Play.Do("wait 3");
-		coins = Scene.Score.coinOwned;
-		int picked = Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked, airs = Flips.air_points, run = 0, longest = 0;
+		Race("wait 0.6");
+		int coins = Scene.Score.coinOwned, picked = Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked;
 		UICamera.Press(Commands.Find("Throttle"), true);
-		Until(() =>
-		{
-			run = Flips.onAir && Scene.Bigfoot.transform.position.x > 20 ? run + 1 : 0;
-			longest = Math.Max(longest, run);
-			return Scene.Bigfoot.transform.position.x > 30;
-		}, 6);
-		Assert.True(longest >= 3);
-		Assert.Equal(coins + Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked - picked, Scene.Score.coinOwned);
-		Assert.Equal(airs, Flips.air_points);
+		// Off the ramp's lip (x 48) both wheels leave the ground.
+		Assert.True(Until(() => Flips.onAir && Scene.Bigfoot.transform.position.x > 48, 6));
+		UICamera.Press(Commands.Find("Throttle"), false);
+		Assert.Contains("\"Flip Bonus +50\"", Play.Do("press Back 1.1"));
+		Assert.True(Until(() => Flips.airBonusText.text != "", 1));
+		Assert.Contains("\"Air Bonus +10\"", Commands.View());
+		Assert.Equal(coins + 60 + Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked - picked, Scene.Score.coinOwned);
+		Assert.DoesNotContain("Flip Bonus", Play.Do("wait 1"));
+		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -153,7 +140,7 @@ public class RaceExtrasTests
 		Assert.True(bullet == null);
 
 		// With nobody in its way it flies out its lifetime (3 s) and goes.
-		Play.Do("wait 1", "key W");
+		Play.Do("wait 3", "key W");
 		bullet = Bullet();
 		Host.Run(2.6f);
 		Assert.True(bullet != null && !bullet.GetComponent<BulletHandler>().effect.activeSelf);

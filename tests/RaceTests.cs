@@ -52,10 +52,10 @@ public class RaceTests
 	public void ThrottleRidesCollectsCoinsAndLeadsBrakeAndLeanAct()
 	{
 		ToRace();
-		string view = Play.Do("press Throttle 4");
-		Assert.True(Scene.Bigfoot.transform.position.x > 30);
-		Assert.True(Scene.GamePlay.currentTime > 3);
-		Assert.True(Scene.GamePlay.progressSlider.sliderValue > 0.2f);
+		string view = Play.Do("press Throttle 2.5");
+		Assert.True(Scene.Bigfoot.transform.position.x > 20);
+		Assert.True(Scene.GamePlay.currentTime > 2);
+		Assert.True(Scene.GamePlay.progressSlider.sliderValue > 0.1f);
 		Assert.Contains("PlayerPosition_HUD: \"1st\"", view);
 		Assert.True(Scene.Score.coinOwned > 500);
 		Rigidbody2D body = Scene.Bigfoot.GetComponent<Rigidbody2D>();

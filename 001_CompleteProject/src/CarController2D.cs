@@ -62,7 +62,7 @@ public class CarController2D : MonoBehaviour {
 	public float maxSpeed = 14f;
 	public float braking = 25f;
 	public float rolling = 2f;
-	public float gravity = 25f;
+	public float gravity = 15f;
 	public float leanRate = 150f;
 	public float airLeanRate = 300f;
 	public float wheelRadius = 0.5f;
@@ -127,7 +127,9 @@ public class CarController2D : MonoBehaviour {
 		if (frontOn || backOn)
 		{
 			// Along the ground under the wheels, whatever the lean.
-			Vector2 along = frontBelow && backBelow ? new Vector2(front.position.x - back.position.x, frontGround - backGround).normalized : (Vector2)transform.right;
+			// Along the ground under both wheels; on one wheel (a wheelie, an edge) on the way it goes.
+			Vector2 along = frontOn && backOn ? new Vector2(front.position.x - back.position.x, frontGround - backGround).normalized
+				: velocity.sqrMagnitude > 0.01f ? velocity.normalized : (Vector2)transform.right;
 			float speed = Vector2.Dot(velocity, along);
 			if (drive && playerInput.throttle)
 				speed += acceleration * dt;
@@ -141,15 +143,16 @@ public class CarController2D : MonoBehaviour {
 			else if (frontOn && backOn)
 				// Settles onto the slope under both wheels.
 				Turn(back.position, Mathf.Clamp(Mathf.DeltaAngle(transform.eulerAngles.z, Mathf.Atan2(along.y, along.x) * Mathf.Rad2Deg), -leanRate * dt, leanRate * dt));
+			// The unsupported end sinks.
 			else if (backOn)
-				Turn(back.position, -leanRate * dt);
+				Turn(back.position, -leanRate / 2 * dt);
 			else
-				Turn(front.position, leanRate * dt);
+				Turn(front.position, leanRate / 2 * dt);
 			// The wheel that needs it most rests on the ground, and none is inside it.
 			float lift = float.MinValue;
 			if (Ground(front.position, out frontGround)) lift = frontGround + wheelRadius - 0.02f - front.position.y;
 			if (Ground(back.position, out backGround)) lift = Mathf.Max(lift, backGround + wheelRadius - 0.02f - back.position.y);
-			if (lift > float.MinValue && lift < 0.2f + wheelRadius)
+			if (lift > float.MinValue && lift < 2.5f)
 				transform.position += new Vector3(0, lift, 0);
 		}
 		else

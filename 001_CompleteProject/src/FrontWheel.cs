@@ -26,7 +26,7 @@ public class FrontWheel : MonoBehaviour {
 		}
 	}
 
-	void OnCollisionEnter2D (Collision2D col)
+	void OnCollisionStay2D (Collision2D col)
 	{
 		if (col.collider.transform.parent != null && col.collider.transform.parent.CompareTag ("Ground") )
 		{

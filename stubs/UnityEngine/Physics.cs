@@ -265,10 +265,11 @@ namespace UnityEngine
 					now[a.id < b.id ? (a, b) : (b, a)] = a.isTrigger || b.isTrigger;
 				}
 			}
-			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in now)
-				Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, touching.ContainsKey(pair.Key) ? "Stay" : "Enter");
+			// Pairs that parted first, so a contact that goes on is the last word of the step.
 			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in touching)
 				if (!now.ContainsKey(pair.Key)) Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
+			foreach (KeyValuePair<(Collider2D, Collider2D), bool> pair in now)
+				Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, touching.ContainsKey(pair.Key) ? "Stay" : "Enter");
 			touching = now;
 		}
 
