@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// The leaderboards: the level panel in the level menu's play pop-up (LevelPanelScript: the level,
 /// best lap, stars and the score server's top three through LeaderBoard), the ranking screen
 /// (RankingScript over the scores service, its row asset and the Facebook login panel), the scores
-/// service object and the game's glue objects.
+/// service object.
 /// </summary>
 public static partial class Scene
 {
@@ -17,9 +17,6 @@ public static partial class Scene
 	static partial void Leaderboards()
 	{
 		Build.Obj("VMSocialApiManager").Add<VMSocialApiManager>();
-		Build.Obj("HCBRDataLoader").Add<HCBRDataLoader>();
-		Build.Obj("HCBRFacebookManager").Add<HCBRFacebookManager>();
-		Build.Obj("HCBRVMSocialApiData").Add<HCBRVMSocialApiData>();
 		LevelPanelPart();
 		RankingPart();
 	}

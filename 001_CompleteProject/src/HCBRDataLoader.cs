@@ -5,40 +5,17 @@ using System.Collections.Generic;
 /// Game data for the scores service, and the join that hands each of its ranking answers to the
 /// ranking screen. Instance is created on first access and kept by DontDestroyOnLoad.
 /// </summary>
-public class HCBRDataLoader : MonoBehaviour {
-
-	private static HCBRDataLoader mInstance = null;
-	public static HCBRDataLoader Instance
-	{
-		get
-		{
-			if (mInstance == null)
-			{
-				GameObject go = new GameObject("HCBRDataLoader");
-				mInstance = go.AddComponent<HCBRDataLoader>();
-				DontDestroyOnLoad(go);
-			}
-			return mInstance;
-		}
-	}
+public class HCBRDataLoader : KeptInstance<HCBRDataLoader> {
 
 	// Off-game ranks loaded so far.
 	private long numScoresOffgameRanks;
 	// The scores service this listens to; each scene brings its own.
 	private VMSocialApiManager joined;
 
-	void Awake()
+	protected override void Awake()
 	{
-		if (mInstance == null)
-		{
-			mInstance = this;
-			DontDestroyOnLoad(gameObject);
-			Join();
-		}
-		else if (mInstance != this)
-		{
-			Destroy(gameObject);
-		}
+		base.Awake();
+		Join();
 	}
 
 	void OnLevelWasLoaded(int level)
@@ -48,7 +25,7 @@ public class HCBRDataLoader : MonoBehaviour {
 
 	private void Join()
 	{
-		if (mInstance != this || VMSocialApiManager.Instance == null || VMSocialApiManager.Instance == joined)
+		if (Instance != this || VMSocialApiManager.Instance == null || VMSocialApiManager.Instance == joined)
 			return;
 		joined = VMSocialApiManager.Instance;
 		joined.OnRankingsAvailable += OnRankingsAvailable;

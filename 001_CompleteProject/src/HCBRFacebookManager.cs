@@ -7,40 +7,12 @@ using Facebook.Unity;
 /// Facebook login for the ranking screen, and the friends' pictures. Instance is created on first
 /// access and kept by DontDestroyOnLoad.
 /// </summary>
-public class HCBRFacebookManager : MonoBehaviour {
-
-	private static HCBRFacebookManager mInstance = null;
-	public static HCBRFacebookManager Instance
-	{
-		get
-		{
-			if (mInstance == null)
-			{
-				GameObject go = new GameObject("HCBRFacebookManager");
-				mInstance = go.AddComponent<HCBRFacebookManager>();
-				DontDestroyOnLoad(go);
-			}
-			return mInstance;
-		}
-	}
+public class HCBRFacebookManager : KeptInstance<HCBRFacebookManager> {
 
 	// The access token of the logged-in user; null until logged in.
 	public string Token { get; private set; }
 
 	public bool IsLoggedIn { get; private set; }
-
-	void Awake()
-	{
-		if (mInstance == null)
-		{
-			mInstance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-		else if (mInstance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
 
 	/// <summary>
 	/// Logs in; calls onSuccess, onFailed (refused or cancelled) or onError.

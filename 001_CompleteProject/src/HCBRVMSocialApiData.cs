@@ -4,37 +4,9 @@ using UnityEngine;
 /// The player's own data for the scores service: the Facebook picture shown on the player's
 /// ranking row. Instance is created on first access and kept by DontDestroyOnLoad.
 /// </summary>
-public class HCBRVMSocialApiData : MonoBehaviour {
-
-	private static HCBRVMSocialApiData mInstance = null;
-	public static HCBRVMSocialApiData Instance
-	{
-		get
-		{
-			if (mInstance == null)
-			{
-				GameObject go = new GameObject("HCBRVMSocialApiData");
-				mInstance = go.AddComponent<HCBRVMSocialApiData>();
-				DontDestroyOnLoad(go);
-			}
-			return mInstance;
-		}
-	}
+public class HCBRVMSocialApiData : KeptInstance<HCBRVMSocialApiData> {
 
 	private Sprite picture;
-
-	void Awake()
-	{
-		if (mInstance == null)
-		{
-			mInstance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-		else if (mInstance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
 
 	/// <summary>
 	/// The player has logged in to Facebook, so their picture can be fetched.

@@ -8,7 +8,7 @@ using GooglePlayGames.BasicApi.Multiplayer;
 /// The online race through a Google Play real-time room. Instance is created on first access and
 /// kept by DontDestroyOnLoad, since the room outlives the scene load that starts the race.
 /// </summary>
-public class MultiplayerController : MonoBehaviour, IRoomListener {
+public class MultiplayerController : KeptInstance<MultiplayerController>, IRoomListener {
 
 	// Packet sizes in bytes: version (1) and type (1), then the payload.
 	public readonly int _updateMessageLength = 26;   // 'U': message number, pos x/y, vel x/y, rot z
@@ -26,34 +26,6 @@ public class MultiplayerController : MonoBehaviour, IRoomListener {
 
 	private string myParticipantId;
 	private List<Participant> allPlayers = new List<Participant>();
-
-	private static MultiplayerController mInstance = null;
-	public static MultiplayerController Instance
-	{
-		get
-		{
-			if (mInstance == null)
-			{
-				GameObject go = new GameObject("MultiplayerController");
-				mInstance = go.AddComponent<MultiplayerController>();
-				DontDestroyOnLoad(go);
-			}
-			return mInstance;
-		}
-	}
-
-	void Awake()
-	{
-		if (mInstance == null)
-		{
-			mInstance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-		else if (mInstance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
 
 	// Null until we are in a room.
 	public string GetMyParticipantId()

@@ -7,7 +7,7 @@ using GooglePlayGames.BasicApi.Nearby;
 /// The online race over nearby connections. Instance is created on first access and kept by
 /// DontDestroyOnLoad, since the connections outlive the scene load that starts the race.
 /// </summary>
-public class NearByPlayerController : MonoBehaviour, INearbyListener {
+public class NearByPlayerController : KeptInstance<NearByPlayerController>, INearbyListener {
 
 	// Largest payloads, in bytes, of a reliable and of an unreliable message.
 	public readonly int _reliableMsgLength = 4096;
@@ -24,34 +24,6 @@ public class NearByPlayerController : MonoBehaviour, INearbyListener {
 
 	private string myEndPointId;
 	private List<EndpointDetails> allEndPoints = new List<EndpointDetails>();
-
-	private static NearByPlayerController mInstance = null;
-	public static NearByPlayerController Instance
-	{
-		get
-		{
-			if (mInstance == null)
-			{
-				GameObject go = new GameObject("NearByPlayerController");
-				mInstance = go.AddComponent<NearByPlayerController>();
-				DontDestroyOnLoad(go);
-			}
-			return mInstance;
-		}
-	}
-
-	void Awake()
-	{
-		if (mInstance == null)
-		{
-			mInstance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-		else if (mInstance != this)
-		{
-			Destroy(gameObject);
-		}
-	}
 
 	// Null until we are connected.
 	public string GetMyEndPointId()

@@ -6,25 +6,15 @@ namespace SmartLocalization
 	/// The language the player picked, and the texts in it. pInstance is created on first access
 	/// and kept by DontDestroyOnLoad, so no scene object is needed.
 	/// </summary>
-	public class Selected_locale : MonoBehaviour
+	public class Selected_locale : KeptInstance<Selected_locale>
 	{
 		// PlayerPrefs key holding the chosen language code; English when unset.
 		public const string LanguageKey = "Language";
 		public const string DefaultLanguage = "en";
 
-		private static Selected_locale mInstance = null;
 		public static Selected_locale pInstance
 		{
-			get
-			{
-				if (mInstance == null)
-				{
-					GameObject go = new GameObject("Selected_locale");
-					mInstance = go.AddComponent<Selected_locale>();
-					DontDestroyOnLoad(go);
-				}
-				return mInstance;
-			}
+			get { return Instance; }
 		}
 
 		private LanguageManager languageManager;
@@ -39,19 +29,6 @@ namespace SmartLocalization
 				if (languageManager == null)
 					languageManager = new LanguageManager(SavedLanguage());
 				return languageManager;
-			}
-		}
-
-		void Awake()
-		{
-			if (mInstance == null)
-			{
-				mInstance = this;
-				DontDestroyOnLoad(gameObject);
-			}
-			else if (mInstance != this)
-			{
-				Destroy(gameObject);
 			}
 		}
 
