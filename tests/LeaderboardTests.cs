@@ -27,11 +27,9 @@ public class LeaderboardTests : IDisposable
 		Environment.SetEnvironmentVariable("SCORE_SERVER_ADDRESS", "http://127.0.0.1:" + port + "/");
 	}
 
-	// The Facebook stand-in keeps its login for the whole test run: left logged out, as it starts.
 	public void Dispose()
 	{
 		server.Dispose();
-		typeof(FB).GetProperty("IsLoggedIn").SetValue(null, false);
 	}
 
 	static readonly string NL = Environment.NewLine;
@@ -201,10 +199,9 @@ public class LeaderboardTests : IDisposable
 		Assert.Equal("00:00:01", Scene.Ranking.FormatTime(0.01f));
 	}
 
-	// The Facebook and scores service stand-ins keep their login for the whole test run.
+	// The scores service stand-in keeps its users for the whole test run.
 	static void ForgetFacebookLogin()
 	{
-		typeof(FB).GetProperty("IsLoggedIn").SetValue(null, false);
 		VMSocialApiManager.Instance.UserLoginData.IsFacebookLoggedIn = false;
 	}
 }

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Facebook.Unity;
+using GoogleMobileAds.Api;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -19,6 +22,11 @@ public static class Play
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Application.OpenedUrls.Clear();
 		EtceteraAndroid.Toasts.Clear();
+		// What a device keeps for the whole run the stand-ins keep for the test run: each test starts anew.
+		typeof(FB).GetProperty("IsLoggedIn").SetValue(null, false);
+		typeof(RewardBasedVideoAd).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		GoogleAnalyticsV4.Events.Clear();
+		GoogleAnalyticsV4.Screens.Clear();
 		UnityEngine.Random.InitState(1);
 		Scene.Register(options);
 		Host.LoadScene(0);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CompleteProject;
 using Facebook.Unity;
 using GoogleMobileAds.Api;
@@ -12,14 +11,8 @@ using Xunit;
 /// <summary>J12–J14, J21, J22, J25: shop, free coins, share, notification, analytics, the ad purchase handler.</summary>
 public class ShopTests
 {
-	// The Facebook login and the rewarded video are process-wide, as on a device: each test starts
-	// logged out, with a fresh video, and past the name prompt.
 	static void Start()
 	{
-		typeof(FB).GetProperty("IsLoggedIn").GetSetMethod(true).Invoke(null, new object[] { false });
-		typeof(RewardBasedVideoAd).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		GoogleAnalyticsV4.Events.Clear();
-		GoogleAnalyticsV4.Screens.Clear();
 		Play.Start();
 		Play.PastNamePrompt();
 	}
