@@ -80,7 +80,7 @@ public class MenuTests
 		Play.Start();
 		Play.PastNamePrompt();
 		Play.Do("click MoreApps", "click RateApp");
-		Assert.Equal(new[] { "market://search?q=pub:ZenroNex", "market://details?id=com.zenronex.hillclimbing" }, Application.OpenedUrls);
+		Assert.Equal(new[] { GameConstants.More_APP_Link, GameConstants.Rate_APP_Link }, Application.OpenedUrls);
 		Play.Do("offline", "click RateApp");
 		Assert.Equal(2, Application.OpenedUrls.Count);
 		Assert.Equal("Active internet not found!", EtceteraAndroid.Toasts[0]);

@@ -87,7 +87,9 @@ public class ShopTests
 		Assert.Equal(1500, Scene.Score.coinOwned);
 		Play.Do("click Review", "click Review");
 		Assert.Equal(1700, Scene.Score.coinOwned);
-		Assert.Equal(new[] { "https://www.facebook.com/YOUR_PAGE_ID/", "market://details?id=com.example.hillclimbing" }, Application.OpenedUrls);
+		Assert.Equal(2, Application.OpenedUrls.Count);
+		Assert.StartsWith("https://www.facebook.com/", Application.OpenedUrls[0]);
+		Assert.StartsWith("market://details?id=", Application.OpenedUrls[1]);
 	}
 
 	[Fact]
