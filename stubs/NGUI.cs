@@ -52,8 +52,8 @@ public class UICamera : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	public bool pressed;
-	public void OnPress(bool isPressed) { pressed = isPressed; }
+	// A press only changes how the button looks; there is no look here.
+	public void OnPress(bool isPressed) { }
 }
 
 public class UIButtonScale : MonoBehaviour { }

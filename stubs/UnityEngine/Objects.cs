@@ -201,7 +201,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
 		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 

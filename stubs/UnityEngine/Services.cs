@@ -17,8 +17,6 @@ namespace UnityEngine
 		public static float time { get { return (float)Host.time; } }
 		public static float deltaTime { get { return Host.inFixed ? fixedDeltaTime : Host.deltaTime; } }
 		public static float timeSinceLevelLoad { get { return (float)(Host.time - Host.levelStart); } }
-		public static float unscaledTime { get { return (float)Host.unscaledTime; } }
-		public static int frameCount { get { return Host.frame; } }
 	}
 
 	public enum KeyCode
@@ -33,15 +31,13 @@ namespace UnityEngine
 	/// <summary>Fed by the host: a key or mouse button goes down at the start of the next frame.</summary>
 	public static class Input
 	{
-		static readonly HashSet<int> held = new HashSet<int>(), down = new HashSet<int>(), up = new HashSet<int>();
+		static readonly HashSet<int> held = new HashSet<int>(), down = new HashSet<int>();
 		static readonly List<KeyValuePair<int, bool>> pending = new List<KeyValuePair<int, bool>>();
 		const int Mouse = 100000;
 
 		public static bool GetKey(KeyCode key) { return held.Contains((int)key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains((int)key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains((int)key); }
 		public static bool GetMouseButton(int button) { return held.Contains(Mouse + button); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(Mouse + button); }
 
 		public static void SetKey(KeyCode key, bool isDown) { pending.Add(new KeyValuePair<int, bool>((int)key, isDown)); }
 		public static void SetMouseButton(int button, bool isDown) { pending.Add(new KeyValuePair<int, bool>(Mouse + button, isDown)); }
@@ -55,11 +51,11 @@ namespace UnityEngine
 				if (!changed.Add(p.Key)) continue;
 				pending.Remove(p);
 				if (p.Value && held.Add(p.Key)) down.Add(p.Key);
-				if (!p.Value && held.Remove(p.Key)) up.Add(p.Key);
+				if (!p.Value) held.Remove(p.Key);
 			}
 		}
-		internal static void EndFrame() { down.Clear(); up.Clear(); }
-		internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); pending.Clear(); }
+		internal static void EndFrame() { down.Clear(); }
+		internal static void Clear() { held.Clear(); down.Clear(); pending.Clear(); }
 	}
 
 	/// <summary>Kept in a file under the persistent data path, so progress survives a restart.</summary>
@@ -105,8 +101,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Set(key, "f", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "s", value); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -308,10 +302,9 @@ namespace UnityEngine
 		public bool loop, mute;
 		public float volume = 1f;
 		public bool isPlaying { get; private set; }
-		public AudioClip lastOneShot { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
+		public void PlayOneShot(AudioClip oneShot) { }
 	}
 
 	public class Texture2D : Object
