@@ -7,12 +7,8 @@ namespace Prime31
 {
 	public class ScheduledNotification
 	{
-		public int RequestCode;
 		public DateTime Time;
 		public string Title;
-		public string Subtitle;
-		public string TickerText;
-		public string ExtraData;
 	}
 
 	public static class EtceteraAndroid
@@ -30,12 +26,8 @@ namespace Prime31
 		public static void scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData, int requestCode)
 		{
 			ScheduledNotification n = new ScheduledNotification {
-				RequestCode = requestCode,
 				Time = DateTime.Now.AddSeconds(secondsFromNow),
-				Title = title,
-				Subtitle = subtitle,
-				TickerText = tickerText,
-				ExtraData = extraData
+				Title = title
 			};
 			Notifications[requestCode] = n;
 			Console.WriteLine("[Notification] #" + requestCode + " scheduled for " + n.Time + ": " + title);

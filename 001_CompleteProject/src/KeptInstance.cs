@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A component that exists once for the whole run: Instance is created on first access and kept
-/// across scene loads by DontDestroyOnLoad, and a later copy placed in a scene removes itself.
+/// across scene loads by DontDestroyOnLoad.
 /// </summary>
 public class KeptInstance<T> : MonoBehaviour where T : KeptInstance<T> {
 
@@ -27,10 +27,6 @@ public class KeptInstance<T> : MonoBehaviour where T : KeptInstance<T> {
 		{
 			mInstance = (T)this;
 			DontDestroyOnLoad(gameObject);
-		}
-		else if (mInstance != this)
-		{
-			Destroy(gameObject);
 		}
 	}
 }

@@ -9,7 +9,7 @@ using GooglePlayGames.BasicApi.Nearby;
 /// </summary>
 public class NearByPlayerController : KeptInstance<NearByPlayerController>, INearbyListener {
 
-	// Largest payloads, in bytes, of a reliable and of an unreliable message.
+	// Message buffer sizes, in bytes, of a reliable and of an unreliable message.
 	public readonly int _reliableMsgLength = 4096;
 	public readonly int _unReliableMsgLength = 1168;
 
@@ -99,41 +99,36 @@ public class NearByPlayerController : KeptInstance<NearByPlayerController>, INea
 	// Unreliable: sent every frame, a lost one is replaced by the next.
 	public void SendMyUpdate(byte[] message, List<string> recipients)
 	{
-		Send(message, recipients, _unReliableMsgLength);
+		Send(message, recipients);
 	}
 
 	public void SendTargetReached(byte[] message, List<string> recipients)
 	{
-		Send(message, recipients, _reliableMsgLength);
+		Send(message, recipients);
 	}
 
 	public void SendShoot(byte[] message, List<string> recipients)
 	{
-		Send(message, recipients, _reliableMsgLength);
+		Send(message, recipients);
 	}
 
 	public void SendRespawnOpponent(byte[] message, List<string> recipients)
 	{
-		Send(message, recipients, _reliableMsgLength);
+		Send(message, recipients);
 	}
 
 	public void SendFelldownOpponent(byte[] message, List<string> recipients)
 	{
-		Send(message, recipients, _reliableMsgLength);
+		Send(message, recipients);
 	}
 
 	public void SendAttackedByOpponent(byte[] message, List<string> recipients)
 	{
-		Send(message, recipients, _reliableMsgLength);
+		Send(message, recipients);
 	}
 
-	void Send(byte[] message, List<string> recipients, int maxLength)
+	void Send(byte[] message, List<string> recipients)
 	{
-		if (message.Length > maxLength)
-		{
-			Debug.LogError("Nearby message of " + message.Length + " bytes is over " + maxLength);
-			return;
-		}
 		PlayGamesPlatform.Instance.Nearby.Send(recipients, message);
 	}
 

@@ -3,13 +3,11 @@ using UnityEngine;
 namespace SmartLocalization
 {
 	/// <summary>
-	/// The language the player picked, and the texts in it. pInstance is created on first access
+	/// The game's language and the texts in it. pInstance is created on first access
 	/// and kept by DontDestroyOnLoad, so no scene object is needed.
 	/// </summary>
 	public class Selected_locale : KeptInstance<Selected_locale>
 	{
-		// PlayerPrefs key holding the chosen language code; English when unset.
-		public const string LanguageKey = "Language";
 		public const string DefaultLanguage = "en";
 
 		public static Selected_locale pInstance
@@ -20,14 +18,14 @@ namespace SmartLocalization
 		private LanguageManager languageManager;
 
 		/// <summary>
-		/// Texts of the saved language, loaded on first use.
+		/// Texts of the default language, loaded on first use.
 		/// </summary>
 		public LanguageManager thisLanguageManager
 		{
 			get
 			{
 				if (languageManager == null)
-					languageManager = new LanguageManager(SavedLanguage());
+					languageManager = new LanguageManager(DefaultLanguage);
 				return languageManager;
 			}
 		}
@@ -43,13 +41,6 @@ namespace SmartLocalization
 			string value = thisLanguageManager.GetTextValue(label.text);
 			if (!string.IsNullOrEmpty(value))
 				label.text = value;
-		}
-
-		string SavedLanguage()
-		{
-			if (PlayerPrefs.HasKey(LanguageKey) && !string.IsNullOrEmpty(PlayerPrefs.GetString(LanguageKey)))
-				return PlayerPrefs.GetString(LanguageKey);
-			return DefaultLanguage;
 		}
 	}
 }

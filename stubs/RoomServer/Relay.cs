@@ -39,8 +39,6 @@ namespace RoomServer
 			return (IPEndPoint)listener.LocalEndpoint;
 		}
 
-		public void Stop() { listener.Stop(); }
-
 		void Accept()
 		{
 			try

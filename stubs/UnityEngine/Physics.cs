@@ -63,9 +63,7 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider;
-		public Collider2D otherCollider;
 		public ContactPoint2D[] contacts;
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 	}
@@ -291,7 +289,7 @@ namespace UnityEngine
 		{
 			object arg = trigger ? (object)other : new Collision2D
 			{
-				collider = other, otherCollider = self,
+				collider = other,
 				contacts = new[] { new ContactPoint2D { point = point, normal = ((Vector2)(self.bounds.center - other.bounds.center)).normalized } }
 			};
 			string method = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
