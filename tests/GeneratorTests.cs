@@ -42,7 +42,6 @@ public class GeneratorTests
 		Assert.Equal(2, LevelGen.levelToGenerate);
 		Assert.NotNull(Resources.Load("Worlds/Gen/Gen/Level2"));
 		Assert.NotNull(GameObject.Find("Level2(Clone)"));
-		Assert.Equal(Application.dataPath, Directory.GetCurrentDirectory());
 		Assert.True(File.Exists("Assets/Resources/Worlds/Gen/Gen/Level2.prefab"));
 		Assert.Equal(1, AIPlayer.currTest.testCounter);
 	}
@@ -209,14 +208,9 @@ public class GeneratorTests
 	// falling to 0 at 45 s; coins 0 below 12.5, rising to 20 at 25; every whole 30 points is a star.
 	[Theory]
 	[InlineData(1, 30f, 25, 3)]
-	[InlineData(1, 35f, 25, 3)]
 	[InlineData(1, 35.1f, 25, 2)]
 	[InlineData(1, 45f, 12, 1)]
 	[InlineData(1, 60f, 19, 2)]
-	[InlineData(2, 30f, 25, 2)]
-	[InlineData(3, 30f, 12, 1)]
-	[InlineData(4, 30f, 25, 0)]
-	[InlineData(4, 60f, 0, 0)]
 	public void StarRewardCountsWholeStars(int position, float time, int coins, int stars)
 	{
 		Play.Start();

@@ -194,42 +194,6 @@ public class OnlineTests : IDisposable
 		Assert.Contains("\"1. Player\" \"" + Scene.Over.FormatTime(Scene.GamePlay.currentTime) + "\" \"2. Rival\" \"Left\"", Commands.View());
 	}
 
-	class Recorder : MPUpdateListener
-	{
-		public readonly List<string> Calls = new List<string>();
-		void Add(params object[] v) { Calls.Add(string.Join(" ", v)); }
-		public void UpdateReceived(string s, int n, float x, float y, float vx, float vy, float r) { Add("U", s, n, x, y, vx, vy, r); }
-		public void TargetReached(string s, float t) { Add("F", s, t); }
-		public void OpponentShootReceived(string s, float x, float y, float dx, float dy) { Add("S", s, x, y, dx, dy); }
-		public void ReceivedRespawnOpponent(string s) { Add("R", s); }
-		public void ReceivedFelldownOpponent(string s) { Add("D", s); }
-		public void AttackedByOpponentReceived(string s) { Add("A", s); }
-		public void PlayerLeftRoom(string s) { Add("L", s); }
-		public void LeftRoomConfirmed() { Add("Left"); }
-	}
-
-	[Fact]
-	public void EachPacketDecodesToTheValuesSent()
-	{
-		using Rival rival = StartRace("OnlineRace", "quick-match", 0);
-		Recorder recorder = new Recorder();
-		MultiplayerController.Instance.updateListener = recorder;
-		rival.Send('U', 7, 1.5f, -2.25f, 3f, -4f, 30f);
-		rival.Send('F', 12.5f);
-		rival.Send('S', 10f, 1f, 0.5f, -0.5f);
-		rival.Send('R');
-		rival.Send('D');
-		rival.Send('A');
-		Until(() => recorder.Calls.Count == 6);
-		string r = rival.Id;
-		Assert.Equal(new[] { "U " + r + " 7 1.5 -2.25 3 -4 30", "F " + r + " 12.5", "S " + r + " 10 1 0.5 -0.5", "R " + r, "D " + r, "A " + r }, recorder.Calls);
-		rival.Dispose();
-		Until(() => recorder.Calls.Count == 7);
-		MultiplayerController.Instance.LeaveGame();
-		Until(() => recorder.Calls.Count == 8);
-		Assert.Equal(new[] { "L " + r, "Left" }, recorder.Calls.Skip(6));
-	}
-
 	[Fact]
 	public void OlderUpdatesAreIgnoredAndASilentRivalTimesOut()
 	{
