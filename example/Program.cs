@@ -14,6 +14,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		bool fast = args.Contains("--fast");
+		// Unset, the score server is asked on this machine, at the port the README gives it.
+		Environment.SetEnvironmentVariable("SCORE_SERVER_ADDRESS", Environment.GetEnvironmentVariable("SCORE_SERVER_ADDRESS") ?? "http://127.0.0.1:5081/");
 		Scene.Register(args);
 		Host.RealTime = !fast;
 		Host.LoadScene(0);
