@@ -35,6 +35,14 @@ public class LeaderboardTests : IDisposable
 	static readonly string NL = Environment.NewLine;
 	const string You = "\"1\" \"Ada  (YOU)\" ";
 
+	// Taps Leaderboard and runs frames until the board shows these rows ("": until it shows); the answer
+	// comes while frames go on.
+	static void Board(string rows)
+	{
+		Play.Do("click Leaderboard");
+		Assert.True(Play.Until(() => Commands.View().Contains("Leader: " + rows)), Commands.View());
+	}
+
 	static void OpenLevelOne()
 	{
 		Play.Start();
@@ -52,12 +60,10 @@ public class LeaderboardTests : IDisposable
 		Assert.Equal(new[] { "Game_Over_IMG_star_Active", "Game_Over_IMG_star_Active", "Game_Over_IMG_star_Normal" },
 			new[] { Scene.LevelPanel.stars[1].spriteName, Scene.LevelPanel.stars[2].spriteName, Scene.LevelPanel.stars[3].spriteName });
 
-		view = Play.Do("click Leaderboard");
-		Assert.Contains("Leader: \"1.\" \"???\" \"???\" \"2.\" \"???\" \"???\" \"3.\" \"???\" \"???\"", view);
+		Board("\"1.\" \"???\" \"???\" \"2.\" \"???\" \"???\" \"3.\" \"???\" \"???\"");
 
 		Scene.Leaders.SaveDataOnServer(1, 75.43f);
-		view = Play.Do("wait 0.1", "click Leaderboard");
-		Assert.Contains("Leader: \"1.\" \"Ada\" \"01:15:43\" \"2.\" \"???\" \"???\"", view);
+		Board("\"1.\" \"Ada\" \"01:15:43\" \"2.\" \"???\" \"???\"");
 
 		view = Play.Do("click Close");
 		Assert.Equal(600f, Scene.LeaderPanel.transform.localPosition.x);
@@ -70,12 +76,11 @@ public class LeaderboardTests : IDisposable
 	public void TopThreeAreTheLevelsBestTimesInOrder()
 	{
 		OpenLevelOne();
-		Play.Do("click Leaderboard");
+		Board("");
+		Scene.Leaders.SaveDataOnServer(2, 50f);
 		foreach (float lap in new[] { 80f, 62.5f, 90.1f, 70f })
 			Scene.Leaders.SaveDataOnServer(1, lap);
-		Scene.Leaders.SaveDataOnServer(2, 50f);
-		string view = Play.Do("wait 0.1", "click Leaderboard");
-		Assert.Contains("Leader: \"1.\" \"Ada\" \"01:02:50\" \"2.\" \"Ada\" \"01:10:00\" \"3.\" \"Ada\" \"01:20:00\"", view);
+		Board("\"1.\" \"Ada\" \"01:02:50\" \"2.\" \"Ada\" \"01:10:00\" \"3.\" \"Ada\" \"01:20:00\"");
 		Assert.Empty(Host.Errors);
 	}
 
@@ -87,11 +92,12 @@ public class LeaderboardTests : IDisposable
 		Assert.Contains("LeaderNoService: \"Leaderboard service not available\"", view);
 		Assert.DoesNotContain("Leader:", view);
 
-		Assert.Contains("Leader:", Play.Do("online", "click Leaderboard"));
+		Play.Do("online");
+		Board("");
 		server.Dispose();
-		view = Play.Do("click Leaderboard");
-		Assert.Contains("LeaderNoService:", view);
-		Assert.DoesNotContain("Leader:", view);
+		Play.Do("click Leaderboard");
+		Assert.True(Play.Until(() => Commands.View().Contains("LeaderNoService:")));
+		Assert.DoesNotContain("Leader:", Commands.View());
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Facebook.Unity;
 using GoogleMobileAds.Api;
 using Prime31;
@@ -38,6 +39,14 @@ public static class Play
 	{
 		foreach (string c in commands) Commands.Execute(c);
 		return Commands.View();
+	}
+
+	/// <summary>Runs frames a millisecond apart until the condition holds, as a web answer comes while frames go on; false after 5000.</summary>
+	public static bool Until(Func<bool> done)
+	{
+		for (int i = 0; i < 5000; i++, Thread.Sleep(1), Host.Frame())
+			if (done()) return true;
+		return false;
 	}
 
 	/// <summary>Leaves the first run behind: the name prompt cancelled.</summary>

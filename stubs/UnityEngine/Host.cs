@@ -511,7 +511,7 @@ namespace UnityEngine
 				if ((y is WaitForEndOfFrame) != endOfFrame) continue;
 				bool ready;
 				if (y is WaitForSeconds) ready = time >= c.resumeTime - 1e-9;
-				else if (y is WWW www) ready = www.WaitDone();
+				else if (y is WWW www) ready = www.isDone;
 				else if (y is Coroutine other) ready = other.done;
 				else ready = frame >= c.resumeFrame;
 				if (ready) Step(c);

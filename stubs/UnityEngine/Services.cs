@@ -282,12 +282,6 @@ namespace UnityEngine
 			}
 			catch (Exception e) { error = e.Message; }
 		}
-
-		internal bool WaitDone()
-		{
-			try { task.Wait(TimeSpan.FromSeconds(15)); } catch (Exception) { }
-			return true;
-		}
 	}
 
 	public class AudioClip : Object
