@@ -116,9 +116,9 @@ namespace UnityEngine
 	public static class Application
 	{
 		static string persistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
-			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in", "persistent");
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity-stand-in", "persistent");
 		static string data = Environment.GetEnvironmentVariable("UNITY_DATA_PATH")
-			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in", "data");
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity-stand-in", "data");
 
 		/// <summary>Set by the host (the start's offline/online commands).</summary>
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
