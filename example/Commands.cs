@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using GoogleMobileAds.Api;
 using UnityEngine;
 
 /// <summary>
@@ -11,7 +12,7 @@ using UnityEngine;
 /// </summary>
 public static class Commands
 {
-	public const string Help = "click NAME | press NAME SECONDS | key KEYCODE | type TEXT | wait SECONDS | offline | online | background | foreground | quit";
+	public const string Help = "click NAME | press NAME SECONDS | key KEYCODE | type TEXT | adbuy SKU | wait SECONDS | offline | online | background | foreground | quit";
 
 	/// <summary>Runs one command; false when the start should end.</summary>
 	public static bool Execute(string line)
@@ -64,6 +65,10 @@ public static class Commands
 				if (UICamera.selectedObject == null || UICamera.selectedObject.GetComponent<UIInput>() == null)
 					UICamera.selectedObject = Host.SceneObjects().LastOrDefault(go => go.activeInHierarchy && go.GetComponent<UIInput>() != null);
 				UICamera.Type(arg);
+				break;
+			case "adbuy":
+				if (InterstitialAd.LastShown != null) InterstitialAd.LastShown.Buy(arg);
+				else Console.WriteLine("No interstitial shown");
 				break;
 			case "wait":
 				Host.Run(Seconds(arg));

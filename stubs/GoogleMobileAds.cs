@@ -71,6 +71,10 @@ namespace GoogleMobileAds.Api
 		readonly string adUnitId;
 		bool loaded;
 		bool destroyed;
+		IInAppPurchaseHandler purchaseHandler;
+
+		/// <summary>The last interstitial shown: the start's adbuy buys from the offer inside it.</summary>
+		public static InterstitialAd LastShown { get; private set; }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -117,6 +121,7 @@ namespace GoogleMobileAds.Api
 				return;
 			}
 			loaded = false;
+			LastShown = this;
 			Console.WriteLine("[Ads] interstitial shown");
 			Host.Post(() => {
 				if (OnAdOpening != null)
@@ -131,6 +136,35 @@ namespace GoogleMobileAds.Api
 		{
 			destroyed = true;
 			loaded = false;
+		}
+
+		public void SetInAppPurchaseHandler(IInAppPurchaseHandler handler)
+		{
+			purchaseHandler = handler;
+		}
+
+		/// <summary>The player buys sku from the offer inside the ad: the SDK asks the handler, then has it finish a valid purchase.</summary>
+		public void Buy(string sku)
+		{
+			if (purchaseHandler.IsValidPurchase(sku))
+				purchaseHandler.OnInAppPurchaseFinished(new InAppPurchaseResult(sku));
+			else
+				Console.WriteLine("[Ads] " + sku + " is not offered");
+		}
+	}
+
+	class InAppPurchaseResult : IInAppPurchaseResult
+	{
+		readonly string sku;
+
+		public InAppPurchaseResult(string sku)
+		{
+			this.sku = sku;
+		}
+
+		public void FinishPurchase()
+		{
+			Console.WriteLine("[Ads] purchase of " + sku + " finished");
 		}
 	}
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using CompleteProject;
 using Facebook.Unity;
-using GoogleMobileAds.Api;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -224,22 +223,12 @@ public class ShopTests
 		Assert.InRange((n.Time - DateTime.Now).TotalHours, 23.9, 24.1);
 	}
 
-	class PurchaseResult : IInAppPurchaseResult
-	{
-		public int finished;
-		public void FinishPurchase() { finished++; }
-	}
-
 	[Fact]
-	public void AdPurchaseHandlerTakesTheTestSkuOnlyAndFinishesPurchases()
+	public void AnInterstitialsOfferBuysTheTestSkuOnlyThroughTheGamesHandler()
 	{
-		GoogleMobileAdsHandler handler = new GoogleMobileAdsHandler();
-		Assert.True(handler.IsValidPurchase("android.test.purchased"));
-		Assert.False(handler.IsValidPurchase("tinycoinspack"));
-		Assert.False(handler.IsValidPurchase(null));
-		PurchaseResult result = new PurchaseResult();
-		handler.OnInAppPurchaseFinished(result);
-		Assert.Equal(1, result.finished);
-		Assert.Null(handler.AndroidPublicKey);
+		Start();
+		Race();
+		string output = Captured(() => Play.Do("adbuy android.test.purchased", "adbuy coins"));
+		Assert.Equal("[Ads] purchase of android.test.purchased finished\n[Ads] coins is not offered\n", output.Replace("\r", ""));
 	}
 }

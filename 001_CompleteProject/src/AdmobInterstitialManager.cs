@@ -91,6 +91,7 @@ public class AdmobInterstitialManager : MonoBehaviour
 		interstitial.OnAdClosed += HandleAdClosed;
 		interstitial.OnAdLoaded += HandleAdLoaded;
 		interstitial.OnAdFailedToLoad += HandleAdFailed;
+		interstitial.SetInAppPurchaseHandler(new GoogleMobileAdsHandler());
 		
 		interstitial.LoadAd(request);
 	}
