@@ -73,6 +73,7 @@ public static partial class Scene
 		AudioManager = Build.Obj("AudioManager");
 		AudioSource source = AudioManager.Add<AudioSource>();
 		Audio = AudioManager.Add<AudiomanagerScript>();
+		AudioManager.Add<SoundManager>();
 		Audio.MyAudioClip = new[] { Build.Clip("crash"), Build.Clip("idle"), Build.Clip("race"), Build.Clip("coin"), Build.Clip("win"), Build.Clip("lose") };
 
 		UIRoot = Build.Obj("UI Root");

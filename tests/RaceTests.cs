@@ -93,6 +93,7 @@ public class RaceTests
 		ToRace();
 		AudioSource race = Scene.AudioManager.GetComponent<AudioSource>();
 		Assert.False(race.mute);
+		Assert.Equal(0.3f, race.volume);
 		Play.Do("click PauseButton");
 		Assert.True(race.mute);
 		Play.Do("click Continue");
