@@ -64,7 +64,8 @@ public static class Commands
 				// A tap on the name field first, when the selection is elsewhere.
 				if (UICamera.selectedObject == null || UICamera.selectedObject.GetComponent<UIInput>() == null)
 					UICamera.selectedObject = Host.SceneObjects().LastOrDefault(go => go.activeInHierarchy && go.GetComponent<UIInput>() != null);
-				UICamera.Type(arg);
+				string typed = line.TrimStart();
+				UICamera.Type(typed.Length > 5 ? typed.Substring(5) : "");
 				break;
 			case "adbuy":
 				if (InterstitialAd.LastShown != null) InterstitialAd.LastShown.Buy(arg);
