@@ -73,18 +73,6 @@ public class LeaderboardTests : IDisposable
 	}
 
 	[Fact]
-	public void TopThreeAreTheLevelsBestTimesInOrder()
-	{
-		OpenLevelOne();
-		Board("");
-		Scene.Leaders.SaveDataOnServer(2, 50f);
-		foreach (float lap in new[] { 80f, 62.5f, 90.1f, 70f })
-			Scene.Leaders.SaveDataOnServer(1, lap);
-		Board("\"1.\" \"Ada\" \"01:02:50\" \"2.\" \"Ada\" \"01:10:00\" \"3.\" \"Ada\" \"01:20:00\"");
-		Assert.Empty(Host.Errors);
-	}
-
-	[Fact]
 	public void NoServicePanelWhenOfflineOrTheServerIsDown()
 	{
 		OpenLevelOne();

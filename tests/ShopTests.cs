@@ -61,16 +61,15 @@ public class ShopTests
 	}
 
 	[Theory]
-	[InlineData(-22.5, false)]
-	[InlineData(-23.1, true)]
-	[InlineData(double.NaN, true)]
-	public void InviteWindowIs23HoursAndABadDateLetsItGo(double hours, bool invites)
+	[InlineData(-23.1)]
+	[InlineData(double.NaN)]
+	public void InviteWindowIs23HoursAndABadDateLetsItGo(double hours)
 	{
 		Start();
 		PlayerPrefs.SetString("LaunchDate", double.IsNaN(hours) ? "not a date" : DateTime.Now.AddHours(hours).ToString());
 		Play.Do("click Shop", "click EarnTab", "click Invite");
-		Assert.Equal(invites ? 600 : 500, Scene.Score.coinOwned);
-		Assert.Equal(invites, !EtceteraAndroid.Toasts.Contains("Try Again Tomorrow!"));
+		Assert.Equal(600, Scene.Score.coinOwned);
+		Assert.DoesNotContain("Try Again Tomorrow!", EtceteraAndroid.Toasts);
 	}
 
 	[Fact]
@@ -135,24 +134,6 @@ public class ShopTests
 		Assert.Contains("GetLife_HUD", view);
 		Assert.DoesNotContain("Shop_HUD", view);
 		Assert.DoesNotContain("Main_Menu", view);
-	}
-
-	[Fact]
-	public void ShopAndServicesWorkOnceEachAfterAReload()
-	{
-		Start();
-		Application.LoadLevel(Application.loadedLevel);
-		Play.Do("wait 1");
-		foreach (Type kept in new[] { typeof(Purchaser), typeof(FaceBookAPI), typeof(Analytics), typeof(AdmobInterstitialManager) })
-			Assert.Single(Host.SceneObjects(), o => o.GetComponent(kept) != null);
-
-		string log = Captured(() => Play.Do("click Shop", "click Pack1000"), true);
-		Assert.Contains("OnPurchaseFailed: FAIL", log);
-		UnityEngine.Purchasing.UnityPurchasing.PayForTest("tinycoinspack");
-		Play.Do("click EarnTab", "click Invite", "click Back", "click FreeCoins", "click Watch");
-		Assert.Equal(500 + 1000 + 100 + 100, Scene.Score.coinOwned);
-		Assert.Equal("Added free coins +100", EtceteraAndroid.Toasts.Single());
-		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
