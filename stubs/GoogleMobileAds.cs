@@ -8,22 +8,17 @@ namespace GoogleMobileAds.Api
 {
 	public class AdRequest
 	{
-		internal readonly List<string> testDevices = new List<string>();
-		internal readonly List<string> keywords = new List<string>();
-
 		public class Builder
 		{
 			readonly AdRequest request = new AdRequest();
 
 			public Builder AddTestDevice(string deviceId)
 			{
-				request.testDevices.Add(deviceId);
 				return this;
 			}
 
 			public Builder AddKeyword(string keyword)
 			{
-				request.keywords.Add(keyword);
 				return this;
 			}
 
@@ -55,29 +50,39 @@ namespace GoogleMobileAds.Api
 		string AndroidPublicKey { get; }
 	}
 
-	static class AdNetwork
+	/// <summary>What both kinds of ad share: a load answers after half a second, loaded while the device was online, else failed.</summary>
+	public class Ad
 	{
-		// Time a load takes to answer.
-		public const float LoadSeconds = 0.5f;
+		protected bool loaded;
+		protected bool destroyed;
 
-		public static bool Online
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+		protected void Load(string what)
 		{
-			get { return Application.internetReachability != NetworkReachability.NotReachable; }
+			bool online = Application.internetReachability != NetworkReachability.NotReachable;
+			Host.Post(() => {
+				if (destroyed)
+					return;
+				loaded |= online;
+				Console.WriteLine("[Ads] " + what + (online ? " loaded" : " failed to load: offline"));
+				if (online && OnAdLoaded != null)
+					OnAdLoaded(this, EventArgs.Empty);
+				if (!online && OnAdFailedToLoad != null)
+					OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+			}, 0.5f);
 		}
 	}
 
-	public class InterstitialAd
+	public class InterstitialAd : Ad
 	{
 		readonly string adUnitId;
-		bool loaded;
-		bool destroyed;
 		IInAppPurchaseHandler purchaseHandler;
 
 		/// <summary>The last interstitial shown: the start's adbuy buys from the offer inside it.</summary>
 		public static InterstitialAd LastShown { get; private set; }
 
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 
@@ -88,24 +93,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
-			bool online = AdNetwork.Online;
-			Host.Post(() => {
-				if (destroyed)
-					return;
-				if (online)
-				{
-					loaded = true;
-					Console.WriteLine("[Ads] interstitial loaded (" + adUnitId + ")");
-					if (OnAdLoaded != null)
-						OnAdLoaded(this, EventArgs.Empty);
-				}
-				else
-				{
-					Console.WriteLine("[Ads] interstitial failed to load: offline");
-					if (OnAdFailedToLoad != null)
-						OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
-				}
-			}, AdNetwork.LoadSeconds);
+			Load("interstitial (" + adUnitId + ")");
 		}
 
 		public bool IsLoaded()
@@ -168,10 +156,9 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class RewardBasedVideoAd
+	public class RewardBasedVideoAd : Ad
 	{
 		static RewardBasedVideoAd instance;
-		bool loaded;
 
 		public static RewardBasedVideoAd Instance
 		{
@@ -183,8 +170,6 @@ namespace GoogleMobileAds.Api
 			}
 		}
 
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdStarted;
 		public event EventHandler<Reward> OnAdRewarded;
@@ -198,22 +183,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			bool online = AdNetwork.Online;
-			Host.Post(() => {
-				if (online)
-				{
-					loaded = true;
-					Console.WriteLine("[Ads] rewarded video loaded (" + adUnitId + ")");
-					if (OnAdLoaded != null)
-						OnAdLoaded(this, EventArgs.Empty);
-				}
-				else
-				{
-					Console.WriteLine("[Ads] rewarded video failed to load: offline");
-					if (OnAdFailedToLoad != null)
-						OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
-				}
-			}, AdNetwork.LoadSeconds);
+			Load("rewarded video (" + adUnitId + ")");
 		}
 
 		public bool IsLoaded()

@@ -163,7 +163,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message)
 		{
 			Host.Errors.Add(message + "");
@@ -242,7 +241,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
-		public string url { get; private set; }
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; private set; }
@@ -251,13 +249,12 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			text = "";
 			responseHeaders = new Dictionary<string, string>();
-			task = Fetch(postData, headers);
+			task = Fetch(url, postData, headers);
 		}
 
-		async Task Fetch(byte[] postData, Dictionary<string, string> headers)
+		async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			try
 			{
@@ -289,15 +286,14 @@ namespace UnityEngine
 		public AudioClip(string name) { this.name = name; }
 	}
 
-	/// <summary>State only: the clip, loop and mute flags, and what is playing.</summary>
+	/// <summary>State only: the clip, loop and mute flags and the volume; there is no sound device, so nothing is heard.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop, mute;
 		public float volume = 1f;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip oneShot) { }
 	}
 
