@@ -679,7 +679,7 @@ public class GameOverScript : MonoBehaviour
 		{
 			getLifeHUD.SetActive(true);
 		}
-		else
+		else if(GameManagerScript.pInstance.myShopping == GameManagerScript.ShoppingType.ClearLevel)
 		{
 			Bribe_HUD.SetActive(true);
 		}
