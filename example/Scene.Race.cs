@@ -116,7 +116,7 @@ public static partial class Scene
 		AI = aiManager.Add<AIManager>();
 		AI.bigFootAI = BigfootAI;
 		AI.playerPositionLabel = PositionLabel;
-		AI.AIPlayersChars = new[] { new AIPlayerParams(), new AIPlayerParams(), new AIPlayerParams() };
+		AI.AIPlayersChars = new[] { new AIPlayerParams { _ThrottleLevel = 1 }, new AIPlayerParams { _ThrottleLevel = 2 }, new AIPlayerParams { _ThrottleLevel = 3 } };
 
 		GameObject backgrounds = Build.Obj("Backgrounds");
 		Manager.BackgroundSelectionRef.backgrounds = new GameObject[7];
