@@ -191,6 +191,7 @@ public class RaceTests
 		ToRace();
 		Scene.AI.noOfPlayersFinished = 3;
 		Ride(15);
+		Assert.Matches("GetLife_HUD: \"Get a life\" \"\\d+\"", Play.Do("click GetLife"));
 		int coins = Scene.Score.coinOwned;
 		string view = Play.Do("click ClearLevel", "click Bribe_HUD/Pay", "wait 0.5");
 		Assert.StartsWith("WorldLevelHUD", view);

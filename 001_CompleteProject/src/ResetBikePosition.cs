@@ -22,6 +22,7 @@ public class ResetBikePosition : MonoBehaviour {
 	public float GetDistanceToFinish () {
 		// Remaining distance as a fraction of the GameManager-to-finish distance: 0 at the finish,
 		// about 1 at the GameManager's spot.
+		if (finishObject == null) finishObject = GameObject.FindGameObjectWithTag("Finish");
 		return (Vector3.Distance (playerPosition, finishObject.transform.position) / Vector3.Distance (GameManagerObject.transform.position, finishObject.transform.position));
 	}
 	void Awake () {
