@@ -216,7 +216,7 @@ public static partial class Scene
 		Build.Button(GameWinHUD, "Next", o, "OnNextLevel");
 		Build.Button(GameWinHUD, "Menu", o, "OnMenuHUD");
 
-		LoseHUD = over.gameLose_HUD = Build.Panel("GameLose_HUD", UIRoot);
+		LoseHUD = over.gameLose_HUD = Build.Panel("GameLose_HUD", BgImage);
 		GameOverFailedScript failed = LoseHUD.Add<GameOverFailedScript>();
 		failed.playerPositionLabel = Build.Label(LoseHUD, "PositionLabel");
 		failed.levelAlreadyCleared = Build.Label(LoseHUD, "LevelFailed", "Level Failed").gameObject;

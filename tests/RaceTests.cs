@@ -179,7 +179,7 @@ public class RaceTests
 		Assert.Contains("Bribe_HUD: \"LEVEL 1\" \"100 coins\"", Play.Do("click ClearLevel"));
 		Assert.Contains("GameLose_HUD", Play.Do("click Refuse"));
 		int coins = Scene.Score.coinOwned;
-		Play.Do("click GetLife", "click GetLife_HUD/Pay", "wait 1");
+		Assert.DoesNotContain("GameLose_HUD", Play.Do("click GetLife", "click GetLife_HUD/Pay", "wait 1"));
 		Assert.Equal(coins - price, Scene.Score.coinOwned);
 		Assert.True(Mathf.Abs(Scene.Bigfoot.transform.position.x - ResetBikePosition.playerPosition.x) < 1);
 		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
