@@ -227,6 +227,7 @@ public static partial class Scene
 		Build.Button(LoseHUD, "ClearLevel", o, "ClearLevel");
 		Build.Button(LoseHUD, "Restart", o, "OnRestart");
 		Build.Button(LoseHUD, "Menu", o, "OnMenuHUD");
+		Build.Button(LoseHUD, "Shop", o, "RestartToShop");
 
 		BribeHUD = over.Bribe_HUD = Build.Panel("Bribe_HUD", UIRoot);
 		over.bribeLvlLabel = Build.Label(BribeHUD, "Level");

@@ -213,6 +213,11 @@ public class RaceTests
 		Assert.StartsWith("WorldLevelHUD", Play.Do("click ScoreScreen/Menu", "wait 0.2"));
 
 		ToRace();
+		Scene.AI.noOfPlayersFinished = 3;
+		Ride(15);
+		Assert.StartsWith("Shop_HUD", Play.Do("click GameLose_HUD/Shop", "wait 0.2"));
+
+		ToRace();
 		PlayerPrefs.SetInt("UnlockedLevel", 2);
 		Ride(15);
 		view = Play.Do("click ScoreScreen/Next", "wait 1");
