@@ -62,6 +62,7 @@ public static partial class Scene
 	{
 		GameObject bullet = Build.Obj("bullet");
 		BulletHandler handler = bullet.Add<BulletHandler>();
+		handler.speed = 0.5f;
 		CircleCollider2D collider = bullet.Add<CircleCollider2D>();
 		collider.isTrigger = true;
 		collider.radius = 0.2f;

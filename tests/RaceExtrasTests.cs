@@ -125,13 +125,14 @@ public class RaceExtrasTests
 	[Fact]
 	public void ShotsKnockAnAiRiderOffButNeverTheShooterAndPayForEachBird()
 	{
-		Race("wait 0.5", "key W");
+		Race("wait 1.5", "key W");
 		GameObject bullet = Bullet();
 		Assert.NotNull(bullet);
 		Assert.Equal(Scene.Bigfoot, bullet.GetComponent<BulletHandler>().shootingGameObject);
-		// The AI riders start behind and run into it; the shooter is passed over.
+		// It overtakes the AI riders, who rode off ahead; the shooter is passed over.
 		CarController2D hit = null;
 		Assert.True(Until(() => (hit = AiRiders().FirstOrDefault(c => c.playerState == CarController2D.PlayerStates.Die)) != null, 3));
+		Assert.True(hit.transform.position.x > Scene.Bigfoot.transform.position.x + 5);
 		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
 		Assert.True(hit.CharacterDragable.activeSelf);
 		Assert.True(bullet.GetComponent<BulletHandler>().effect.activeSelf);
@@ -139,8 +140,8 @@ public class RaceExtrasTests
 		Assert.False(hit.transform.FindChild("2D ragdoll side view_DragAI").gameObject.activeSelf);
 		Assert.True(bullet == null);
 
-		// With nobody in its way it flies out its lifetime (3 s) and goes.
-		Play.Do("wait 3", "key W");
+		// Shot up at the sky, with nobody in its way, it flies out its lifetime (3 s) and goes.
+		Play.Do("wait 3", "press Back 0.3", "key W");
 		bullet = Bullet();
 		Host.Run(2.6f);
 		Assert.True(bullet != null && !bullet.GetComponent<BulletHandler>().effect.activeSelf);
