@@ -53,7 +53,7 @@ public class BodyTrigger_ : MonoBehaviour {
 	public void PlayerCrashed()
 	{
 		CarController2D bike = GetComponentInParent<CarController2D>();
-		if (bike.playerState == CarController2D.PlayerStates.Die || bike.playerState == CarController2D.PlayerStates.LevelFinish)
+		if (bike.playerState != CarController2D.PlayerStates.Running || !bike.Enabled)
 			return;
 		bike.playerState = CarController2D.PlayerStates.Die;
 		bike.Enabled = false;

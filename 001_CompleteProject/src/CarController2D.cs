@@ -126,10 +126,13 @@ public class CarController2D : MonoBehaviour {
 		IsBreak = drive && playerInput.brake;
 		if (frontOn || backOn)
 		{
-			// Along the ground under the wheels, whatever the lean.
-			// Along the ground under both wheels; on one wheel (a wheelie, an edge) on the way it goes.
+			// On one wheel the ground still stops the fall: no way down into it is kept.
+			if (frontOn != backOn)
+				velocity.y = Mathf.Max(velocity.y, 0);
+			// Along the ground under both wheels; on one wheel (a wheelie, an edge) on the way it goes,
+			// or along its heading when it goes no way forward.
 			Vector2 along = frontOn && backOn ? new Vector2(front.position.x - back.position.x, frontGround - backGround).normalized
-				: velocity.sqrMagnitude > 0.01f ? velocity.normalized : (Vector2)transform.right;
+				: Vector2.Dot(velocity, transform.right) > 0.01f ? velocity.normalized : (Vector2)transform.right;
 			float speed = Vector2.Dot(velocity, along);
 			if (drive && playerInput.throttle)
 				speed += acceleration * dt;
@@ -143,10 +146,10 @@ public class CarController2D : MonoBehaviour {
 			else if (frontOn && backOn)
 				// Settles onto the slope under both wheels.
 				Turn(back.position, Mathf.Clamp(Mathf.DeltaAngle(transform.eulerAngles.z, Mathf.Atan2(along.y, along.x) * Mathf.Rad2Deg), -leanRate * dt, leanRate * dt));
-			// The unsupported end sinks.
-			else if (backOn)
+			// The unsupported end sinks while the bike is driven.
+			else if (drive && backOn)
 				Turn(back.position, -leanRate / 2 * dt);
-			else
+			else if (drive)
 				Turn(front.position, leanRate / 2 * dt);
 			// The wheel that needs it most rests on the ground, and none is inside it.
 			float lift = float.MinValue;
