@@ -116,7 +116,7 @@ public static partial class Scene
 		AI = aiManager.Add<AIManager>();
 		AI.bigFootAI = BigfootAI;
 		AI.playerPositionLabel = PositionLabel;
-		AI.AIPlayersChars = new[] { new AIPlayerParams(), new AIPlayerParams(), new AIPlayerParams() };
+		AI.AIPlayersChars = new[] { new AIPlayerParams { _ThrottleLevel = 1 }, new AIPlayerParams { _ThrottleLevel = 2 }, new AIPlayerParams { _ThrottleLevel = 3 } };
 
 		GameObject backgrounds = Build.Obj("Backgrounds");
 		Manager.BackgroundSelectionRef.backgrounds = new GameObject[7];
@@ -216,7 +216,7 @@ public static partial class Scene
 		Build.Button(GameWinHUD, "Next", o, "OnNextLevel");
 		Build.Button(GameWinHUD, "Menu", o, "OnMenuHUD");
 
-		LoseHUD = over.gameLose_HUD = Build.Panel("GameLose_HUD", UIRoot);
+		LoseHUD = over.gameLose_HUD = Build.Panel("GameLose_HUD", BgImage);
 		GameOverFailedScript failed = LoseHUD.Add<GameOverFailedScript>();
 		failed.playerPositionLabel = Build.Label(LoseHUD, "PositionLabel");
 		failed.levelAlreadyCleared = Build.Label(LoseHUD, "LevelFailed", "Level Failed").gameObject;
@@ -227,6 +227,7 @@ public static partial class Scene
 		Build.Button(LoseHUD, "ClearLevel", o, "ClearLevel");
 		Build.Button(LoseHUD, "Restart", o, "OnRestart");
 		Build.Button(LoseHUD, "Menu", o, "OnMenuHUD");
+		Build.Button(LoseHUD, "Shop", o, "RestartToShop");
 
 		BribeHUD = over.Bribe_HUD = Build.Panel("Bribe_HUD", UIRoot);
 		over.bribeLvlLabel = Build.Label(BribeHUD, "Level");

@@ -180,7 +180,7 @@ public class RaceTests
 		Assert.Contains("Bribe_HUD: \"LEVEL 1\" \"100 coins\"", Play.Do("click ClearLevel"));
 		Assert.Contains("GameLose_HUD", Play.Do("click Refuse"));
 		int coins = Scene.Score.coinOwned;
-		Play.Do("click GetLife", "click GetLife_HUD/Pay", "wait 1");
+		Assert.DoesNotContain("GameLose_HUD", Play.Do("click GetLife", "click GetLife_HUD/Pay", "wait 1"));
 		Assert.Equal(coins - price, Scene.Score.coinOwned);
 		Assert.True(Mathf.Abs(Scene.Bigfoot.transform.position.x - ResetBikePosition.playerPosition.x) < 1);
 		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
@@ -192,6 +192,7 @@ public class RaceTests
 		ToRace();
 		Scene.AI.noOfPlayersFinished = 3;
 		Ride(15);
+		Assert.Matches("GetLife_HUD: \"Get a life\" \"\\d+\"", Play.Do("click GetLife"));
 		int coins = Scene.Score.coinOwned;
 		string view = Play.Do("click ClearLevel", "click Bribe_HUD/Pay", "wait 0.5");
 		Assert.StartsWith("WorldLevelHUD", view);
@@ -211,6 +212,11 @@ public class RaceTests
 		Play.Do("click Booster_HUD/Close", "wait 0.6");
 		Ride(15);
 		Assert.StartsWith("WorldLevelHUD", Play.Do("click ScoreScreen/Menu", "wait 0.2"));
+
+		ToRace();
+		Scene.AI.noOfPlayersFinished = 3;
+		Ride(15);
+		Assert.StartsWith("Shop_HUD", Play.Do("click GameLose_HUD/Shop", "wait 0.2"));
 
 		ToRace();
 		PlayerPrefs.SetInt("UnlockedLevel", 2);
