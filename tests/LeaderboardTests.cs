@@ -40,7 +40,7 @@ public class LeaderboardTests : IDisposable
 	static void Board(string rows)
 	{
 		Play.Do("click Leaderboard");
-		Assert.True(Play.Until(() => Commands.View().Contains("Leader: " + rows)), Commands.View());
+		Play.Until(() => Commands.View().Contains("Leader: " + rows));
 	}
 
 	static void OpenLevelOne()
@@ -84,7 +84,7 @@ public class LeaderboardTests : IDisposable
 		Board("");
 		server.Dispose();
 		Play.Do("click Leaderboard");
-		Assert.True(Play.Until(() => Commands.View().Contains("LeaderNoService:")));
+		Play.Until(() => Commands.View().Contains("LeaderNoService:"));
 		Assert.DoesNotContain("Leader:", Commands.View());
 	}
 

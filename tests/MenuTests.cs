@@ -29,7 +29,7 @@ public class MenuTests
 		Assert.DoesNotContain("PlayerName_HUD", view);
 		Assert.Equal("Ada", PlayerPrefs.GetString("name"));
 
-		Restart();
+		Play.Restart();
 		Assert.DoesNotContain("PlayerName_HUD", Commands.View());
 	}
 
@@ -38,7 +38,7 @@ public class MenuTests
 	{
 		Play.Start();
 		Play.PastNamePrompt();
-		Restart();
+		Play.Restart();
 		Assert.DoesNotContain("PlayerName_HUD", Commands.View());
 	}
 
@@ -117,15 +117,5 @@ public class MenuTests
 			Assert.True(start.WaitForExit(30000));
 			Assert.Contains("Exit_HUD: \"Do you want to exit?\" [Exit] [No]", start.StandardOutput.ReadToEnd());
 		}
-	}
-
-	static void Restart()
-	{
-		string dir = Application.persistentDataPath;
-		Host.Reset();
-		Application.persistentDataPath = dir;
-		Scene.Register(new string[0]);
-		Host.LoadScene(0);
-		Host.Run(0.1f);
 	}
 }

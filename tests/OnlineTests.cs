@@ -94,19 +94,13 @@ public class OnlineTests : IDisposable
 		}
 	}
 
-	static void Until(Func<bool> done, Rival rival = null, float x = 0)
-	{
-		for (int i = 0; i < 1500 && !done(); i++) Run(Host.FrameTime, rival, x);
-		Assert.True(done(), Commands.View());
-	}
-
 	static Rival StartRace(string button, string room, byte mode)
 	{
 		Play.Start();
 		Play.PastNamePrompt();
 		Rival rival = new Rival(room, mode);
 		Play.Do("click GoogleServices", "click " + button);
-		Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
+		Play.Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
 		Play.Do("click Close");
 		return rival;
 	}
@@ -126,30 +120,30 @@ public class OnlineTests : IDisposable
 
 		// The rival's falls and respawns are mirrored.
 		rival.Send('D');
-		Until(() => Commands.View().Contains("Rival fell Down") && Commands.View().Contains("fallen"), rival);
+		Play.Until(() => Commands.View().Contains("Rival fell Down") && Commands.View().Contains("fallen"), 30, () => rival.Ride(0));
 		rival.Send('R');
-		Until(() => Opponent().rider.activeSelf, rival);
+		Play.Until(() => Opponent().rider.activeSelf, 30, () => rival.Ride(0));
 
 		// The rival's shot knocks us off: it hears our fall, the hit and, after the 3-2-1, our respawn.
 		rival.Send('S', -3f, 1f, 1f, 0f);
-		Until(() => rival.Got.Any(p => p[1] == 'R'), rival);
+		Play.Until(() => rival.Got.Any(p => p[1] == 'R'), 30, () => rival.Ride(0));
 		Assert.Equal("DAR", string.Concat(rival.Got.Where(p => p[1] != 'U').Select(p => (char)p[1])));
 
 		// Our shot reaches the rival; its hit shows on the opponent bike.
 		Run(0.6f, rival, 0);
 		Play.Do("key W");
-		Until(() => rival.Got.Any(p => p[1] == 'S'), rival);
+		Play.Until(() => rival.Got.Any(p => p[1] == 'S'), 30, () => rival.Ride(0));
 		byte[] shot = rival.Got.First(p => p[1] == 'S');
 		Assert.Equal(new[] { 18f, 1f, 0f }, new[] { shot.Length, BitConverter.ToSingle(shot, 10), BitConverter.ToSingle(shot, 14) });
 		rival.Send('A');
-		Until(() => Opponent().blastEffect.activeSelf, rival);
+		Play.Until(() => Opponent().blastEffect.activeSelf, 30, () => rival.Ride(0));
 
 		// We ride past the rival; the opponent bike stands where the rival says.
 		Throttle(true);
-		Until(() => Commands.View().Contains("You Overtakes Rival"), rival, 2);
+		Play.Until(() => Commands.View().Contains("You Overtakes Rival"), 30, () => rival.Ride(2));
 		Assert.Equal(2f, Opponent().transform.position.x, 2);
 		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Commands.View());
-		Until(() => Scene.MultiplayerGameOverHUD.activeSelf, rival, 2);
+		Play.Until(() => Scene.MultiplayerGameOverHUD.activeSelf, 30, () => rival.Ride(2));
 		Throttle(false);
 		string view = Commands.View();
 		Assert.Contains("\"You Finished 1st!\" \"1. Me\"", view);
@@ -161,7 +155,7 @@ public class OnlineTests : IDisposable
 
 		// The rival finishes later with a better time: ranked by time, our row in its colour.
 		rival.Send('F', 5f);
-		Until(() => Commands.View().Contains("\"1. Rival\" \"00:05:00\" \"2. Me\""), rival, 2);
+		Play.Until(() => Commands.View().Contains("\"1. Rival\" \"00:05:00\" \"2. Me\""), 30, () => rival.Ride(2));
 		Assert.Equal(Scene.Manager.labelColors[1], (Color32)Scene.MultiplayerGameOverHUD.transform.FindChild("Row2/Name").GetComponent<UILabel>().color);
 		Run(4.5f);
 		Assert.Single(rival.Gone);
@@ -173,13 +167,13 @@ public class OnlineTests : IDisposable
 		Play.Start();
 		Play.PastNamePrompt();
 		Play.Do("click GoogleServices", "click JoinNearby");
-		Until(() => Commands.View().Contains("\"No nearby race found\""));
+		Play.Until(() => Commands.View().Contains("\"No nearby race found\""));
 
 		Assert.Contains("\"AI rider: ON\"", Play.Do("click MultiplayerAI", "click HostNearby"));
-		Until(() => PlayGamesPlatform.Instance.Nearby.LocalEndpointId != null);
+		Play.Until(() => PlayGamesPlatform.Instance.Nearby.LocalEndpointId != null);
 		Assert.False(NearByPlayerController.Instance.isGameStarted);
 		using Rival rival = new Rival("nearby", 2);
-		Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
+		Play.Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
 		Assert.True(NearByPlayerController.Instance.isGameStarted);
 		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Play.Do("click Close"));
 		Run(2.9f, rival, 0);
@@ -188,9 +182,9 @@ public class OnlineTests : IDisposable
 		Assert.True(Scene.Motor.isUnderAIControl);
 
 		rival.Dispose();
-		Until(() => Commands.View().Contains("Rival Left"));
+		Play.Until(() => Commands.View().Contains("Rival Left"));
 		Assert.False(Opponent().gameObject.activeSelf);
-		Until(() => Scene.MultiplayerGameOverHUD.activeSelf);
+		Play.Until(() => Scene.MultiplayerGameOverHUD.activeSelf);
 		Assert.Contains("\"1. Player\" \"" + Scene.Over.FormatTime(Scene.GamePlay.currentTime) + "\" \"2. Rival\" \"Left\"", Commands.View());
 	}
 
@@ -201,10 +195,10 @@ public class OnlineTests : IDisposable
 		rival.Send('U', 5, 10f, 1f, 0f, 0f, 0f);
 		rival.Send('U', 4, 20f, 1f, 0f, 0f, 0f);
 		rival.Send('D');
-		Until(() => !Opponent().rider.activeSelf);
+		Play.Until(() => !Opponent().rider.activeSelf);
 		Assert.Equal(10f, Opponent().transform.position.x);
 		rival.Send('U', 6, 30f, 1f, 0f, 0f, 0f);
-		Until(() => Opponent().transform.position.x == 30f);
+		Play.Until(() => Opponent().transform.position.x == 30f);
 
 		Run(9.5f);
 		Assert.True(Opponent().gameObject.activeSelf);

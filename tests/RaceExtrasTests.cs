@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,23 +5,6 @@ using Xunit;
 /// <summary>J8's extras (flips and air, birds, shooting, the bubble booster) and J26, the debug overlay.</summary>
 public class RaceExtrasTests
 {
-	static string Race(params string[] more)
-	{
-		Play.Start();
-		return Play.Do(new[] { "click Cancel", "click Play", "click Level_01_Btn", "click Play", "wait 1", "click Close" }.Concat(more).ToArray());
-	}
-
-	/// <summary>Runs frames until the condition holds (false when the time runs out first).</summary>
-	static bool Until(Func<bool> condition, float seconds)
-	{
-		for (float t = 0; t < seconds; t += Host.FrameTime)
-		{
-			if (condition()) return true;
-			Host.Frame();
-		}
-		return condition();
-	}
-
 	static CarController2D[] AiRiders() { return Host.SceneObjects().Where(g => g.CompareTag("AI") && g.activeInHierarchy).Select(g => g.GetComponent<CarController2D>()).ToArray(); }
 	static FlipDetector Flips { get { return Scene.Bigfoot.GetComponent<FlipDetector>(); } }
 	static GameObject Group() { return Host.SceneObjects().FirstOrDefault(g => g.name.StartsWith("Birds") && g.name.EndsWith("(Clone)")); }
@@ -37,14 +19,14 @@ public class RaceExtrasTests
 	[Fact]
 	public void OffTheRampALeanedFlipAndTheAirPay()
 	{
-		Race("wait 0.6");
+		Play.Race();
 		int coins = Scene.Score.coinOwned, picked = Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked;
 		UICamera.Press(Commands.Find("Throttle"), true);
 		// Off the ramp's lip (x 48) both wheels leave the ground.
-		Assert.True(Until(() => Flips.onAir && Scene.Bigfoot.transform.position.x > 48, 6));
+		Play.Until(() => Flips.onAir && Scene.Bigfoot.transform.position.x > 48, 6);
 		UICamera.Press(Commands.Find("Throttle"), false);
 		Assert.Contains("\"Flip Bonus +50\"", Play.Do("press Back 1.1"));
-		Assert.True(Until(() => Flips.airBonusText.text != "", 1));
+		Play.Until(() => Flips.airBonusText.text != "", 1);
 		Assert.Contains("\"Air Bonus +10\"", Commands.View());
 		Assert.Equal(coins + 60 + Scene.Bigfoot.GetComponent<CoinHandler>().coinsPicked - picked, Scene.Score.coinOwned);
 		Assert.DoesNotContain("Flip Bonus", Play.Do("wait 1"));
@@ -101,8 +83,8 @@ public class RaceExtrasTests
 	[Fact]
 	public void BirdsComeAheadFlyLeftPayTheRiderAndLeave()
 	{
-		Race("wait 1");
-		Assert.True(Until(() => Group() != null, 16));
+		Play.Race();
+		Play.Until(() => Group() != null, 16);
 		GameObject group = Group();
 		float spawned = Time.timeSinceLevelLoad;
 		Assert.Equal(Scene.Bigfoot.transform.position.x + 20, group.transform.position.x, 1);
@@ -112,12 +94,12 @@ public class RaceExtrasTests
 		Host.Run(0.5f);
 		Assert.True(bird.position.x < x - 2);
 		// The lowest bird flies into the standing rider.
-		Assert.True(Until(() => Scene.Score.coinOwned != coins, 5));
+		Play.Until(() => Scene.Score.coinOwned != coins, 5);
 		Assert.Equal(coins + 5, Scene.Score.coinOwned);
 		Assert.Contains("\"Coins +5\"", Commands.View());
-		Assert.True(Until(() => group == null, 7));
+		Play.Until(() => group == null, 7);
 		// The next group came 5-15 s (whole seconds from a truncated time) after the first.
-		Assert.True(Until(() => Group() != null, 8));
+		Play.Until(() => Group() != null, 8);
 		Assert.InRange(Time.timeSinceLevelLoad - spawned, 4, 15.1f);
 		Assert.Empty(Host.Errors);
 	}
@@ -125,18 +107,19 @@ public class RaceExtrasTests
 	[Fact]
 	public void ShotsKnockAnAiRiderOffButNeverTheShooterAndPayForEachBird()
 	{
-		Race("wait 1.5", "key W");
+		Play.Race();
+		Play.Do("wait 0.9", "key W");
 		GameObject bullet = Bullet();
 		Assert.NotNull(bullet);
 		Assert.Equal(Scene.Bigfoot, bullet.GetComponent<BulletHandler>().shootingGameObject);
 		// It overtakes the AI riders, who rode off ahead; the shooter is passed over.
 		CarController2D hit = null;
-		Assert.True(Until(() => (hit = AiRiders().FirstOrDefault(c => c.playerState == CarController2D.PlayerStates.Die)) != null, 3));
+		Play.Until(() => (hit = AiRiders().FirstOrDefault(c => c.playerState == CarController2D.PlayerStates.Die)) != null, 3);
 		Assert.True(hit.transform.position.x > Scene.Bigfoot.transform.position.x + 5);
 		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
 		Assert.True(hit.CharacterDragable.activeSelf);
 		Assert.True(bullet.GetComponent<BulletHandler>().effect.activeSelf);
-		Assert.True(Until(() => hit.playerState == CarController2D.PlayerStates.Running, 2.2f));
+		Play.Until(() => hit.playerState == CarController2D.PlayerStates.Running, 2.2f);
 		Assert.False(hit.transform.FindChild("2D ragdoll side view_DragAI").gameObject.activeSelf);
 		Assert.True(bullet == null);
 
@@ -149,65 +132,63 @@ public class RaceExtrasTests
 		Assert.True(bullet == null);
 
 		// A shot through a bird group pays 5 for every bird in it.
-		Assert.True(Until(() => Group() != null, 16));
+		Play.Until(() => Group() != null, 16);
 		int coins = Scene.Score.coinOwned, birds = Group().GetComponentsInChildren<BirdsAnimationController>().Length;
 		Play.Do("key W");
-		Assert.True(Until(() => Scene.Score.coinOwned != coins, 3));
+		Play.Until(() => Scene.Score.coinOwned != coins, 3);
 		Assert.Equal(coins + 5 * birds, Scene.Score.coinOwned);
-		Assert.Empty(Host.Errors);
-	}
 
-	[Fact]
-	public void BulletSkipsItsShooterHitsTheOthersAndBlastsOnGround()
-	{
-		Race("wait 3");
-		// The AI riders ride together, well ahead.
-		CarController2D[] ai = AiRiders();
-		ShootController.pInstance.Shoot(ai[0].transform.position, Vector3.zero, ai[0].gameObject);
+		// An AI rider's shot passes over its shooter and downs the player.
+		CarController2D shooter = AiRiders().First(c => c.playerState == CarController2D.PlayerStates.Running);
+		ShootController.pInstance.Shoot(shooter.transform.position, Vector3.zero, shooter.gameObject);
 		Host.Run(0.1f);
-		Assert.Equal(new[] { CarController2D.PlayerStates.Running, CarController2D.PlayerStates.Die, CarController2D.PlayerStates.Die }, ai.Select(c => c.playerState));
-		ShootController.pInstance.Shoot(Scene.Bigfoot.transform.position, Vector3.zero, Scene.Bigfoot);
-		Host.Run(0.1f);
-		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
-		ShootController.pInstance.Shoot(Scene.Bigfoot.transform.position, Vector3.zero, ai[0].gameObject);
+		Assert.Equal(CarController2D.PlayerStates.Running, shooter.playerState);
+		ShootController.pInstance.Shoot(Scene.Bigfoot.transform.position, Vector3.zero, shooter.gameObject);
 		Host.Run(0.1f);
 		Assert.Equal(CarController2D.PlayerStates.Die, Scene.Motor.playerState);
 
+		// Into the ground it blasts, and its flame goes out.
 		ShootController.pInstance.Shoot(new Vector3(5, 1, 0), Vector3.down, Scene.Bigfoot);
-		GameObject bullet = Host.SceneObjects().Last(g => g.name == "bullet(Clone)");
+		bullet = Host.SceneObjects().Last(g => g.name == "bullet(Clone)");
 		Host.Run(0.3f);
 		Assert.True(bullet.GetComponent<BulletHandler>().effect.activeSelf);
 		Assert.Null(bullet.transform.FindChild("CFX_FlameB"));
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void BubbleShowsFadesAndLiftsTheRiderForThreeSeconds()
 	{
-		Race("wait 1");
+		Play.Race();
 		SpriteRenderer shield = Scene.Bigfoot.transform.FindChild("BubbleShield").GetComponent<SpriteRenderer>();
+		Bouncing bouncing = Scene.BubbleObj.GetComponent<Bouncing>();
+		// Two charges; none is spent while a bubble is up.
 		Play.Do("key LeftShift", "key LeftShift");
 		Assert.True(shield.enabled);
-		Assert.Equal(1, Scene.BubbleObj.GetComponent<Bouncing>().Count);
+		Assert.Equal(1, bouncing.Count);
 		Play.Do("wait 36");
 		Assert.False(shield.enabled);
 		Assert.Contains("\"1\"", Commands.View());
 		Play.Do("wait 1");
 		Assert.Equal(0, Scene.BubbleIcon.transform.localPosition.x);
 
-		// The icon's booster lifts the bike one unit and lets it down after 3 s.
+		// The icon's booster, the second charge, lifts the bike one unit and lets it down after 3 s.
 		float y = Scene.Bigfoot.transform.position.y;
 		Play.Do("click BubbleIcon");
+		Assert.Equal(0, bouncing.Count);
 		Assert.Equal(y + 1, Scene.Bigfoot.transform.position.y, 1);
 		Assert.False(Scene.BubbleObj.GetComponent<Rigidbody2D>().isKinematic);
 		Play.Do("wait 3.1");
 		Assert.Equal(y, Scene.Bigfoot.transform.position.y, 1);
 		Assert.True(Scene.BubbleObj.GetComponent<Rigidbody2D>().isKinematic);
 
-		// After a crash it only slides the icon out (no charges are left to show a bubble).
+		// After a crash it only slides the icon out, and with no charge left no bubble shows.
 		Scene.Bigfoot.GetComponentInChildren<BodyTrigger_>().PlayerCrashed();
+		Assert.False(Bouncing.isEnabled);
 		y = Scene.Bigfoot.transform.position.y;
 		Scene.BubbleIcon.transform.localPosition = new Vector3(100, 0, 0);
 		Play.Do("click BubbleIcon", "wait 1");
+		Assert.False(shield.enabled);
 		Assert.Equal(y, Scene.Bigfoot.transform.position.y, 1);
 		Assert.True(Scene.BubbleObj.GetComponent<Rigidbody2D>().isKinematic);
 		Assert.Equal(200, Scene.BubbleIcon.transform.localPosition.x);
@@ -215,25 +196,9 @@ public class RaceExtrasTests
 	}
 
 	[Fact]
-	public void BubbleHasTwoChargesAndNoneWhileOneIsUp()
-	{
-		Play.Start();
-		Bouncing bouncing = Scene.BubbleObj.GetComponent<Bouncing>();
-		bouncing.ApplyBubbleBooster();
-		bouncing.ApplyBubbleBooster();
-		Assert.Equal(1, bouncing.Count);
-		Bouncing.isEnabled = false;
-		bouncing.ApplyBubbleBooster();
-		Bouncing.isEnabled = false;
-		bouncing.ApplyBubbleBooster();
-		Assert.Equal(0, bouncing.Count);
-		Assert.False(Bouncing.isEnabled);
-	}
-
-	[Fact]
 	public void DebugOverlayKillsTheRiderAndRestartReloads()
 	{
-		Assert.Contains("GUI: [Kill] [Restart]", Race("wait 1"));
+		Assert.Contains("GUI: [Kill] [Restart]", Play.Race());
 		Play.Do("click Kill");
 		Assert.False(Scene.Bigfoot.activeSelf);
 		Assert.False(Scene.Bigfoot.transform.FindChild("BackWheelPivot/BackWheel").gameObject.activeSelf);

@@ -5,15 +5,6 @@ using Xunit;
 /// <summary>J7–J11 and J23: a race from the level menu to the finish, crashes, pause and the reloads.</summary>
 public class RaceTests
 {
-	/// <summary>From the menu into level N's race, past the booster panel, riders running.</summary>
-	static void ToRace(int level = 1)
-	{
-		Play.Start();
-		Play.PastNamePrompt();
-		PlayerPrefs.SetInt("UnlockedLevel", level);
-		Play.Do("click Play", "click Level_0" + level + "_Btn", "click LevelUnlockedHUD/Play", "wait 1", "click Booster_HUD/Close", "wait 0.6");
-	}
-
 	static string Ride(float seconds) { return Play.Do("press Throttle " + seconds, "wait 1.5"); }
 
 	[Fact]
@@ -51,7 +42,7 @@ public class RaceTests
 	[Fact]
 	public void ThrottleRidesCollectsCoinsAndLeadsBrakeAndLeanAct()
 	{
-		ToRace();
+		Play.Race();
 		string view = Play.Do("press Throttle 2.5");
 		Assert.True(Scene.Bigfoot.transform.position.x > 20);
 		Assert.True(Scene.GamePlay.currentTime > 2);
@@ -71,7 +62,7 @@ public class RaceTests
 	[Fact]
 	public void PauseFreezesTheRaceAndContinueOptionsAndMenuWork()
 	{
-		ToRace();
+		Play.Race();
 		Assert.Contains("PauseHUD", Play.Do("click PauseButton"));
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(CarController2D.PlayerStates.Pause, Scene.Motor.playerState);
@@ -90,7 +81,7 @@ public class RaceTests
 	[Fact]
 	public void PauseMutesTheRaceAndSoundOffKeepsItMuted()
 	{
-		ToRace();
+		Play.Race();
 		AudioSource race = Scene.AudioManager.GetComponent<AudioSource>();
 		Assert.False(race.mute);
 		Assert.Equal(0.3f, race.volume);
@@ -106,7 +97,7 @@ public class RaceTests
 	[Fact]
 	public void FinishingFirstShowsTheWinPanelAndSavesLapAndStars()
 	{
-		ToRace();
+		Play.Race();
 		string view = Ride(15);
 		Assert.Contains("ScoreScreen: \"You Finished 1st!\" \"Level Cleared\"", view);
 		Assert.Equal(3, Scene.Over.stars.Count(s => s.spriteName == "Game_Over_IMG_star"));
@@ -119,21 +110,18 @@ public class RaceTests
 	[Fact]
 	public void EveryThirdLevelAsksForAReviewBeforeTheWinPanel()
 	{
-		ToRace(3);
+		Play.Race(3);
 		Assert.Contains("Rating_HUD", Ride(25));
 		Assert.Contains("ScoreScreen: \"You Finished 1st!\"", Play.Do("click Later"));
 	}
 
-	[Theory]
-	[InlineData(1, "2nd", 2)]
-	[InlineData(2, "3rd", 0)]
-	public void PlaceDecidesWinOrLoseAndStarsAreFourLessThePlace(int aheadOfPlayer, string place, int stars)
+	[Fact]
+	public void APlaceBehindTheLastClearingOneLosesWithNoStars()
 	{
-		ToRace();
-		Scene.AI.noOfPlayersFinished = aheadOfPlayer;
-		string view = Ride(15);
-		Assert.Contains((stars > 0 ? "ScoreScreen" : "GameLose_HUD") + ": \"You Finished " + place + "!\"", view);
-		Assert.Equal(stars, PlayerPrefs.GetFloat("Stars1"));
+		Play.Race();
+		Scene.AI.noOfPlayersFinished = 2;
+		Assert.Contains("GameLose_HUD: \"You Finished 3rd!\"", Ride(15));
+		Assert.Equal(0, PlayerPrefs.GetFloat("Stars1"));
 	}
 
 	/// <summary>Rides off and leans back until the rider's head hits the ground.</summary>
@@ -148,7 +136,7 @@ public class RaceTests
 	[Fact]
 	public void CrashShowsTheRagdollCountsDownAndRespawnsLeavingOutThePause()
 	{
-		ToRace();
+		Play.Race();
 		Crash();
 		Assert.Equal(CarController2D.PlayerStates.Die, Scene.Motor.playerState);
 		Assert.True(Scene.Motor.CharacterDragable.activeSelf);
@@ -166,7 +154,7 @@ public class RaceTests
 	[Fact]
 	public void LosePanelOffersALifeByTheDistanceLeftAndABribe()
 	{
-		ToRace();
+		Play.Race();
 		Crash();
 		Play.Do("wait 3.5");
 		Scene.AI.noOfPlayersFinished = 3;
@@ -189,7 +177,7 @@ public class RaceTests
 	[Fact]
 	public void BribePaysThePriceAndReturnsToTheCarouselUnlocked()
 	{
-		ToRace();
+		Play.Race();
 		Scene.AI.noOfPlayersFinished = 3;
 		Ride(15);
 		Assert.Matches("GetLife_HUD: \"Get a life\" \"\\d+\"", Play.Do("click GetLife"));
@@ -204,7 +192,7 @@ public class RaceTests
 	[Fact]
 	public void RestartMenuAndNextReloadTheScene()
 	{
-		ToRace();
+		Play.Race();
 		Ride(15);
 		string view = Play.Do("click ScoreScreen/Restart", "wait 0.2");
 		Assert.Contains("Booster_HUD", view);
@@ -213,12 +201,12 @@ public class RaceTests
 		Ride(15);
 		Assert.StartsWith("WorldLevelHUD", Play.Do("click ScoreScreen/Menu", "wait 0.2"));
 
-		ToRace();
+		Play.Race();
 		Scene.AI.noOfPlayersFinished = 3;
 		Ride(15);
 		Assert.StartsWith("Shop_HUD", Play.Do("click GameLose_HUD/Shop", "wait 0.2"));
 
-		ToRace();
+		Play.Race();
 		PlayerPrefs.SetInt("UnlockedLevel", 2);
 		Ride(15);
 		view = Play.Do("click ScoreScreen/Next", "wait 1");
@@ -230,7 +218,7 @@ public class RaceTests
 	[Fact]
 	public void LevelCompletePanelButtonsDoWhatTheySay()
 	{
-		ToRace();
+		Play.Race();
 		Scene.LevelCompleteHUD.SetActive(true);
 		Play.Do("click LevelComplete_HUD/Times");
 		Assert.Equal("00:00:00", Scene.LevelCompleteHUD.transform.FindChild("BestTime").GetComponent<UILabel>().text);

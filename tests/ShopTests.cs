@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using CompleteProject;
 using Facebook.Unity;
 using Prime31;
 using UnityEngine;
@@ -165,13 +164,11 @@ public class ShopTests
 		Assert.Equal(700, Scene.Score.coinOwned);
 	}
 
-	static string Race() { return Play.Do("click Play", "click Level_01_Btn", "click Play", "wait 1", "click Close", "press Throttle 15"); }
-
 	[Fact]
 	public void ShareOnTheWinPanelLogsInAndShares()
 	{
-		Start();
-		Assert.Contains("[Share]", Race());
+		Play.Race();
+		Assert.Contains("[Share]", Play.Do("press Throttle 15"));
 		Play.Do("click Share");
 		Assert.True(FB.IsLoggedIn);
 		Assert.Equal("Shared Successfully", EtceteraAndroid.Toasts.Last());
@@ -182,8 +179,8 @@ public class ShopTests
 	[Fact]
 	public void AnalyticsLogsLevelEventsAndAScreenPerReload()
 	{
-		Start();
-		Race();
+		Play.Race();
+		Play.Do("press Throttle 15");
 		Play.Do("click Restart", "wait 1", "click Close", "wait 25", "press Throttle 30");
 		Assert.Equal(new[] { "StartPlay World1", "Level Finished Successfully World1", "Restart ", "Level Failed World1" },
 			GoogleAnalyticsV4.Events.Select(e => e.action));
@@ -207,8 +204,8 @@ public class ShopTests
 	[Fact]
 	public void AnInterstitialsOfferBuysTheTestSkuOnlyThroughTheGamesHandler()
 	{
-		Start();
-		Race();
+		Play.Race();
+		Play.Do("press Throttle 15");
 		string output = Captured(() => Play.Do("adbuy android.test.purchased", "adbuy coins"));
 		Assert.Equal("[Ads] purchase of android.test.purchased finished\n[Ads] coins is not offered\n", output.Replace("\r", ""));
 	}
