@@ -63,6 +63,8 @@ public class LeaderboardTests : IDisposable
 		Board("\"1.\" \"???\" \"???\" \"2.\" \"???\" \"???\" \"3.\" \"???\" \"???\"");
 
 		Scene.Leaders.SaveDataOnServer(1, 75.43f);
+		// Two requests in flight may land in either order: the post is given a moment before the board asks.
+		System.Threading.Thread.Sleep(200);
 		Board("\"1.\" \"Ada\" \"01:15:43\" \"2.\" \"???\" \"???\"");
 
 		view = Play.Do("click Close");
