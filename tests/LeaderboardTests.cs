@@ -60,10 +60,10 @@ public class LeaderboardTests : IDisposable
 		Assert.Equal(new[] { "Game_Over_IMG_star_Active", "Game_Over_IMG_star_Active", "Game_Over_IMG_star_Normal" },
 			new[] { Scene.LevelPanel.stars[1].spriteName, Scene.LevelPanel.stars[2].spriteName, Scene.LevelPanel.stars[3].spriteName });
 
-		Board("\"1.\" \"???\" \"???\" \"2.\" \"???\" \"???\" \"3.\" \"???\" \"???\"");
-
+		// The board posts a lap only while it is active (its coroutine needs that); the post is given a moment to
+		// land before the board asks.
+		Scene.LeaderPanel.SetActive(true);
 		Scene.Leaders.SaveDataOnServer(1, 75.43f);
-		// Two requests in flight may land in either order: the post is given a moment before the board asks.
 		System.Threading.Thread.Sleep(200);
 		Board("\"1.\" \"Ada\" \"01:15:43\" \"2.\" \"???\" \"???\"");
 

@@ -89,6 +89,8 @@ namespace ScoreServer
 			context.Response.StatusCode = status;
 			context.Response.ContentType = "application/json";
 			context.Response.ContentLength64 = bytes.Length;
+			// Each answer ends its connection, so a stopped server is seen at once by the next request.
+			context.Response.KeepAlive = false;
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.Close();
 		}
