@@ -37,6 +37,9 @@ public class RaceTests
 		Scene.Score.coinOwned = 10;
 		Assert.Contains("OutOfCoins_HUD", Play.Do("click Missile", "click Payment_HUD/Pay"));
 		Assert.Equal(10, Scene.Score.coinOwned);
+		// Closed, it returns to the race: the bribe panel is the lose panel's, not the booster's.
+		Assert.DoesNotContain("Bribe_HUD", Play.Do("click OutOfCoins_HUD/Close"));
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
