@@ -138,10 +138,10 @@ public class OnlineTests : IDisposable
 		rival.Send('A');
 		Play.Until(() => Opponent().blastEffect.activeSelf, 30, () => rival.Ride(0));
 
-		// We ride past the rival; the opponent bike stands where the rival says.
+		// The opponent bike stands where the rival says; we ride past it.
+		Play.Until(() => Mathf.Abs(Opponent().transform.position.x - 2) < 0.01f, 30, () => rival.Ride(2));
 		Throttle(true);
 		Play.Until(() => Commands.View().Contains("You Overtakes Rival"), 30, () => rival.Ride(2));
-		Assert.Equal(2f, Opponent().transform.position.x, 2);
 		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Commands.View());
 		Play.Until(() => Scene.MultiplayerGameOverHUD.activeSelf, 30, () => rival.Ride(2));
 		Throttle(false);
