@@ -14,9 +14,6 @@ public class BackgroundSelection : MonoBehaviour {
 	/// </summary>
 	public void BackGroundSelection()
 	{
-		if (backgrounds == null || backgrounds.Length == 0)
-			return;
-
 		string worldName = PlayerPrefs.GetString("worldName");
 		int index = 0;
 		int worldNum;
@@ -27,9 +24,6 @@ public class BackgroundSelection : MonoBehaviour {
 		}
 
 		for (int i = 0; i < backgrounds.Length; i++)
-		{
-			if (backgrounds[i] != null)
-				backgrounds[i].SetActive(i == index);
-		}
+			backgrounds[i].SetActive(i == index);
 	}
 }

@@ -67,6 +67,7 @@ public class CarController2D : MonoBehaviour {
 	public float airLeanRate = 300f;
 	public float wheelRadius = 0.5f;
 
+	private Rigidbody2D body;
 	private global::FrontWheel frontWheelPart;
 	private global::BackWheel backWheelPart;
 	private bool throttleSound;
@@ -110,7 +111,7 @@ public class CarController2D : MonoBehaviour {
 	/// </summary>
 	void FixedUpdate()
 	{
-		Rigidbody2D body = GetComponent<Rigidbody2D>();
+		if (body == null) body = GetComponent<Rigidbody2D>();
 		if (frontWheelPart == null) frontWheelPart = GetComponentInChildren<global::FrontWheel>();
 		if (backWheelPart == null) backWheelPart = GetComponentInChildren<global::BackWheel>();
 		if (body.isKinematic || frontWheelPart == null || backWheelPart == null)

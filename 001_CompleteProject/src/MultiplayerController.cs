@@ -80,26 +80,26 @@ public class MultiplayerController : KeptInstance<MultiplayerController>, IRoomL
 
 	public void OnParticipantLeft(Participant participant)
 	{
-		if (Listening())
+		if (Listening(updateListener))
 			updateListener.PlayerLeftRoom(participant.ParticipantId);
 	}
 
 	public void OnLeftRoom()
 	{
-		if (Listening())
+		if (Listening(updateListener))
 			updateListener.LeftRoomConfirmed();
 	}
 
 	public void OnMessageReceived(string senderId, byte[] data)
 	{
-		if (Listening())
+		if (Listening(updateListener))
 			DecodeMessage(updateListener, senderId, data);
 	}
 
 	// A listener destroyed by a scene load hears nothing until the next race sets its own.
-	bool Listening()
+	public static bool Listening(MPUpdateListener listener)
 	{
-		return updateListener != null && !(updateListener is UnityEngine.Object && (UnityEngine.Object)updateListener == null);
+		return listener != null && !(listener is UnityEngine.Object && (UnityEngine.Object)listener == null);
 	}
 
 	/// <summary>

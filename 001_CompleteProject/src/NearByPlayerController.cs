@@ -63,7 +63,7 @@ public class NearByPlayerController : KeptInstance<NearByPlayerController>, INea
 	public void CheckGameStart()
 	{
 		List<EndpointDetails> endPoints = PlayGamesPlatform.Instance.Nearby.Endpoints;
-		if (isGameStarted || endPoints.Count < players)
+		if (endPoints.Count < players)
 			return;
 		isGameStarted = true;
 		myEndPointId = PlayGamesPlatform.Instance.Nearby.LocalEndpointId;
@@ -73,26 +73,20 @@ public class NearByPlayerController : KeptInstance<NearByPlayerController>, INea
 
 	public void OnEndpointLost(string endpointId)
 	{
-		if (Listening())
+		if (MultiplayerController.Listening(updateListener))
 			updateListener.PlayerLeftRoom(endpointId);
 	}
 
 	public void OnDisconnected()
 	{
-		if (Listening())
+		if (MultiplayerController.Listening(updateListener))
 			updateListener.LeftRoomConfirmed();
 	}
 
 	public void OnMessageReceived(string endpointId, byte[] data)
 	{
-		if (Listening())
+		if (MultiplayerController.Listening(updateListener))
 			MultiplayerController.DecodeMessage(updateListener, endpointId, data);
-	}
-
-	// A listener destroyed by a scene load hears nothing until the next race sets its own.
-	bool Listening()
-	{
-		return updateListener != null && !(updateListener is Object && (Object)updateListener == null);
 	}
 
 	// The Send* methods go to recipients, or to every connected endpoint when it is null.

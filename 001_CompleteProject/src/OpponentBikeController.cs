@@ -20,6 +20,8 @@ public class OpponentBikeController : MonoBehaviour {
 
 	private int lastMessageNum;
 	private Rigidbody2D body;
+	// The start and the finish, found at the first update after the level loaded.
+	private GameObject start, finish;
 
 	void Awake()
 	{
@@ -51,8 +53,11 @@ public class OpponentBikeController : MonoBehaviour {
 		body.velocity = new Vector2(velX, velY);
 		// Measured as the player's own progress is: along x from the start (the GameManager's
 		// place, where every bike is reset) to the finish.
-		GameObject start = GameObject.Find("GameManager");
-		GameObject finish = GameObject.FindGameObjectWithTag("Finish");
+		if (finish == null)
+		{
+			start = GameObject.Find("GameManager");
+			finish = GameObject.FindGameObjectWithTag("Finish");
+		}
 		if (start != null && finish != null)
 			progress = (posX - start.transform.position.x) / (finish.transform.position.x - start.transform.position.x);
 	}

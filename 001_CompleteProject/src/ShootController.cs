@@ -17,12 +17,6 @@ public class ShootController : MonoBehaviour {
 		mInstance = this;
 	}
 
-	void OnDestroy()
-	{
-		if (mInstance == this)
-			mInstance = null;
-	}
-
 	/// <summary>
 	/// A bullet from position along direction; it never hits the shooter.
 	/// </summary>

@@ -12,28 +12,18 @@ public class SoundManager : MonoBehaviour {
 		get { return mInstance; }
 	}
 
-	// Last volume asked for, 0 to 1.
-	private float volume = 1.0f;
-
 	void Awake()
 	{
 		mInstance = this;
 	}
 
-	void OnDestroy()
-	{
-		if (mInstance == this)
-			mInstance = null;
-	}
-
 	/// <summary>
-	/// Sets the volume of this object's AudioSource, if it has one, and remembers it.
+	/// Sets the volume of this object's AudioSource, if it has one.
 	/// </summary>
 	public void ChangeVolume(float newVolume)
 	{
-		volume = newVolume;
 		AudioSource source = GetComponent<AudioSource>();
 		if (source != null)
-			source.volume = volume;
+			source.volume = newVolume;
 	}
 }
