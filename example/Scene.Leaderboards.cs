@@ -11,7 +11,7 @@ public static partial class Scene
 {
 	public static LevelPanelScript LevelPanel;
 	public static LeaderBoard Leaders;
-	public static GameObject LeaderPanel, LeaderNoServicePanel, FBLoginPanel, RankingRows;
+	public static GameObject LeaderPanel, LeaderNoServicePanel, FBLoginPanel, RankingRows, RankingRowPrefab;
 	public static RankingScript Ranking;
 
 	static partial void Leaderboards()
@@ -24,8 +24,6 @@ public static partial class Scene
 	static void LevelPanelPart()
 	{
 		GameObject popup = LevelUnlockedHUD;
-		if (popup == null)
-			return;
 		LevelPanel = popup.Add<LevelPanelScript>();
 		LevelPanel.lvlMgr = Levels;
 		LevelPanel.scrMgr = Score;
@@ -95,8 +93,7 @@ public static partial class Scene
 		Ranking._Scroller = Build.Obj("Scroller", hud, false);
 		RankingRows = Ranking.rankingScroller = Build.Obj("Grid", Ranking._Scroller);
 		Build.Obj("GameObject", RankingRows);
-		Ranking.scrollerElement = Host.RegisterAsset("RankingRow", RankingRow);
-		Host.RegisterAsset("Ranking_row", new RuntimeAnimatorController { name = "Ranking_row" });
+		Ranking.scrollerElement = RankingRowPrefab;
 
 		FBLoginPanel = Ranking._FBLogin = Build.Panel("FBLogin", hud);
 		Build.Label(FBLoginPanel, "Message", "Log in with Facebook to see your friends");
@@ -107,6 +104,12 @@ public static partial class Scene
 	static GameObject SideButton(GameObject side, string name, string function)
 	{
 		return Build.Obj(name + "Off", Build.Button(side, name, RankingHUD, function), false);
+	}
+
+	static partial void LeaderboardsAssets()
+	{
+		RankingRowPrefab = Host.RegisterAsset("RankingRow", RankingRow);
+		Host.RegisterAsset("Ranking_row", new RuntimeAnimatorController { name = "Ranking_row" });
 	}
 
 	static GameObject RankingRow()

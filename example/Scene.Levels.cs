@@ -7,14 +7,13 @@ using UnityEngine;
 /// </summary>
 public static partial class Scene
 {
-	public static GameObject LevelLockedHUD, LevelUnlockedHUD, OutOfCoinsHUD, BgPayHUD, WatchVideo, LevelsDragPanel;
+	public static GameObject LevelLockedHUD, LevelUnlockedHUD, OutOfCoinsHUD, BgPayHUD, LevelsDragPanel;
 	public static GameObject StarPrefab, NoStarPrefab;
 	public static AdmobInterstitialManager Ads;
 	public static DragObjectsScript Worlds;
 
 	// Worlds in carousel order, their saved key (DragObjectsScript) and grid colour (LevelsScript.OnDisable).
 	public static readonly string[] WorldNames = { "Jungle", "Snow", "Desert", "Volcano", "Beach", "City", "Rugged" };
-	static readonly string[] WorldKeys = { "World1", "World2", "World3", "World4", "World5", "World6", "World7" };
 	static readonly string[] WorldColours = { "LS_IMG_GreenCircle", "LS_IMG_BlueCircle", "LS_IMG_OrangeCircle",
 		"LS_IMG_YellowCircle", "LS_IMG_Blue2Circle", "LS_IMG_NeonCircle", "LS_IMG_GreenCircle" };
 	// WorldLevelScript.OnEnable reads the grids in this order: World5, World3, World1, World2, World4, World6, World7.
@@ -114,7 +113,7 @@ public static partial class Scene
 		Build.Label(LevelLockedHUD, "Unlock", "Unlock for");
 		lm.coinRequirement = Build.Label(LevelLockedHUD, "Price");
 		Build.Button(LevelLockedHUD, "Pay", menu, "PayToUnlock");
-		WatchVideo = lm.watchVideo = Build.Button(LevelLockedHUD, "WatchVideo", menu, "ShowVideo", false);
+		lm.watchVideo = Build.Button(LevelLockedHUD, "WatchVideo", menu, "ShowVideo", false);
 		Build.Button(LevelLockedHUD, "Close", menu, "ClosePanel");
 
 		OutOfCoinsHUD = lm.outOfCoins_HUD = Build.Panel("OutOfCoins_HUD", UIRoot);
@@ -154,7 +153,7 @@ public static partial class Scene
 		SelectedWorldLevelHUD.Add<WorldLevelScript>().SelectWorldHUD = WorldLevelHUD;
 		foreach (int k in GridOrder)
 		{
-			GameObject world = Build.Obj(WorldKeys[k], SelectedWorldLevelHUD, false);
+			GameObject world = Build.Obj("World" + (k + 1), SelectedWorldLevelHUD, false);
 			Build.Label(world, "Title", WorldNames[k]);
 			GameObject grid = Build.Obj("Levels", world);
 			Build.Sprite(grid, "Background", "LS_IMG_Bg");

@@ -34,7 +34,6 @@ public static partial class Scene
 		Lobby = GoogleService.Add<MultiplayerUI>();
 		Lobby.levelManager = Levels;
 		Lobby.menuHUD = MainMenu;
-		Levels.multiplayerHUD = GoogleService;
 		Build.Label(GoogleService, "Multiplayer", "Multiplayer");
 		Lobby.messageLabel = Build.Label(GoogleService, "LobbyMessage");
 		Build.Button(GoogleService, "OnlineRace", GoogleService, "OnlineRace_Click");

@@ -56,7 +56,6 @@ public static partial class Scene
 		hud.lvlMgr = Levels;
 		hud.scrMgr = Score;
 		Score.coinIncrement = 1;
-		hud.bird = new GameObject[0];
 		PlayerPositionHUD = Build.Panel("PlayerPosition_HUD", GamePlayHUD);
 		PositionLabel = Build.Label(PlayerPositionHUD, "Position");
 		string[] drive = { "Throttle", "Brake", "Forward", "Back" };
@@ -121,7 +120,6 @@ public static partial class Scene
 		GameObject backgrounds = Build.Obj("Backgrounds");
 		Manager.BackgroundSelectionRef.backgrounds = new GameObject[7];
 		for (int i = 0; i < 7; i++) Manager.BackgroundSelectionRef.backgrounds[i] = Build.Obj("Background" + (i + 1), backgrounds, false);
-		Manager.playerPositionHUD = PlayerPositionHUD;
 		Manager.timeLabel = hud.timeDisplay;
 		Manager.labelColors = new[] { new Color32(255, 255, 255, 255), new Color32(255, 210, 0, 255) };
 

@@ -35,6 +35,7 @@ public static partial class Scene
 		RaceExtrasAssets();
 		OnlineAssets();
 		LevelGeneratorAssets();
+		LeaderboardsAssets();
 	}
 
 	static void BuildScene()
@@ -55,6 +56,7 @@ public static partial class Scene
 	static partial void RaceExtrasAssets();
 	static partial void OnlineAssets();
 	static partial void LevelGeneratorAssets();
+	static partial void LeaderboardsAssets();
 	static partial void LevelSelection();
 	static partial void Race();
 	static partial void RaceExtras();

@@ -59,6 +59,11 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
+		public bool IsLoaded()
+		{
+			return loaded;
+		}
+
 		protected void Load(string what)
 		{
 			bool online = Application.internetReachability != NetworkReachability.NotReachable;
@@ -94,11 +99,6 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request)
 		{
 			Load("interstitial (" + adUnitId + ")");
-		}
-
-		public bool IsLoaded()
-		{
-			return loaded && !destroyed;
 		}
 
 		public void Show()
@@ -186,14 +186,9 @@ namespace GoogleMobileAds.Api
 			Load("rewarded video (" + adUnitId + ")");
 		}
 
-		public bool IsLoaded()
-		{
-			return loaded;
-		}
-
 		public void Show()
 		{
-			if (!loaded)
+			if (!IsLoaded())
 			{
 				Console.WriteLine("[Ads] rewarded video not shown: not loaded");
 				return;

@@ -126,10 +126,9 @@ namespace ScoreServer
 				using (JsonDocument doc = JsonDocument.Parse(json))
 				{
 					JsonElement root = doc.RootElement;
-					JsonElement level = root.GetProperty("level");
 					Score score = new Score {
 						UserName = root.GetProperty("userName").GetString(),
-						Level = level.ValueKind == JsonValueKind.Number ? level.GetRawText() : level.GetString(),
+						Level = root.GetProperty("level").GetString(),
 						TimeElapsed = root.GetProperty("timeElapsed").GetDouble()
 					};
 					lock (scores)
