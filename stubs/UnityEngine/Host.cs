@@ -37,7 +37,7 @@ namespace UnityEngine
 		static bool inEndOfFrame, sceneLoaded;
 		internal static int frame, loadedLevel;
 		internal static bool inFixed;
-		/// <summary>Changes whenever objects come, go, turn on or off, or a physics step runs.</summary>
+		/// <summary>Changes whenever objects come, go, or turn on or off.</summary>
 		internal static int version;
 		internal static double time, unscaledTime, levelStart, fixedAccumulator;
 		internal static float deltaTime;
@@ -209,11 +209,7 @@ namespace UnityEngine
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb is null || Quiet(b.gameObject) || !b.gameObject.activeInHierarchy) return;
 			if (mb.enabledFlag) Wake(mb);
-			else if (mb.enableSent)
-			{
-				mb.enableSent = false;
-				Call(mb, "OnDisable");
-			}
+			else Disable(mb);
 		}
 
 		static void Wake(MonoBehaviour mb)
@@ -228,6 +224,14 @@ namespace UnityEngine
 				mb.enableSent = true;
 				Call(mb, "OnEnable");
 			}
+		}
+
+		// OnDisable, once for each OnEnable.
+		static void Disable(MonoBehaviour mb)
+		{
+			if (!mb.enableSent) return;
+			mb.enableSent = false;
+			Call(mb, "OnDisable");
 		}
 
 		internal static void Activate(GameObject go)
@@ -248,11 +252,7 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb)
 				{
 					StopCoroutines(mb);
-					if (mb.enableSent)
-					{
-						mb.enableSent = false;
-						Call(mb, "OnDisable");
-					}
+					Disable(mb);
 				}
 			}
 			foreach (Transform child in go.transform.children.ToArray())
@@ -362,8 +362,8 @@ namespace UnityEngine
 
 		internal static void DestroyNow(Object obj)
 		{
-			version++;
 			if (obj is null || obj.destroyed) return;
+			version++;
 			if (obj is GameObject go) DestroyTree(go);
 			else if (obj is Transform tr) DestroyTree(tr.gameObject);
 			else if (obj is Component c)
@@ -379,11 +379,7 @@ namespace UnityEngine
 		{
 			StopCoroutines(mb);
 			invokes.RemoveAll(i => i.owner == mb);
-			if (mb.enableSent)
-			{
-				mb.enableSent = false;
-				Call(mb, "OnDisable");
-			}
+			Disable(mb);
 			if (mb.awoken) Call(mb, "OnDestroy");
 		}
 

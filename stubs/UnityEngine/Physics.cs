@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
-
 	public struct LayerMask
 	{
 		public int value;
@@ -41,11 +39,7 @@ namespace UnityEngine
 			set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); }
 		}
 
-		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-		public void AddForce(Vector2 force, ForceMode2D mode)
-		{
-			velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
-		}
+		public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
 		public void AddForceAtPosition(Vector2 force, Vector2 at)
 		{
 			AddForce(force);
@@ -194,8 +188,6 @@ namespace UnityEngine
 			return Query(layerMask).FirstOrDefault(c => c.Value.Intersects(area)).Key;
 		}
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			return RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();

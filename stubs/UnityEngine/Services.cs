@@ -103,7 +103,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
 			System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values));
 		}
 		/// <summary>Host side: read the file again (after the data path changed).</summary>
@@ -178,8 +177,6 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static int width { get { return 1280; } }
-		public static int height { get { return 720; } }
 	}
 
 	public static class SleepTimeout
@@ -242,7 +239,6 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
 		public string text { get; private set; }
-		public string error { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
 
@@ -273,11 +269,11 @@ namespace UnityEngine
 					h["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
 					foreach (var header in response.Headers.Concat(response.Content.Headers)) h[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
 					text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-					if (!response.IsSuccessStatusCode) error = h["STATUS"];
 					responseHeaders = h;
 				}
 			}
-			catch (Exception e) { error = e.Message; }
+			// A request that fails leaves no text and no headers.
+			catch (Exception) { }
 		}
 	}
 
@@ -338,7 +334,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public static Scene GetActiveScene() { return new Scene { buildIndex = Host.loadedLevel, name = Application.loadedLevelName }; }
 		public static void LoadScene(int sceneBuildIndex) { Host.RequestLoad(sceneBuildIndex); }
-		public static void LoadScene(string sceneName) { Host.RequestLoad(Host.SceneIndex(sceneName)); }
 	}
 }
 
