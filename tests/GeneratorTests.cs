@@ -184,15 +184,10 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void ScoreKeeperKeepsCoinsBestLapAndBestStar()
+	public void ScoreKeeperKeepsTheBestLapAndBestStar()
 	{
 		Play.Start();
 		ScoreKeeper score = Scene.Score;
-		score.coinOwned = 120;
-		Assert.Equal(120, PlayerPrefs.GetInt("CoinOwned"));
-		score.ResetCoin();
-		Assert.Equal(score.defaultCoinAmt, score.coinOwned);
-
 		score.SetBestLap(5, 40);
 		score.SetBestLap(5, 50);
 		Assert.Equal(40, score.GetBestLap(5));

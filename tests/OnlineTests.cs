@@ -94,12 +94,13 @@ public class OnlineTests : IDisposable
 		}
 	}
 
-	static Rival StartRace(string button, string room, byte mode)
+	/// <summary>A quick-match room race with the rival, past the booster panel.</summary>
+	static Rival StartRace()
 	{
 		Play.Start();
 		Play.PastNamePrompt();
-		Rival rival = new Rival(room, mode);
-		Play.Do("click GoogleServices", "click " + button);
+		Rival rival = new Rival("quick-match", 0);
+		Play.Do("click GoogleServices", "click OnlineRace");
 		Play.Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
 		Play.Do("click Close");
 		return rival;
@@ -112,7 +113,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void OnlineRaceThroughTheRoom()
 	{
-		using Rival rival = StartRace("OnlineRace", "quick-match", 0);
+		using Rival rival = StartRace();
 		Assert.Contains("\"3\"", Commands.View());
 		Assert.Contains("MultiplayerPosition_HUD: \"1.Rival\" \"2.You\"", Commands.View());
 		Run(3.5f, rival, 0);
@@ -191,7 +192,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void OlderUpdatesAreIgnoredAndASilentRivalTimesOut()
 	{
-		using Rival rival = StartRace("OnlineRace", "quick-match", 0);
+		using Rival rival = StartRace();
 		rival.Send('U', 5, 10f, 1f, 0f, 0f, 0f);
 		rival.Send('U', 4, 20f, 1f, 0f, 0f, 0f);
 		rival.Send('D');

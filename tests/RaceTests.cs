@@ -57,8 +57,7 @@ public class RaceTests
 		Play.Do("press Brake 0.3");
 		Assert.True(body.velocity.magnitude < speed - 5);
 		float angle = Scene.Bigfoot.transform.eulerAngles.z;
-		UICamera.Press(Commands.Find("Forward"), true);
-		Host.Run(0.2f);
+		Play.Do("press Forward 0.2");
 		Assert.NotEqual(angle, Scene.Bigfoot.transform.eulerAngles.z);
 	}
 
@@ -128,13 +127,7 @@ public class RaceTests
 	}
 
 	/// <summary>Rides off and leans back until the rider's head hits the ground.</summary>
-	static void Crash()
-	{
-		Play.Do("press Throttle 1.5");
-		UICamera.Press(Commands.Find("Back"), true);
-		Host.Run(1.5f);
-		UICamera.Press(Commands.Find("Back"), false);
-	}
+	static void Crash() { Play.Do("press Throttle 1.5", "press Back 1.5"); }
 
 	[Fact]
 	public void CrashShowsTheRagdollCountsDownAndRespawnsLeavingOutThePause()
