@@ -199,9 +199,10 @@ public static partial class Scene
 		WinHUD = over.scorescreen_object = Build.Panel("ScoreScreen", UIRoot);
 		GameWinHUD = over.gameWin_HUD = Build.Panel("GameWin_HUD", UIRoot);
 		GameOverCleared cleared = GameWinHUD.Add<GameOverCleared>();
+		// AssignData shows the already-cleared label for a level below the unlocked one, else the other.
 		cleared.playerPositionLabel = Build.Label(WinHUD, "PositionLabel");
-		cleared.levelAlreadyCleared = Build.Label(WinHUD, "LevelCleared", "Level Cleared").gameObject;
-		cleared.levelNotCleared = Build.Obj("LevelNotCleared", WinHUD, false);
+		cleared.levelAlreadyCleared = Build.Label(WinHUD, "LevelAlreadyCleared", "Level Already Cleared").gameObject;
+		cleared.levelNotCleared = Build.Label(WinHUD, "LevelCleared", "Level Cleared").gameObject;
 		over.stars = new UISprite[4];
 		for (int i = 0; i < 4; i++) over.stars[i] = Build.Sprite(WinHUD, "Star" + i, "Game_Over_IMG_star_Normal");
 		over.starSpriteName = "Game_Over_IMG_star";
@@ -217,8 +218,8 @@ public static partial class Scene
 		LoseHUD = over.gameLose_HUD = Build.Panel("GameLose_HUD", BgImage);
 		GameOverFailedScript failed = LoseHUD.Add<GameOverFailedScript>();
 		failed.playerPositionLabel = Build.Label(LoseHUD, "PositionLabel");
-		failed.levelAlreadyCleared = Build.Label(LoseHUD, "LevelFailed", "Level Failed").gameObject;
-		failed.levelNotCleared = Build.Obj("LevelNotCleared", LoseHUD, false);
+		failed.levelAlreadyCleared = Build.Label(LoseHUD, "LevelAlreadyCleared", "Level Already Cleared").gameObject;
+		failed.levelNotCleared = Build.Label(LoseHUD, "LevelFailed", "Level Failed").gameObject;
 		over.thisLapLose = Build.Label(LoseHUD, "ThisLap");
 		over.bestLapLose = Build.Label(LoseHUD, "BestLap");
 		Build.Button(LoseHUD, "GetLife", o, "GetLife");

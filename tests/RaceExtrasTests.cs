@@ -97,6 +97,12 @@ public class RaceExtrasTests
 		Play.Until(() => Scene.Score.coinOwned != coins, 5);
 		Assert.Equal(coins + 5, Scene.Score.coinOwned);
 		Assert.Contains("\"Coins +5\"", Commands.View());
+		// A bird with no group pays the rider too.
+		GameObject lone = (GameObject)Object.Instantiate(group.transform.GetChild(1).gameObject);
+		Host.Frame();
+		lone.transform.position = Scene.Bigfoot.transform.position;
+		Host.Run(0.1f);
+		Assert.Equal(coins + 10, Scene.Score.coinOwned);
 		Play.Until(() => group == null, 7);
 		// The next group came 5-15 s (whole seconds from a truncated time) after the first.
 		Play.Until(() => Group() != null, 8);
@@ -131,11 +137,13 @@ public class RaceExtrasTests
 		Host.Run(0.4f);
 		Assert.True(bullet == null);
 
-		// A shot through a bird group pays 5 for every bird in it.
+		// A shot into a bird group pays 5 for every bird in it but the one the rider has hit.
 		Play.Until(() => Group() != null, 16);
-		int coins = Scene.Score.coinOwned, birds = Group().GetComponentsInChildren<BirdsAnimationController>().Length;
-		Play.Do("key W");
-		Play.Until(() => Scene.Score.coinOwned != coins, 3);
+		GameObject group = Group();
+		int coins = Scene.Score.coinOwned, birds = group.GetComponentsInChildren<BirdsAnimationController>().Length;
+		Play.Until(() => Scene.Score.coinOwned != coins, 5);
+		ShootController.pInstance.Shoot(group.transform.GetChild(1).position, Vector3.zero, Scene.Bigfoot);
+		Host.Run(0.1f);
 		Assert.Equal(coins + 5 * birds, Scene.Score.coinOwned);
 
 		// An AI rider's shot passes over its shooter and downs the player.

@@ -26,6 +26,16 @@ public class RaceTests
 		Play.Do("wait 0.6");
 		Assert.All(riders, r => Assert.Equal(CarController2D.PlayerStates.Running, r.GetComponent<CarController2D>().playerState));
 		Assert.Equal(CarController2D.PlayerStates.Running, Scene.Motor.playerState);
+
+		// A rider on its back wheel alone leans forward; on its front wheel alone, back.
+		CarController2D rider = riders[0].GetComponent<CarController2D>();
+		foreach (bool frontUp in new[] { true, false })
+		{
+			rider.GetComponentInChildren<FrontWheel>().isInAir = frontUp;
+			rider.GetComponentInChildren<BackWheel>().isInAir = !frontUp;
+			Host.Frame();
+			Assert.Equal((frontUp, !frontUp), (rider.playerInput.front, rider.playerInput.back));
+		}
 	}
 
 	[Fact]
@@ -100,7 +110,11 @@ public class RaceTests
 	public void FinishingFirstShowsTheWinPanelAndSavesLapAndStars()
 	{
 		Play.Race();
-		string view = Ride(15);
+		// Past the ramp the riders part; each one's top speed follows its own distance behind.
+		Play.Do("press Throttle 7");
+		Assert.All(GameObject.FindGameObjectsWithTag("AI"), ai => Assert.Equal(Scene.GamePlay.progress - ai.GetComponent<AIController>().progress < 0.1f ? 30 : 80,
+			ai.GetComponent<AIPlayer>()._AiParams._MaxSpeed));
+		string view = Ride(8);
 		Assert.Contains("ScoreScreen: \"You Finished 1st!\" \"Level Cleared\"", view);
 		Assert.Equal(3, Scene.Over.stars.Count(s => s.spriteName == "Game_Over_IMG_star"));
 		float lap = PlayerPrefs.GetFloat("BestLap1");
@@ -121,6 +135,15 @@ public class RaceTests
 	public void APlaceBehindTheLastClearingOneLosesWithNoStars()
 	{
 		Play.Race();
+		// A rider who rolls back through the finish and in again is counted once.
+		Transform ai = GameObject.FindGameObjectWithTag("AI").transform;
+		float end = GameObject.Find("EndCollider").transform.position.x;
+		foreach (float x in new[] { end, end - 5, end })
+		{
+			ai.position = new Vector3(x, ai.position.y, 0);
+			Host.Run(0.1f);
+		}
+		Assert.Equal(1, Scene.AI.noOfPlayersFinished);
 		Scene.AI.noOfPlayersFinished = 2;
 		Assert.Contains("GameLose_HUD: \"You Finished 3rd!\"", Ride(15));
 		Assert.Equal(0, PlayerPrefs.GetFloat("Stars1"));
@@ -204,7 +227,9 @@ public class RaceTests
 
 		Play.Race();
 		PlayerPrefs.SetInt("UnlockedLevel", 2);
-		Ride(15);
+		view = Ride(15);
+		Assert.Contains("\"Level Already Cleared\"", view);
+		Assert.DoesNotContain("\"Level Cleared\"", view);
 		view = Play.Do("click ScoreScreen/Next", "wait 1");
 		Assert.Contains("\"LEVEL:2\"", view);
 		Assert.Equal(2, PlayerPrefs.GetInt("CurrentLvl"));

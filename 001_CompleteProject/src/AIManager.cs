@@ -123,11 +123,11 @@ public class AIManager : MonoBehaviour {
             {
                 if (player.progress - playerProgress < 0.05f)
                 {
-                    AIPlayersChars[iCount]._MaxSpeed = 30;
+                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 30;
                 }
                 else
                 {
-                    AIPlayersChars[iCount]._MaxSpeed = 5;
+                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 5;
                 }
                 tempPosition++;
             }
@@ -135,11 +135,11 @@ public class AIManager : MonoBehaviour {
             {
                 if (playerProgress - player.progress < 0.1f)
                 {
-                    AIPlayersChars[iCount]._MaxSpeed = 30;
+                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 30;
                 }
                 else
                 {
-                    AIPlayersChars[iCount]._MaxSpeed = 80;
+                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 80;
                 }
             }
             iCount++;

@@ -133,8 +133,7 @@ public class AIPlayer : MonoBehaviour
     int throttleSpend = 0;
 
     /// <summary>
-    /// Runs on Start, on a loss and on a win; it clears the path and the play timer but not
-    /// timerCount.
+    /// Runs on Start, on a loss and on a win; it clears the path, the play timer and timerCount.
     /// </summary>
     void Reset()
     {
@@ -158,6 +157,7 @@ public class AIPlayer : MonoBehaviour
         layerMaskForGround = 1 << LayerMask.NameToLayer("Ground");   //Find the layermask for ground
         pathData = new Dictionary<int, PathData>();
         playTimer = 0;
+        timerCount = -1;
     }
 
     void Start()
@@ -185,8 +185,7 @@ public class AIPlayer : MonoBehaviour
 
         int euroTimerDelta = (int)playTimer;
 
-        // Takes one sample per whole second. Because timerCount is not cleared on Reset, after a
-        // restart no samples are taken until playTimer passes the old count.
+        // Takes one sample per whole second.
         if (euroTimerDelta > timerCount)
         {
             timerCount = euroTimerDelta;
@@ -500,22 +499,22 @@ public class AIPlayer : MonoBehaviour
 	
 	void CalculateApplyControls()
 	{
-        // Both wheels down. The evalPlay time added here is stored as air time even though the
-        // bike is grounded.
+        // Both wheels down; otherwise a wheel is off the ground, and with both off the step counts
+        // as air time.
         if (!frontWheel.isInAir && !backWheel.isInAir)
         {
             if (_AiParams._ThrottleLevel >= 1)
             {
                 ThrottlePress(true);
             }
-
-            if (evalPlay != null)
-            {
-                evalPlay.totalAirTime += Time.deltaTime;
-            }
         }
         else
         {
+            if (evalPlay != null && frontWheel.isInAir && backWheel.isInAir)
+            {
+                evalPlay.totalAirTime += Time.deltaTime;
+            }
+
             ThrottlePress(false);
 
             if (_AiParams._ThrottleLevel >= 3)
@@ -565,8 +564,8 @@ public class AIPlayer : MonoBehaviour
 			BackPress(false);
 		}
 
-        // These presses replace the front and back presses set above, so the landing tilt decides
-        // the final state.
+        // In the air these presses replace the front and back presses set above, so the landing
+        // tilt decides the final state.
         if (frontWheel.isInAir && backWheel.isInAir && bApplyRotationForLanding)
         {
             if (crossOfForwardAndTarget.z < 0.0f)
@@ -583,7 +582,7 @@ public class AIPlayer : MonoBehaviour
             // Cleared after use so ProcessEnv has to find the landing again on the next step.
             bApplyRotationForLanding = false;
         }
-        else
+        else if (frontWheel.isInAir && backWheel.isInAir)
         {
             FrontPress(false);
             BackPress(false);

@@ -95,13 +95,14 @@ public class BirdsAnimationController : MonoBehaviour {
         //if bullet fire, all nearby bird inside withing the same parent will die
         } else if (other.gameObject.name == "bullet(Clone)")
         {
-            // A bullet kills every bird under the same parent, at 5 coins each, so a group of
-            // three gives 15. Each scheduled DestroyAllBirds call targets the same group, so the
-            // first one to run removes it.
-            GameObject parent = this.transform.parent.gameObject;
+            // A bullet kills every bird under the same parent not hit yet, at 5 coins each, so a
+            // group of three gives 15. Each scheduled DestroyAllBirds call targets the same group,
+            // so the first one to run removes it.
+            GameObject parent = this.transform.parent != null ? this.transform.parent.gameObject : this.gameObject;
             BirdsAnimationController[] birdParents = parent.GetComponentsInChildren<BirdsAnimationController>();
             foreach (BirdsAnimationController bird in birdParents)
             {
+                if (bird.hit) continue;
                 bird.AddCoins();
                 bird.EnableDeathAnimation();
                 Invoke("DestroyAllBirds", 5f);
@@ -130,9 +131,13 @@ public class BirdsAnimationController : MonoBehaviour {
         {
             scorekeeper.coinOwned += 5;
         }
-        // Play restarts the parent's clip, and PlayOneShot layers the same clip once more on top.
-        _audio.Play();
-        _audio.PlayOneShot(_clip);
+        // Play restarts the parent's clip, and PlayOneShot layers the same clip once more on top;
+        // a bird with no parent has no sound.
+        if (_audio != null)
+        {
+            _audio.Play();
+            _audio.PlayOneShot(_clip);
+        }
         // Setting hit stops the horizontal drift in FixedUpdate.
         hit = true;
     }

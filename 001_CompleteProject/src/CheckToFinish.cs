@@ -76,16 +76,16 @@ public class CheckToFinish : MonoBehaviour {
         
         if (other.gameObject.CompareTag("Finish"))
         {
-            // The static flag lets the player finish only once per level, while AI riders may
-            // always pass.
+            // The static flag lets the player finish only once per level; an AI rider's own
+            // finished state below does the same for it.
             if ((!enterBool) || isAI)
             {
                 // Remembered so the end collider can be destroyed when the next screen opens.
                 if ((other.gameObject.name).Equals("EndCollider"))
                     tempEndCollider = other.gameObject;
                 
-                // A rider who died does not count as finishing.
-                if (Motorcycle_ControllerRef.playerState != CarController2D.PlayerStates.Die)
+                // A rider who died, or has already finished, does not count as finishing.
+                if (Motorcycle_ControllerRef.playerState != CarController2D.PlayerStates.Die && Motorcycle_ControllerRef.playerState != CarController2D.PlayerStates.LevelFinish)
                 {
                     GetComponent<Rigidbody2D>().angularDrag = 0; 
                     

@@ -7,8 +7,9 @@ public class GameOverFailedScript : MonoBehaviour {
 	public UILabel playerPositionLabel;
 	
 	/// <summary>
-	/// Shows the cleared panel and writes the player's finishing position. Nothing changes when no
-	/// object has the Player tag. The player object must carry CarController2D, or the GetComponent
+	/// Shows the cleared panel for a level below the unlocked one, else the not-cleared panel, and
+	/// writes the player's finishing position. The position is left as it is when no object has
+	/// the Player tag. The player object must carry CarController2D, or the GetComponent
 	/// call fails.
 	/// </summary>
 	public void AssignData()
@@ -17,7 +18,8 @@ public class GameOverFailedScript : MonoBehaviour {
 		int currentLevel = PlayerPrefs.GetInt("CurrentLvl");
 		int unlockedLevel = PlayerPrefs.GetInt("UnlockedLevel");
 		
-		levelAlreadyCleared.SetActive(true);
+		levelAlreadyCleared.SetActive(currentLevel < unlockedLevel);
+		levelNotCleared.SetActive(currentLevel >= unlockedLevel);
 		
 		GameObject ub = GameObject.FindGameObjectWithTag("Player");
 		if(ub != null)
