@@ -54,6 +54,8 @@ public class GeneratorTests
 		AIPlayer tester = Scene.AutoTester;
 		Play.Do("click Close", "wait 9");
 		Assert.Equal(4, tester._AiParams._ThrottleLevel);
+		// Standing on both wheels is no air time.
+		Assert.Equal(0, tester.evalPlay.totalAirTime);
 		Play.Do("wait 3");
 		Assert.Equal((2, 0), (AIPlayer.currTest.testCounter, AIPlayer.currTest.levelCompletedCount));
 		Assert.NotSame(tester, Scene.AutoTester);
@@ -89,6 +91,15 @@ public class GeneratorTests
 		NextRace();
 		Assert.Equal(info + "1,50%,00:10:00,3,00:40:00\n", LevelGen.autoTestInfoStr);
 		Assert.Equal(2, LevelGen.levelToGenerate);
+
+		// The next level's figures are its own.
+		NextRace();
+		AIPlayer.currTest.levelCompletedCount = 1;
+		AIPlayer.currTest.avgTime += 20;
+		AIPlayer.currTest.totalAirTime += 4;
+		AIPlayer.currTest.intensity += 1;
+		NextRace();
+		Assert.Equal(info + "1,50%,00:10:00,3,00:40:00\n2,50%,00:04:00,1,00:20:00\n", LevelGen.autoTestInfoStr);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -187,6 +187,9 @@ public class OnlineTests : IDisposable
 		Assert.False(Opponent().gameObject.activeSelf);
 		Play.Until(() => Scene.MultiplayerGameOverHUD.activeSelf);
 		Assert.Contains("\"1. Player\" \"" + Scene.Over.FormatTime(Scene.GamePlay.currentTime) + "\" \"2. Rival\" \"Left\"", Commands.View());
+		// Finished, with the only rival gone, the race is over and we leave.
+		Play.Until(() => PlayGamesPlatform.Instance.Nearby.LocalEndpointId == null, 7);
+		Assert.False(Scene.MultiplayerPositionHUD.activeSelf);
 	}
 
 	[Fact]

@@ -365,6 +365,8 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 					AIPlayer.currTest.testCounter =0;
 					AIPlayer.currTest.levelCompletedCount = 0;
 					AIPlayer.currTest.avgTime = 0;
+					AIPlayer.currTest.totalAirTime = 0;
+					AIPlayer.currTest.intensity = 0;
 					if(passPercent >= AiRef._AiParams.levelPassPercent)
 					{
 						LevelGen.autoTestInfoStr = LevelGen.autoTestInfoStr + LevelGen.levelToGenerate + "," + passPercent + "%," + avgAirTimeStr + "," + levelIntensity + "," + avgTimeStr + "\n";
@@ -788,7 +790,8 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 
 	bool CheckForMPGameOver()
 	{
-		int noOfPlayersCompletedRace = GetNoOfPlayersFinished();
+		// Leavers (999999) are done with the race too.
+		int noOfPlayersCompletedRace = GetNoOfPlayersFinished() + _finishTimes.Values.Count(t => t == 999999.0f);
 		
 		
 		// The results panel is built only once while the live position HUD is still up. The
@@ -811,8 +814,8 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 			
 		}
 
-		// The match ends only when every participant, including us, has a real finish time. The
-		// 4-second delay leaves the results on screen before leaving the room.
+		// The match ends only when every participant, including us, has a real finish time or has
+		// left. The 4-second delay leaves the results on screen before leaving the room.
 		if((RetainedUserPicksScript.Instance.googlePlayMultiplayer && allPlayersGooglePlay.Count == noOfPlayersCompletedRace)
 		   || (!RetainedUserPicksScript.Instance.googlePlayMultiplayer && allPlayersNearByPlayer.Count == noOfPlayersCompletedRace))
 		{
