@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using Facebook.Unity;
@@ -65,7 +66,11 @@ public class LeaderboardTests : IDisposable
 		Scene.LeaderPanel.SetActive(true);
 		Scene.Leaders.SaveDataOnServer(1, 75.43f);
 		System.Threading.Thread.Sleep(200);
-		Board("\"1.\" \"Ada\" \"01:15:43\" \"2.\" \"???\" \"???\"");
+		// On a device whose decimal separator is a comma the lap reads the same.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { Board("\"1.\" \"Ada\" \"01:15:43\" \"2.\" \"???\" \"???\""); }
+		finally { CultureInfo.CurrentCulture = culture; }
 
 		view = Play.Do("click Close");
 		Assert.Equal(600f, Scene.LeaderPanel.transform.localPosition.x);
@@ -143,6 +148,10 @@ public class LeaderboardTests : IDisposable
 		view = Play.Do("click Back");
 		Assert.DoesNotContain("FBLogin", view);
 		Assert.Contains("[Friends]", view);
+		// Escape held down closes the login panel only.
+		view = Play.Do("click Friends", "press Escape 0.1");
+		Assert.DoesNotContain("FBLogin", view);
+		Assert.Contains("Ranking_HUD", view);
 
 		Play.Do("click Friends", "click Login");
 		Assert.DoesNotContain("(YOU)", Play.Do("wait 2"));

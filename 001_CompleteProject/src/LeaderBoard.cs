@@ -58,7 +58,7 @@ public class LeaderBoard : MonoBehaviour
         {
             Debug.Log(topScors[i].GetField("userName"));
             userName[i] = topScors[i].GetField("userName").str;
-            lapTiming[i] = float.Parse(topScors[i].GetField("timeElapsed").ToString());
+            lapTiming[i] = float.Parse(topScors[i].GetField("timeElapsed").ToString(), System.Globalization.CultureInfo.InvariantCulture);
         }
         for (int i = 0; i < topScors.Count; i++)
         {
@@ -82,8 +82,8 @@ public class LeaderBoard : MonoBehaviour
         post.AddField("timeElapsed", time);
 
         result.Add(post);
-        // Only the single post object is sent, encoded as ASCII JSON.
-        byte[] postArray = System.Text.Encoding.ASCII.GetBytes(post.ToString());
+        // Only the single post object is sent, encoded as UTF-8 JSON.
+        byte[] postArray = System.Text.Encoding.UTF8.GetBytes(post.ToString());
 
         Dictionary<string, string> header = new Dictionary<string, string>();
         header.Add("Content-Type", "application/json");

@@ -62,10 +62,10 @@ public class RankingScript : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// GetKey stays true while Escape is held, so BackButton may run on several frames in a row.
+	/// GetKeyDown holds for the one frame Escape goes down, so a held key goes back only once.
 	/// </summary>
 	void Update () {
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			BackButton ();
 			_LoadingHUD.SetActive(false);
