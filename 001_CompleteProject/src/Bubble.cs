@@ -170,8 +170,8 @@ public class Bubble : MonoBehaviour
 
     void OnCollisionStay2D(Collision2D coll)
     {
-        // Touching anything whose tag is not Ground cancels the icon and slides it out.
-        if (coll.transform.parent != null && coll.transform.tag != "Ground")
+        // Touching anything whose parent's tag is not Ground cancels the icon and slides it out.
+        if (coll.transform.parent != null && coll.transform.parent.tag != "Ground")
         {
             EnableIcon = false;
             disableIcon = true;

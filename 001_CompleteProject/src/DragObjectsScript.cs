@@ -253,13 +253,13 @@ public class DragObjectsScript : MonoBehaviour {
 			SpPanel.enabled = true;
 		}
 		else
-		if (gamepanel.GetComponent<UIPanel>().clipRange.x >= 1750f && gamepanel.GetComponent<UIPanel>().clipRange.x < 2050f)
+		if (gamepanel.GetComponent<UIPanel>().clipRange.x >= 1750f && gamepanel.GetComponent<UIPanel>().clipRange.x < 2230f)
 		{
 			gamepanel.GetComponent<SpringPanel>().target.x = -1503.16f;
 			SpPanel.enabled = true;
 		}
 		else
-		if (gamepanel.GetComponent<UIPanel>().clipRange.x >= 1103f && gamepanel.GetComponent<UIPanel>().clipRange.x < 1603)
+		if (gamepanel.GetComponent<UIPanel>().clipRange.x >= 1204f && gamepanel.GetComponent<UIPanel>().clipRange.x < 1750)
 		{
 			gamepanel.GetComponent<SpringPanel>().target.x = -1003.15f;
 			SpPanel.enabled = true;

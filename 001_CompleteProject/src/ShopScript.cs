@@ -191,10 +191,11 @@ public class ShopScript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The 100 coins are added whatever the result of the invite.
+	/// The 100 coins are added only for an invite that was sent.
 	/// </summary>
 	void Callback(IAppInviteResult result)
 	{
+		if (result.Cancelled || !string.IsNullOrEmpty(result.Error)) return;
 		scrMgr.coinOwned+=100;
 		coinLabel.text = scrMgr.coinOwned.ToString ();
 	}
