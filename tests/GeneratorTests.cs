@@ -131,7 +131,8 @@ public class GeneratorTests
 		{
 			Generate(seed);
 			float bound = LevelGen.amplitude.Sum(a => Math.Abs(a)) + 1.5f;
-			List<EasyHill2DNode> nodes = LevelGen.hillNodes.Distinct().ToList();
+			// Each segment once, in order.
+			List<EasyHill2DNode> nodes = LevelGen.hillNodes;
 			Assert.Equal(LevelGen.numSegments + 6, nodes.Count);
 			for (int i = 0; i < nodes.Count; i++)
 			{
@@ -162,6 +163,14 @@ public class GeneratorTests
 				Assert.InRange(LevelGen.GetHeightFromTerrainAt(x), wave, Math.Max(wave, top));
 			}
 		}
+		// A flat level: every step at the same height.
+		LevelGen.height = 0;
+		try
+		{
+			Generate(7);
+			LevelGen.PickupGen();
+		}
+		finally { LevelGen.height = 5; }
 		Assert.Empty(Host.Errors);
 	}
 

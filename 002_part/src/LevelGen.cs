@@ -63,6 +63,7 @@ public class LevelGen : MonoBehaviour
 		}
 		// A null f is the "no wave set" flag that GetEquationStr and OnDrawGizmos check.
 		f = null;//Wave Function has been cleared
+		hillNodes = null;//the destroyed level's nodes go with it
 		cleared = true;// No Level has been generated
 		message = null;
 	}
@@ -124,8 +125,7 @@ public class LevelGen : MonoBehaviour
 	/// Given a Hillnode that is not deco, find the child of this hillnode that is deco, and return a EasayHill2DNode of it.
 	/// </summary>
 	private static EasyHill2DNode GetDeko(EasyHill2DNode hillNode){
-		// A null node gives a null deko, so the first segment in GenerateLevel gets a null
-		// previous neighbour.
+		// A null node gives a null deko.
 		if (hillNode == null) {
 			return null; 
 		}
@@ -183,7 +183,7 @@ public class LevelGen : MonoBehaviour
 		}
 		
 		//'Force' the higher points into the front of the list
-		verts.Sort(delegate(Vector2 a, Vector2 b) {return (a.y<b.y)? 1 : -1;});
+		verts.Sort(delegate(Vector2 a, Vector2 b) {return b.y.CompareTo(a.y);});
 		// Keeps at most one candidate per node.
 		if(verts.Count > hillNodes.Count){
 			verts.RemoveRange(hillNodes.Count, verts.Count-hillNodes.Count);
@@ -197,7 +197,7 @@ public class LevelGen : MonoBehaviour
 		while(removing) {
 			if(verts.Count > 0){
 				//Sort by height
-				verts.Sort(delegate(Vector2 a, Vector2 b) {return (a.y<b.y)? 1 : -1;});
+				verts.Sort(delegate(Vector2 a, Vector2 b) {return b.y.CompareTo(a.y);});
 				
 				//Take the highest one to keep
 				Vector2 keep = new Vector2(verts[0].x, verts[0].y);
@@ -261,7 +261,7 @@ public class LevelGen : MonoBehaviour
 			if(avoid){continue;}
 			
 			//Let there be space between powerups
-			if(coinStreak > 0 && coinStreak < 5){ coinStreak--; continue; }
+			if(coinStreak > 0){ coinStreak--; continue; }
 			
 			//Decide on a cluster of powerups
 			int randNum = Random.Range(0, 100);
@@ -318,10 +318,9 @@ public class LevelGen : MonoBehaviour
 	
 		hillnode.p2.y = hillnode.p1.y - 0.5f; 
 		hillnode.p3.y = hillnode.p2.y - 0.5f; 
-	
-		hillNodes.Add(hillnode);
 		
-		EasyHill2DNode pre2Node = null;
+		// The loop below adds this segment, with the first segment as its previous neighbour.
+		EasyHill2DNode pre2Node = preNode;
 		for(int i=0; i<numSegments; i++){
 			//make new segment
 			EasyHill2DNode nextNode = EasyHill2DManager.Instance().createSegmentRight(hillnode);
