@@ -164,13 +164,14 @@ public class GeneratorTests
 			}
 		}
 		// A flat level: every step at the same height.
+		float height = LevelGen.height;
 		LevelGen.height = 0;
 		try
 		{
 			Generate(7);
 			LevelGen.PickupGen();
 		}
-		finally { LevelGen.height = 5; }
+		finally { LevelGen.height = height; }
 		Assert.Empty(Host.Errors);
 	}
 

@@ -115,19 +115,19 @@ public class AIManager : MonoBehaviour {
             playerProgress = GamePlayScript.pInstance.progress;
         }
 
-        int iCount = 0;
         int tempPosition = 1;
         foreach (var player in _aiPlayers) 
         {
+            AIPlayerParams aiParams = player.GetComponent<AIPlayer>()._AiParams;
             if (playerProgress <= 1 && playerProgress < player.progress)
             {
                 if (player.progress - playerProgress < 0.05f)
                 {
-                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 30;
+                    aiParams._MaxSpeed = 30;
                 }
                 else
                 {
-                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 5;
+                    aiParams._MaxSpeed = 5;
                 }
                 tempPosition++;
             }
@@ -135,14 +135,13 @@ public class AIManager : MonoBehaviour {
             {
                 if (playerProgress - player.progress < 0.1f)
                 {
-                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 30;
+                    aiParams._MaxSpeed = 30;
                 }
                 else
                 {
-                    player.GetComponent<AIPlayer>()._AiParams._MaxSpeed = 80;
+                    aiParams._MaxSpeed = 80;
                 }
             }
-            iCount++;
         }
         if (playerPosition == tempPosition)
             return;

@@ -582,11 +582,6 @@ public class AIPlayer : MonoBehaviour
             // Cleared after use so ProcessEnv has to find the landing again on the next step.
             bApplyRotationForLanding = false;
         }
-        else if (frontWheel.isInAir && backWheel.isInAir)
-        {
-            FrontPress(false);
-            BackPress(false);
-        }
 
         // Runs last, so the speed cap wins over every earlier throttle choice.
         if (bikeVelocity > _AiParams._MaxSpeed)
