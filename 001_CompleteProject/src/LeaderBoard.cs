@@ -52,6 +52,8 @@ public class LeaderBoard : MonoBehaviour
         JSONObject topScors = new JSONObject(da);
         topScors = topScors.GetField("result");
         Debug.Log(topScors);
+        // A failed request (no text) or an answer with no "result" leaves the placeholders.
+        if (topScors == null) return;
         // Reads name and lap time from each entry of the "result" array; the arrays and labels
         // hold three slots.
         for (int i = 0; i < topScors.Count; i++)

@@ -237,8 +237,6 @@ public class ShopScript : MonoBehaviour {
 				coinLabel.text = scrMgr.coinOwned.ToString ();
 			if(coinLabelLevelHUD.isActiveAndEnabled)
 				coinLabelLevelHUD.text=coinLabel.text;
-			// This also sets the like label to "LIKED" after a review.
-			likeLabel.text="LIKED";
 			PlayerPrefs.SetInt("GPR",5);
 		}
 		else
