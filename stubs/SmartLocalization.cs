@@ -2,7 +2,7 @@
 // answers GetTextValue(key).
 //
 // The text file is the asset Resources.Load("Localization/<code>") as TextAsset (for example
-// "Localization/en", shipped as 001_CompleteProject/Resources/Localization/en.txt). Format: one
+// "Localization/en", shipped as Resources/Localization/en.txt). Format: one
 // "key=value" per line; the key is everything before the first '=', both sides are trimmed; blank
 // lines and lines starting with '#' are skipped. A later line with the same key wins.
 using System;
