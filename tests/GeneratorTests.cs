@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J19 (level generator, auto-test judgement), J20 (save data), J24 (score rules).</summary>
+/// <summary>The level generator and the auto-test's judgement, the save data, the score rules.</summary>
 public class GeneratorTests
 {
 	static void Generate(int seed, int segments = 10)

@@ -9,8 +9,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J15: the level panel over the score server (started here on a free port of 127.0.0.1, the game
-/// pointed at it by SCORE_SERVER_ADDRESS). J16: the ranking screen over the scores service; the won
+/// The level panel over the score server (started here on a free port of 127.0.0.1, the game
+/// pointed at it by SCORE_SERVER_ADDRESS). The ranking screen over the scores service; the won
 /// lap is posted as GameOverScript posts it (VMSocialApiManager.PostScore).
 /// </summary>
 public class LeaderboardTests : IDisposable

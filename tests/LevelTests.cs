@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5 and J6: the world carousel and the level menu.</summary>
+/// <summary>The world carousel and the level menu.</summary>
 public class LevelTests
 {
 	static void OpenLevelMenu()

@@ -5,7 +5,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1–J4: the start, the name prompt, the main menu and options.</summary>
+/// <summary>The start, the name prompt, the main menu and options.</summary>
 public class MenuTests
 {
 	[Fact]

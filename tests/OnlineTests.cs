@@ -11,7 +11,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Online races (J17 room, J18 nearby): the test plays the other participant through the relay
+/// Online races (in a room and nearby): the test plays the other participant through the relay
 /// (stubs/RoomServer), sending packets built as GameManagerScript builds them.
 /// </summary>
 public class OnlineTests : IDisposable

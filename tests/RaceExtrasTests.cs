@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8's extras (flips and air, birds, shooting, the bubble booster) and J26, the debug overlay.</summary>
+/// <summary>The race's extras (flips and air, birds, shooting, the bubble booster) and the debug overlay.</summary>
 public class RaceExtrasTests
 {
 	static CarController2D[] AiRiders() { return Host.SceneObjects().Where(g => g.CompareTag("AI") && g.activeInHierarchy).Select(g => g.GetComponent<CarController2D>()).ToArray(); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7–J11 and J23: a race from the level menu to the finish, crashes, pause and the reloads.</summary>
+/// <summary>A race from the level menu to the finish, crashes, pause and the reloads.</summary>
 public class RaceTests
 {
 	static string Ride(float seconds) { return Play.Do("press Throttle " + seconds, "wait 1.5"); }

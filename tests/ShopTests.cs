@@ -6,7 +6,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12–J14, J21, J22, J25: shop, free coins, share, notification, analytics, the ad purchase handler.</summary>
+/// <summary>Shop, free coins, share, notification, analytics, the ad purchase handler.</summary>
 public class ShopTests
 {
 	static void Start()
