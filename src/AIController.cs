@@ -65,9 +65,9 @@ public class AIController : MonoBehaviour {
         Destroy(transform.FindChild("2D ragdoll side view_DragAI").gameObject);
         transform.FindChild("2D ragdoll side view").gameObject.SetActive(true);
 
-        Object _rager = Resources.Load("2D ragdoll side view_DragAI");
+        Object _ragdollPrefab = Resources.Load("2D ragdoll side view_DragAI");
 
-        GameObject _NewPlayerBody = Instantiate(_rager, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject _NewPlayerBody = Instantiate(_ragdollPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         _NewPlayerBody.transform.parent = gameObject.transform;
         _NewPlayerBody.name = "2D ragdoll side view_DragAI";
         _NewPlayerBody.transform.localPosition = new Vector3(3.815239f, 1.155235f, 0);
@@ -90,17 +90,17 @@ public class AIController : MonoBehaviour {
     public void SetRespawnPosition()
     {
         reSpawnPosition = transform.position + new Vector3(0, 1, 0);
-        bool inClearPosition = false;
+        bool overlapsGround = false;
         do
         {
-            inClearPosition = false;
+            overlapsGround = false;
             Collider2D _collider = Physics2D.OverlapArea(new Vector2(reSpawnPosition.x - 2.26f, reSpawnPosition.y - 2.26f), new Vector2(reSpawnPosition.x + 2.26f, reSpawnPosition.y + 2.26f));
             if(_collider != null && _collider.transform.parent != null && _collider.transform.parent.CompareTag("Ground"))
             {
-                inClearPosition = true;
+                overlapsGround = true;
                 reSpawnPosition += new Vector3(0, 1, 0);
             }
-        } while(inClearPosition);
+        } while(overlapsGround);
         Invoke("ReSpawnAI", 2f);
     }
 

@@ -183,12 +183,12 @@ public class AIPlayer : MonoBehaviour
         // Time.deltaTime read inside FixedUpdate is the fixed step.
         playTimer += Time.deltaTime;
 
-        int euroTimerDelta = (int)playTimer;
+        int wholeSeconds = (int)playTimer;
 
         // Takes one sample per whole second.
-        if (euroTimerDelta > timerCount)
+        if (wholeSeconds > timerCount)
         {
-            timerCount = euroTimerDelta;
+            timerCount = wholeSeconds;
             PathData pt = new PathData();            
             Rigidbody2D player_rigidbody2d = bikeRef.gameObject.GetComponent<Rigidbody2D>();
             pt.posx = player_rigidbody2d.position.x;

@@ -99,8 +99,8 @@ public class BirdsAnimationController : MonoBehaviour {
             // group of three gives 15. Each scheduled DestroyAllBirds call targets the same group,
             // so the first one to run removes it.
             GameObject parent = this.transform.parent != null ? this.transform.parent.gameObject : this.gameObject;
-            BirdsAnimationController[] birdParents = parent.GetComponentsInChildren<BirdsAnimationController>();
-            foreach (BirdsAnimationController bird in birdParents)
+            BirdsAnimationController[] birds = parent.GetComponentsInChildren<BirdsAnimationController>();
+            foreach (BirdsAnimationController bird in birds)
             {
                 if (bird.hit) continue;
                 bird.AddCoins();

@@ -61,8 +61,8 @@ public class CheckToFinish : MonoBehaviour {
 		int minutes = (int)(levelTimeTaken / 60);
 		int seconds = (int)(levelTimeTaken % 60);
 		// Hundredths of a second, e.g. 75.42 gives 01:15:42.
-		int frame = (int)((levelTimeTaken * 100)  % 100);
-		string CalculatedTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,frame);
+		int hundredths = (int)((levelTimeTaken * 100)  % 100);
+		string CalculatedTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,hundredths);
 		CalculatedTimeLabel.text = CalculatedTime;
 		// Freezes gameplay while the world complete screen shows.
 		Time.timeScale = 0;
@@ -126,18 +126,18 @@ public class CheckToFinish : MonoBehaviour {
 		
 		int minutes = timeInSec / 60;
 		int seconds = timeInSec % 60;
-		int frame = ((int)(time * 100)%100);
+		int hundredths = ((int)(time * 100)%100);
 		
-		string totalTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,frame);
+		string totalTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,hundredths);
 		CalculatedTimeLabel.text = totalTime;
 
 		timeInSec = (int)bestTime;
 		
 		minutes = timeInSec / 60;
 		seconds = timeInSec % 60;
-		frame = ((int)(bestTime * 100)%100);
+		hundredths = ((int)(bestTime * 100)%100);
 		
-		totalTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,frame);
+		totalTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,hundredths);
 		BestTimeLabel.text = totalTime;
 	}
 

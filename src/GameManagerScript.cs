@@ -314,8 +314,8 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 		// Formats as minutes:seconds:hundredths. Example: 75.42 becomes "01:15:42".
 		int min = (int)t / 60;
 		int sec = (int)t % 60;
-		int milliSec = (int)(t*100)%100;
-		string timeStr = string.Format("{0:00}:{1:00}:{2:00}", min, sec, milliSec);
+		int hundredths = (int)(t*100)%100;
+		string timeStr = string.Format("{0:00}:{1:00}:{2:00}", min, sec, hundredths);
 		return timeStr;
 	}
 	void SettingLevelAccordingToWorld()

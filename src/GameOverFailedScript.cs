@@ -21,10 +21,10 @@ public class GameOverFailedScript : MonoBehaviour {
 		levelAlreadyCleared.SetActive(currentLevel < unlockedLevel);
 		levelNotCleared.SetActive(currentLevel >= unlockedLevel);
 		
-		GameObject ub = GameObject.FindGameObjectWithTag("Player");
-		if(ub != null)
+		GameObject playerObj = GameObject.FindGameObjectWithTag("Player");
+		if(playerObj != null)
 		{
-			if(ub.GetComponent<CarController2D>().playerState == CarController2D.PlayerStates.LevelFinish)
+			if(playerObj.GetComponent<CarController2D>().playerState == CarController2D.PlayerStates.LevelFinish)
 			{
 				playerPositionLabel.text = "You Finished";
                 // The English text is set first so the locale call can translate it from the

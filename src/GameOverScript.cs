@@ -69,7 +69,7 @@ public class GameOverScript : MonoBehaviour
 	private string 	timeTaken;
 	private int 	minutes;
 	private int 	seconds;
-	private int 	miliseconds;
+	private int 	hundredths;
 	public string lapTimeString;
 	
 	
@@ -250,8 +250,7 @@ public class GameOverScript : MonoBehaviour
 		// 125.678 gives 02:05:67.
 		minutes 	= (int) totalTime / 60;
 		seconds 	= (int) totalTime % 60;
-		// The last field shows hundredths of a second, not milliseconds.
-		miliseconds = (int) (totalTime * 100f) % 100;
+		hundredths = (int) (totalTime * 100f) % 100;
 		// Exactly zero means no recorded time and shows dashes; any other value, however small, is
 		// formatted.
 		if( totalTime == 0 )
@@ -260,7 +259,7 @@ public class GameOverScript : MonoBehaviour
 		}
 		else
 		{
-			timeTaken = string.Format( "{0:00}:{1:00}:{2:00}", minutes, seconds, miliseconds ); 
+			timeTaken = string.Format( "{0:00}:{1:00}:{2:00}", minutes, seconds, hundredths ); 
 		}
 		
 		return timeTaken;

@@ -61,7 +61,7 @@ public class GamePlayScript : MonoBehaviour
 
     int minutes;
     int seconds;
-    int miliseconds;
+    int hundredths;
     string[] words;
 
      /// <summary>
@@ -123,9 +123,9 @@ public class GamePlayScript : MonoBehaviour
             // 01 : 15 : 45.
             minutes = (int) currentTime / 60;
             seconds = (int) currentTime % 60;
-            miliseconds = (int) (currentTime * 100) % 100;
+            hundredths = (int) (currentTime * 100) % 100;
 
-            textTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,miliseconds);
+            textTime = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,hundredths);
             words = textTime.Split (':');
 
             MinutesLabel.text = words[0] + " : ";

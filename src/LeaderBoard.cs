@@ -10,7 +10,7 @@ public class LeaderBoard : MonoBehaviour
     public UILabel[] nameLabel, lapLabel, rankLabel;
     public ScoreKeeper scrMgr;
     private string timeTaken;
-    private int minutes, seconds, miliseconds;
+    private int minutes, seconds, hundredths;
 
     // Use this for initialization
     void Start()
@@ -30,8 +30,7 @@ public class LeaderBoard : MonoBehaviour
         yield return www;
         Debug.Log(www.text);
 
-        string data = www.text;
-        ProcessData(data);
+        ProcessData(www.text);
     }
 
     public void GetPlayerList(int level)
@@ -40,7 +39,7 @@ public class LeaderBoard : MonoBehaviour
         WWW www = new WWW(GameConstants.serverAddress + "getTopScores/" + level);
         StartCoroutine(WaitForRequest(www));
     }
-    private void ProcessData(string da)
+    private void ProcessData(string data)
     {
         // Resets all three rows first, so rows past the returned results keep showing
         // placeholders.
@@ -49,7 +48,7 @@ public class LeaderBoard : MonoBehaviour
             nameLabel[i].text = "???";
             lapLabel[i].text = "???";
         }
-        JSONObject topScors = new JSONObject(da);
+        JSONObject topScors = new JSONObject(data);
         topScors = topScors.GetField("result");
         Debug.Log(topScors);
         // A failed request (no text) or an answer with no "result" leaves the placeholders.
@@ -77,9 +76,7 @@ public class LeaderBoard : MonoBehaviour
 
         post.AddField("userId", SystemInfo.deviceUniqueIdentifier);
 
-        string name = PlayerPrefs.GetString("name");
-
-        post.AddField("userName", name);
+        post.AddField("userName", PlayerPrefs.GetString("name"));
         post.AddField("level", level.ToString());
         post.AddField("timeElapsed", time);
 
@@ -103,7 +100,7 @@ public class LeaderBoard : MonoBehaviour
         // Example: 75.437 gives minutes 1, seconds 15 and hundredths 43, shown as 01:15:43.
         minutes = (int)totalTime / 60;
         seconds = (int)totalTime % 60;
-        miliseconds = (int)(totalTime * 100.0f) % 100;
+        hundredths = (int)(totalTime * 100.0f) % 100;
         // A zero time shows as dashes instead of 00:00:00.
         if (totalTime == 0)
         {
@@ -111,7 +108,7 @@ public class LeaderBoard : MonoBehaviour
         }
         else
         {
-            timeTaken = string.Format("{0:00}" + ":" + "{1:00}" + ":" + "{2:00}", minutes, seconds, miliseconds);
+            timeTaken = string.Format("{0:00}" + ":" + "{1:00}" + ":" + "{2:00}", minutes, seconds, hundredths);
         }
         return timeTaken;
     }

@@ -192,57 +192,57 @@ public class LevelManager : MonoBehaviour
                 // stars and one empty.
                 if (j > star)
                 {
-                    GameObject note = Instantiate(noStarPrefab, levelBtns[i].transform.position,
+                    GameObject starIcon = Instantiate(noStarPrefab, levelBtns[i].transform.position,
                                                              Quaternion.identity) as GameObject;
-                    starCollection.Add(note);
+                    starCollection.Add(starIcon);
                     // The offsets, scales and tilts place the three stars in an arc above the
                     // button; the empty-star branch uses the same layout.
                     if (j == 1)
                     {
-                        note.transform.parent = starHolder;
-                        note.transform.Translate(new Vector3(-0.12f, 0.19f, 0f));
-                        note.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-                        note.transform.Rotate(0f, 0f, -20f);
+                        starIcon.transform.parent = starHolder;
+                        starIcon.transform.Translate(new Vector3(-0.12f, 0.19f, 0f));
+                        starIcon.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+                        starIcon.transform.Rotate(0f, 0f, -20f);
                     }
                     else if (j == 2)
                     {
-                        note.transform.parent = starHolder;
-                        note.transform.Translate(new Vector3(-0.005f, 0.26f, 0f));
-                        note.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
+                        starIcon.transform.parent = starHolder;
+                        starIcon.transform.Translate(new Vector3(-0.005f, 0.26f, 0f));
+                        starIcon.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
                     }
                     else if (j == 3)
                     {
-                        note.transform.parent = starHolder;
-                        note.transform.Translate(new Vector3(0.12f, 0.22f, 0f));
-                        note.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-                        note.transform.Rotate(0f, 0f, 20f);
+                        starIcon.transform.parent = starHolder;
+                        starIcon.transform.Translate(new Vector3(0.12f, 0.22f, 0f));
+                        starIcon.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+                        starIcon.transform.Rotate(0f, 0f, 20f);
                     }
 
                 }
                 else
                 {
-                    GameObject note = Instantiate(starPrefab, levelBtns[i].transform.position,
+                    GameObject starIcon = Instantiate(starPrefab, levelBtns[i].transform.position,
                                                              Quaternion.identity) as GameObject;
-                    starCollection.Add(note);
+                    starCollection.Add(starIcon);
                     if (j == 1)
                     {
-                        note.transform.parent = starHolder;
-                        note.transform.Translate(new Vector3(-0.12f, 0.19f, 0f));
-                        note.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-                        note.transform.Rotate(0f, 0f, -20f);
+                        starIcon.transform.parent = starHolder;
+                        starIcon.transform.Translate(new Vector3(-0.12f, 0.19f, 0f));
+                        starIcon.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+                        starIcon.transform.Rotate(0f, 0f, -20f);
                     }
                     else if (j == 2)
                     {
-                        note.transform.parent = starHolder;
-                        note.transform.Translate(new Vector3(-0.005f, 0.26f, 0f));
-                        note.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
+                        starIcon.transform.parent = starHolder;
+                        starIcon.transform.Translate(new Vector3(-0.005f, 0.26f, 0f));
+                        starIcon.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
                     }
                     else if (j == 3)
                     {
-                        note.transform.parent = starHolder;
-                        note.transform.Translate(new Vector3(0.12f, 0.22f, 0f));
-                        note.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-                        note.transform.Rotate(0f, 0f, 20f);
+                        starIcon.transform.parent = starHolder;
+                        starIcon.transform.Translate(new Vector3(0.12f, 0.22f, 0f));
+                        starIcon.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+                        starIcon.transform.Rotate(0f, 0f, 20f);
                     }
                 }
             }

@@ -63,13 +63,13 @@ public class LevelPanelScript : MonoBehaviour {
         
         int minutes = ((int) totalTime) / 60;
         int seconds = ((int) totalTime) % 60;
-        int miliseconds = ((int) (totalTime * 100)) % 100;
+        int hundredths = ((int) (totalTime * 100)) % 100;
         
         // A best lap of 0 means no recorded time and shows dashes.
         if(totalTime==0){
             text = "-- : -- : --";
         }else{
-            text = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,miliseconds);
+            text = string.Format("{0:00}:{1:00}:{2:00}",minutes,seconds,hundredths);
         }
         return text;
     }
@@ -78,16 +78,16 @@ public class LevelPanelScript : MonoBehaviour {
         
         
         if(leader.activeSelf){
-            TweenPosition temp  = leader.GetComponent<TweenPosition>();
-            if(temp!=null){
-                temp.Play(false);
+            TweenPosition tween  = leader.GetComponent<TweenPosition>();
+            if(tween!=null){
+                tween.Play(false);
             }
         }
         
         if(leaderNoService.activeSelf){
-            TweenPosition temp  = leaderNoService.GetComponent<TweenPosition>();
-            if(temp!=null){
-                temp.Play(false);
+            TweenPosition tween  = leaderNoService.GetComponent<TweenPosition>();
+            if(tween!=null){
+                tween.Play(false);
             }
         }
         

@@ -288,7 +288,7 @@ public class RankingScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Output is minutes:seconds:hundredths; the last field is hundredths, not milliseconds.
+	/// Output is minutes:seconds:hundredths.
 	/// Exactly 0 shows as dashes instead of 00:00:00.
 	/// </summary>
 	public string FormatTime(float totalTime) 
@@ -296,14 +296,14 @@ public class RankingScript : MonoBehaviour {
 		string time = string.Empty;
 		int minutes = (int)totalTime / 60;
 		int seconds = (int)totalTime % 60;
-		int milliseconds = (int)(totalTime * 100) % 100;
+		int hundredths = (int)(totalTime * 100) % 100;
 		if(totalTime==0)
 		{
 			time="-- : -- : --";
 		}
 		else
 		{
-			time = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds,milliseconds);
+			time = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds,hundredths);
 		}
 		
 		return time;

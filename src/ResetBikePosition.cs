@@ -64,10 +64,10 @@ public class ResetBikePosition : MonoBehaviour {
         BikePositions.rotation = FixedPositions.rotation;
 		CheckToFinish.enterBool = false;
 		BikePositions.position = isRePosition ? playerPosition : FixedPositions.position;
-		((CarController2D)Motorcycle_ControllerRef).gameObject.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
-		((CarController2D)Motorcycle_ControllerRef).gameObject.GetComponent<Rigidbody2D> ().angularVelocity = 0;
+		Motorcycle_ControllerRef.gameObject.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
+		Motorcycle_ControllerRef.gameObject.GetComponent<Rigidbody2D> ().angularVelocity = 0;
 		Motorcycle_ControllerRef.IsBreak = false;
-		((CameraFollow2D)GameObject.Find ("Main Camera").GetComponent<CameraFollow2D>()).transform.position = BikePositions.position +
+		GameObject.Find ("Main Camera").GetComponent<CameraFollow2D>().transform.position = BikePositions.position +
             new Vector3 (0, 0, -15.6334f);// center camera to bike when player reset position
 	}
 
@@ -121,18 +121,18 @@ public class ResetBikePosition : MonoBehaviour {
 
         // Spawned inactive and renamed without the clone suffix, so ResetBigFoot can find it by
         // name next time.
-        GameObject ragDollPrefab = (GameObject)(Instantiate(Resources.Load("2D ragdoll side view_Drag"), Vector3.zero, Quaternion.identity));
-        ragDollPrefab.transform.parent = transform;
-        ragDollPrefab.name = "2D ragdoll side view_Drag";// new spawned bodies are without "-(clone)" abuvariation
-        ragDollPrefab.transform.localPosition = new Vector3(3.815239f, 1.155235f, 0f);
-        ragDollPrefab.transform.rotation = Quaternion.Euler(0, 0, 0);
-        ragDollPrefab.SetActive(false);
+        GameObject ragDoll = (GameObject)(Instantiate(Resources.Load("2D ragdoll side view_Drag"), Vector3.zero, Quaternion.identity));
+        ragDoll.transform.parent = transform;
+        ragDoll.name = "2D ragdoll side view_Drag";// new spawned bodies are without "-(clone)" abuvariation
+        ragDoll.transform.localPosition = new Vector3(3.815239f, 1.155235f, 0f);
+        ragDoll.transform.rotation = Quaternion.Euler(0, 0, 0);
+        ragDoll.SetActive(false);
 
        Transform trigger = transform.FindChild ("bodyTrigger");
         if(trigger != null)
-			trigger.GetComponent<BodyTrigger_> ().CharacterDragable = ragDollPrefab;
+			trigger.GetComponent<BodyTrigger_> ().CharacterDragable = ragDoll;
 
-        Motorcycle_ControllerRef.CharacterDragable = ragDollPrefab;
+        Motorcycle_ControllerRef.CharacterDragable = ragDoll;
     }
     void ResetUI()
     {
