@@ -14,7 +14,7 @@ public class Analytics : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		Screen.sleepTimeout =(int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		Debug.Log ("Analytics Script Start");
 		// pInstance is null until Start runs, so earlier callers see null.

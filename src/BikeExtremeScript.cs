@@ -77,7 +77,7 @@ public class BikeExtremeScript : MonoBehaviour
 			keyPairNext.world =PlayerPrefs.GetString("worldName");
 			keyPairNext.isNextBtn=true;
 			
-			Level_Menu.SendMessage( "StartLevel", (object)keyPairNext, SendMessageOptions.DontRequireReceiver );
+			Level_Menu.SendMessage( "StartLevel", keyPairNext, SendMessageOptions.DontRequireReceiver );
 			PlayerPrefs.SetString("NextLevel", " ");
 		}
 	}
