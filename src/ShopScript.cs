@@ -196,7 +196,7 @@ public class ShopScript : MonoBehaviour {
 	void Callback(IAppInviteResult result)
 	{
 		if (result.Cancelled || !string.IsNullOrEmpty(result.Error)) return;
-		scrMgr.coinOwned+=100;
+		scrMgr.coinOwned+=GameConstants.inviteReward_FB;
 		coinLabel.text = scrMgr.coinOwned.ToString ();
 	}
 
@@ -209,7 +209,7 @@ public class ShopScript : MonoBehaviour {
 		if(Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			Application.OpenURL ("https://www.facebook.com/YOUR_PAGE_ID/");
-				scrMgr.coinOwned+=1000;
+				scrMgr.coinOwned+=GameConstants.likeReward_FB;
 				coinLabel.text = scrMgr.coinOwned.ToString ();
 			if(coinLabelLevelHUD.isActiveAndEnabled)
 				coinLabelLevelHUD.text=coinLabel.text;
@@ -233,7 +233,7 @@ public class ShopScript : MonoBehaviour {
 		if(Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			Application.OpenURL("market://details?id=com.example.hillclimbing");
-				scrMgr.coinOwned+=200;
+				scrMgr.coinOwned+=GameConstants.googlePlayReviw;
 				coinLabel.text = scrMgr.coinOwned.ToString ();
 			if(coinLabelLevelHUD.isActiveAndEnabled)
 				coinLabelLevelHUD.text=coinLabel.text;
