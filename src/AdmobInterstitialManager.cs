@@ -74,10 +74,7 @@ public class AdmobInterstitialManager : MonoBehaviour
 
 
 		Debug.Log ("admob interstitial Reload...");
-		string androidAdUnitId = null;
-			androidAdUnitId = _AndroidID;
-			   
-		interstitial = new InterstitialAd(androidAdUnitId);
+		interstitial = new InterstitialAd(_AndroidID);
 		
 		// Create an empty ad request.
 		AdRequest request 
@@ -186,10 +183,7 @@ public class AdmobInterstitialManager : MonoBehaviour
 		this.rewardBasedVideo = RewardBasedVideoAd.Instance;
 
 		Debug.Log ("admob Rewarded Reload...");
-		string adUnitId = null;
-		adUnitId = _AndroidVideoID;
-
-		rewardBasedVideo.LoadAd(this.CreateAdRequest(),adUnitId);
+		rewardBasedVideo.LoadAd(this.CreateAdRequest(),_AndroidVideoID);
 
 	}
 
@@ -207,8 +201,7 @@ public class AdmobInterstitialManager : MonoBehaviour
 	/////// REWARD VIDEO STUFF
 
 	public bool RWAvailable(){
-		bool isReady = rewardBasedVideo.IsLoaded();
-		return isReady;
+		return rewardBasedVideo.IsLoaded();
 	}
 	
 	

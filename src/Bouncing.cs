@@ -36,8 +36,7 @@ public class Bouncing : MonoBehaviour
 
     void Start()
     {
-        Vector3 pos = gameObject.transform.position;
-        epicentro = pos;
+        epicentro = gameObject.transform.position;
         ButtonAnim();
     }
     void Update()
@@ -61,9 +60,8 @@ public class Bouncing : MonoBehaviour
             disableIcon = false;
         }
 
-        float test = Time.time;
         // After 35 s the alpha drops 2 per frame; from 80 that takes 40 frames.
-        if ((test - activatedTime) > 35)
+        if ((Time.time - activatedTime) > 35)
         {
             Color32 col = bubble.color;
             

@@ -63,10 +63,9 @@ public class Bubble : MonoBehaviour
             transform.position = pos;
         }
 
-        float time = Time.time;
         // A nonzero activatedTime marks the booster as running. After more than 3 s the player is
         // released, and SetParent keeps its world position.
-        if(time-activatedTime> 3&&activatedTime!=0) {
+        if(Time.time-activatedTime> 3&&activatedTime!=0) {
 
             player.transform.SetParent(null, true);
             

@@ -315,8 +315,7 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 		int min = (int)t / 60;
 		int sec = (int)t % 60;
 		int hundredths = (int)(t*100)%100;
-		string timeStr = string.Format("{0:00}:{1:00}:{2:00}", min, sec, hundredths);
-		return timeStr;
+		return string.Format("{0:00}:{1:00}:{2:00}", min, sec, hundredths);
 	}
 	void SettingLevelAccordingToWorld()
 	{
@@ -929,8 +928,7 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 	/// </summary>
 	public int GetRank(string partcipantId)
 	{
-		var parameters = _finishTimes.Keys.ToList();
-		return parameters.IndexOf(partcipantId) +1;
+		return _finishTimes.Keys.ToList().IndexOf(partcipantId) +1;
 	}
 
 	public void Finished()

@@ -116,8 +116,7 @@ public class GamePlayScript : MonoBehaviour
         // paused.
         if (start && CheckToFinish.LevelCompleteFlag && touchFlag) 
         {
-            float t = Time.time;
-            currentTime = t - startTime;
+            currentTime = Time.time - startTime;
 
             // Example: currentTime 75.456 gives 1 minute, 15 seconds and 45 hundredths, shown as
             // 01 : 15 : 45.
@@ -161,7 +160,7 @@ public class GamePlayScript : MonoBehaviour
         {
             nextInstantiateTime = (int) Time.timeSinceLevelLoad + UnityEngine.Random.Range(5, 16);
             // Only the first three entries of bird are ever picked.
-            var obj = Instantiate (bird [UnityEngine.Random.Range(0, 3)].gameObject,MotorRef.transform.position + new Vector3(20f,3f,0f),Quaternion.identity) as GameObject;
+            Instantiate (bird [UnityEngine.Random.Range(0, 3)].gameObject,MotorRef.transform.position + new Vector3(20f,3f,0f),Quaternion.identity);
         }
 
     }

@@ -78,9 +78,9 @@ public class LevelGen : MonoBehaviour
 		//other user can modify this program to change the save location to browse the project more easily
 		string filePath = "Assets/Resources/"+fileMainPath+levelNamePrefix;
 		string filePath2 = "Assets/Resources/"+fileMainPath+levelNamePrefix+"/Path";
-		DirectoryInfo info = Directory.CreateDirectory (filePath);//create the directory at that path
+		Directory.CreateDirectory (filePath);//create the directory at that path
 		//we can create multiple directories at once
-		DirectoryInfo info2 = Directory.CreateDirectory (filePath2);//create the directory at that path
+		Directory.CreateDirectory (filePath2);//create the directory at that path
 		
 		//name of the prefab for which this function will save
 		string fileName = filePath+"/"+ "Level"+levelToGenerate+".prefab";

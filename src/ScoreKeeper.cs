@@ -106,8 +106,7 @@ public class ScoreKeeper : MonoBehaviour
     }
     public float GetBestLap(int lvl)
     {
-        float best_LapTime = PlayerPrefs.GetFloat(lapKey + lvl, defaultTime);
-        return best_LapTime;
+        return PlayerPrefs.GetFloat(lapKey + lvl, defaultTime);
     }
 
     public void SetBestStar(int lvl, float starCount)
@@ -120,8 +119,7 @@ public class ScoreKeeper : MonoBehaviour
     }
     public float GetBestStar(int lvl)
     {
-        float bestStar = PlayerPrefs.GetFloat(starKey + lvl, defaultStar);
-        return bestStar;
+        return PlayerPrefs.GetFloat(starKey + lvl, defaultStar);
     }
 
     /// <summary>
