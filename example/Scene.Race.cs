@@ -351,7 +351,7 @@ public static partial class Scene
 		for (float x = -20, w = 2; x < length + 80; x += w, w = x >= 38 && x < 48 ? 1 : 2)
 		{
 			GameObject piece = Build.Obj("Ground", root, x + w / 2, Height(x + w / 2, hills) - 10);
-			piece.layer = 8;
+			piece.layer = LayerMask.NameToLayer("Ground");
 			piece.Add<BoxCollider2D>().size = new Vector2(w, 20);
 		}
 		GameObject coins = Build.Obj("CoinHolder", root);

@@ -35,14 +35,14 @@ public static partial class Scene
 		bouncing.bikeRef = Motor;
 		bouncing.boosterIcon = BubbleIcon;
 		bouncing.countText = BubbleCount;
-		bouncing.myLayerMask = 1 << 8;
+		bouncing.myLayerMask = 1 << LayerMask.NameToLayer("Ground");
 		Bubble bubble = BubbleObj.Add<Bubble>();
 		BubbleObj.GetComponent<Rigidbody2D>().isKinematic = true;
 		BubbleObj.GetComponent<EdgeCollider2D>().points = new[] { new Vector2(-0.4f, 0), new Vector2(0.4f, 0) };
 		bubble.player = Bigfoot;
 		bubble.bikeRef = Motor;
 		bubble.boosterIcon = BubbleIcon;
-		bubble.myLayerMask = 1 << 8;
+		bubble.myLayerMask = 1 << LayerMask.NameToLayer("Ground");
 
 		Build.Obj("DebugOverlay", GamePlayHUD).Add<CharacterCollisionScript>();
 	}

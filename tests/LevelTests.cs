@@ -135,11 +135,11 @@ public class LevelTests
 		Assert.StartsWith("WorldLevelHUD", OpenCarousel());
 		Assert.StartsWith("Main_Menu", Play.Do("key Escape"));
 		OpenCarousel();
-		for (int k = 0; k < 7; k++)
+		for (int k = 0; k < Scene.WorldNames.Length; k++)
 		{
 			if (k > 0) Play.Do("click Right", "wait 2");
 			Assert.Equal(1.5f, GameObject.Find(Scene.WorldNames[k]).transform.localScale.x, 2);
-			Play.Do("click " + Scene.WorldNames[(k + 1) % 7]);
+			Play.Do("click " + Scene.WorldNames[(k + 1) % Scene.WorldNames.Length]);
 			Assert.DoesNotContain("SelectedWorldLevelHUD", Commands.View());
 		}
 		Play.Do("click Right", "wait 2", "click Left", "wait 2", "click Left", "wait 2");

@@ -99,7 +99,7 @@ public class OnlineTests : IDisposable
 	{
 		Play.Start();
 		Play.PastNamePrompt();
-		Rival rival = new Rival("quick-match", 0);
+		Rival rival = new Rival("quick-match", RoomServer.Relay.AutoMatch);
 		Play.Do("click GoogleServices", "click OnlineRace");
 		Play.Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
 		Play.Do("click Close");
@@ -173,7 +173,7 @@ public class OnlineTests : IDisposable
 		Assert.Contains("\"AI rider: ON\"", Play.Do("click MultiplayerAI", "click HostNearby"));
 		Play.Until(() => PlayGamesPlatform.Instance.Nearby.LocalEndpointId != null);
 		Assert.False(NearByPlayerController.Instance.isGameStarted);
-		using Rival rival = new Rival("nearby", 2);
+		using Rival rival = new Rival("nearby", RoomServer.Relay.JoinHost);
 		Play.Until(() => Scene.MultiplayerPositionHUD.activeInHierarchy);
 		Assert.True(NearByPlayerController.Instance.isGameStarted);
 		Assert.Contains("MultiplayerPosition_HUD: \"1.You\" \"2.Rival\"", Play.Do("click Close"));
