@@ -16,7 +16,7 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 	public CarController2D Motorcycle_ControllerRef;
 	public ResetBikePosition resetBikeRef;
 	public GameObject addonModules;
-	GameObject terrainPrefab;
+	GameObject terrain;
 	public GameObject opponentPrefab;
 	public GameObject playerPositionHUD;
 	public GameObject timeLabel;
@@ -407,7 +407,7 @@ public class GameManagerScript : MonoBehaviour,MPUpdateListener {
 			name = "Worlds/" + PlayerPrefs.GetString("worldName") + "/Level" + PlayerPrefs.GetInt("_levelUnlock");
 		}
 		
-		terrainPrefab = Instantiate(Resources.Load(name), new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		terrain = Instantiate(Resources.Load(name), new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
 	
 	
 
